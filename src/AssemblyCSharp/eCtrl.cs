@@ -1,0 +1,5 @@
+public enum eCtrl
+{
+	BG,
+	Slider
+}

@@ -1,0 +1,7 @@
+public enum eDir
+{
+	Left,
+	Right,
+	Top,
+	Bottom
+}

@@ -1,0 +1,8 @@
+public enum eFONTSIZE
+{
+	FS_SMALL,
+	FS_NORMAL,
+	FS_LARGE,
+	FS_HUGE,
+	FS_MAX
+}

@@ -1,0 +1,6 @@
+public enum eFontEffect
+{
+	NONE,
+	OUTLINE,
+	SHADOW
+}

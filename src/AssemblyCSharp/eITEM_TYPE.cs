@@ -1,0 +1,7 @@
+public enum eITEM_TYPE
+{
+	NONE,
+	WEP,
+	ARM,
+	ITM
+}

@@ -1,0 +1,6 @@
+internal enum eLOGO_TIME
+{
+	LT_FADEIN = 1000,
+	LT_WAIT = 1000,
+	LT_FADEOUT = 1000
+}

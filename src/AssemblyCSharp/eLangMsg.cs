@@ -1,0 +1,7 @@
+public enum eLangMsg
+{
+	Japanese = 0,
+	English = 1,
+	Chinese = 2,
+	MaxLang = 3
+}

@@ -1,0 +1,9 @@
+public enum eMANA
+{
+	TUE,
+	WED,
+	THI,
+	FRI,
+	SAT,
+	MAX
+}

@@ -1,0 +1,10 @@
+public enum eMLCommand
+{
+	MLCMD_NONE = -1,
+	MLCMD_LF,
+	MLCMD_FONT,
+	MLCMD_BOLD,
+	MLCMD_ITALIC,
+	MLCMD_ALIGNRIGHT,
+	MLCMD_MAX
+}

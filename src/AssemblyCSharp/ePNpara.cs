@@ -1,0 +1,8 @@
+public enum ePNpara
+{
+	Height,
+	Weed,
+	Forest,
+	Bush,
+	Flower
+}

@@ -1,0 +1,20 @@
+public enum ePara
+{
+	CP,
+	MP,
+	TP,
+	SP,
+	TUE,
+	WED,
+	THI,
+	FRI,
+	SAT,
+	GOLD,
+	SILVER,
+	BRONSE,
+	CLEARFLAG_0,
+	CLEARFLAG_1,
+	CLEARFLAG_2,
+	CARDNUM,
+	MAX
+}

@@ -1,0 +1,6 @@
+public enum eParticleEvent
+{
+	None,
+	OnBulletEnd,
+	OnParticleEnd
+}

@@ -1,0 +1,26 @@
+public enum eRACE
+{
+	NONE = 0,
+	HUMAN = 1,
+	LUNARIAN = 2,
+	WITCH = 3,
+	HSIEN = 4,
+	CELESTIAL = 5,
+	FAIRY = 6,
+	YOUKAI = 7,
+	BEAST = 8,
+	VAMPIRE = 9,
+	TENGU = 10,
+	ONI = 11,
+	DRAGON = 12,
+	KAPPA = 13,
+	DOLL = 14,
+	HHHP = 15,
+	SPIRITS = 16,
+	GHOST = 17,
+	GODDESS = 18,
+	HOLYSPIRIT = 19,
+	SHINIGAMI = 20,
+	YAMA = 21,
+	ETC = 22
+}

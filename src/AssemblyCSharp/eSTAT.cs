@@ -1,0 +1,18 @@
+[System.Flags]
+public enum eSTAT
+{
+	NORMAL = 0,
+	RESIDENT = 1,
+	BUILDING = 2,
+	PRAYING = 4,
+	POISONED = 0x10,
+	PARALYZED = 0x20,
+	SLEEP = 0x40,
+	DYING = 0x80,
+	DEAD = 0x81,
+	DOING = 0x100,
+	CHOOSING = 0x400,
+	PREPARING = 0x200,
+	DISABLEMOVE = 0x1E1,
+	COMMASK = 0x6
+}

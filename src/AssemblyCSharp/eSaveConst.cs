@@ -1,0 +1,6 @@
+public enum eSaveConst
+{
+	MaxPage = 4,
+	SlotInPage = 8,
+	MaxSlot = 32
+}

@@ -1,0 +1,6 @@
+public enum eSaveStat
+{
+	SAVE,
+	OVERWRITE,
+	LOAD
+}

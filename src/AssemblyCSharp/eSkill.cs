@@ -1,0 +1,5 @@
+public enum eSkill
+{
+	Water = 1,
+	Poison
+}

@@ -1,0 +1,5 @@
+public enum eSlider
+{
+	Horizontal,
+	Vertical
+}

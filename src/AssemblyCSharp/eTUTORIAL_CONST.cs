@@ -1,0 +1,4 @@
+internal enum eTUTORIAL_CONST
+{
+	PAGEMAX = 10
+}

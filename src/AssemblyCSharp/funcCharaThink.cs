@@ -1,0 +1,1 @@
+public delegate int[,] funcCharaThink(int a, int b);

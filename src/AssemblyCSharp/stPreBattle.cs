@@ -1,0 +1,5 @@
+public struct stPreBattle
+{
+	public ButaiInfo bi;
+	public int AtkOpt;
+}

@@ -1,0 +1,5 @@
+public struct strInput
+{
+	private UnityEngine.Vector2 Pos;
+	private SpriteInfo spr;
+}

@@ -1,0 +1,5293 @@
+using System;
+using System.Collections;
+using System.IO;
+using UnityEngine;
+
+public class GM_MAP : GameModeEx
+{
+	private bool bDebugWin;
+
+	private int HIDDEN;
+
+	private POS LineStart = new POS(-1, -1);
+
+	private int cols;
+
+	private int rows;
+
+	public Vector2 home;
+
+	private float LastCloud;
+
+	private int bTrigSysCfg;
+
+	public bool bRaised;
+
+	private eComStat comStat;
+
+	private bool bInLongPressing;
+
+	public MapPara MAP = new MapPara();
+
+	public SummonInfo summonInfo;
+
+	private int thlPOWERSPOT = 5;
+
+	private int thlOPTIDIST = 4;
+
+	private ButaiInfo currentBi;
+
+	private GM_BUTAILIST CtrlPnl;
+
+	private CharaThink chrThink;
+
+	private ParticleSystem pSys;
+
+	public ArrayList outLog = new ArrayList();
+
+	public ArrayList collect = new ArrayList();
+
+	public ArrayList build = new ArrayList();
+
+	private Hashtable checkTerrain = new Hashtable();
+
+	public CampThink[] think = new CampThink[4];
+
+	private byte SIGHT_EXTINCTION = 10;
+
+	private bool bMapDrag;
+
+	private bool bMapDragging;
+
+	private Vector3 DragPos;
+
+	private int nInLongPressing = -1;
+
+	private float LONG_PRESSED = 500f;
+
+	private float cntAnim;
+
+	private int cstBuild = 5;
+
+	private float GAME_FPS = 0.0625f;
+
+	private bool bUpdate;
+
+	private bool bLSPC;
+
+	private bool bRSPC;
+
+	private Vector2 Cursor = new Vector2(-1f, -1f);
+
+	private Vector2 focus = new Vector2(-1f, -1f);
+
+	private Vector2 target = new Vector2(-1f, -1f);
+
+	private string focusID = string.Empty;
+
+	private int cellW = 96;
+
+	private int cellH = 54;
+
+	private int[,] levelup = new int[3, 9]
+	{
+		{
+			11,
+			11,
+			11,
+			11,
+			11,
+			11,
+			11,
+			11,
+			11
+		},
+		{
+			30,
+			18,
+			12,
+			10,
+			8,
+			7,
+			5,
+			5,
+			5
+		},
+		{
+			3,
+			5,
+			7,
+			9,
+			11,
+			13,
+			15,
+			17,
+			19
+		}
+	};
+
+	private Color[] CampColor = new Color[4]
+	{
+		new Color(1f, 0f, 0f),
+		new Color(0.6f, 0.8f, 0f),
+		new Color(0.2f, 0.4f, 1f),
+		new Color(0.5f, 0f, 0.5f)
+	};
+
+	private float[,] KZoku = new float[4, 4]
+	{
+		{
+			1f,
+			0.7f,
+			1.4f,
+			0.8f
+		},
+		{
+			1.4f,
+			1f,
+			0.7f,
+			0.8f
+		},
+		{
+			0.7f,
+			1.4f,
+			1f,
+			0.8f
+		},
+		{
+			1.2f,
+			1.2f,
+			1.2f,
+			1f
+		}
+	};
+
+	private Vector2[] deven = new Vector2[37]
+	{
+		new Vector2(0f, 0f),
+		new Vector2(0f, -1f),
+		new Vector2(1f, -1f),
+		new Vector2(1f, 0f),
+		new Vector2(1f, 1f),
+		new Vector2(0f, 1f),
+		new Vector2(-1f, 0f),
+		new Vector2(-1f, -2f),
+		new Vector2(0f, -2f),
+		new Vector2(1f, -2f),
+		new Vector2(2f, -1f),
+		new Vector2(2f, 0f),
+		new Vector2(2f, 1f),
+		new Vector2(1f, 2f),
+		new Vector2(0f, 2f),
+		new Vector2(-1f, 2f),
+		new Vector2(-1f, 1f),
+		new Vector2(-2f, 0f),
+		new Vector2(-1f, -1f),
+		new Vector2(-1f, -3f),
+		new Vector2(0f, -3f),
+		new Vector2(1f, -3f),
+		new Vector2(2f, -3f),
+		new Vector2(2f, -2f),
+		new Vector2(3f, -1f),
+		new Vector2(3f, 0f),
+		new Vector2(3f, 1f),
+		new Vector2(2f, 2f),
+		new Vector2(2f, 3f),
+		new Vector2(1f, 3f),
+		new Vector2(0f, 3f),
+		new Vector2(-1f, 3f),
+		new Vector2(-2f, 2f),
+		new Vector2(-2f, 1f),
+		new Vector2(-3f, 0f),
+		new Vector2(-2f, -1f),
+		new Vector2(-2f, -2f)
+	};
+
+	private Vector2[] dodd = new Vector2[37]
+	{
+		new Vector2(0f, 0f),
+		new Vector2(-1f, -1f),
+		new Vector2(0f, -1f),
+		new Vector2(1f, 0f),
+		new Vector2(0f, 1f),
+		new Vector2(-1f, 1f),
+		new Vector2(-1f, 0f),
+		new Vector2(-1f, -2f),
+		new Vector2(0f, -2f),
+		new Vector2(1f, -2f),
+		new Vector2(1f, -1f),
+		new Vector2(2f, 0f),
+		new Vector2(1f, 1f),
+		new Vector2(1f, 2f),
+		new Vector2(0f, 2f),
+		new Vector2(-1f, 2f),
+		new Vector2(-2f, 1f),
+		new Vector2(-2f, 0f),
+		new Vector2(-2f, -1f),
+		new Vector2(-2f, -3f),
+		new Vector2(-1f, -3f),
+		new Vector2(0f, -3f),
+		new Vector2(1f, -3f),
+		new Vector2(2f, -2f),
+		new Vector2(2f, -1f),
+		new Vector2(3f, 0f),
+		new Vector2(2f, 1f),
+		new Vector2(2f, 2f),
+		new Vector2(1f, 3f),
+		new Vector2(0f, 3f),
+		new Vector2(-1f, 3f),
+		new Vector2(-2f, 3f),
+		new Vector2(-2f, 2f),
+		new Vector2(-3f, 1f),
+		new Vector2(-3f, 0f),
+		new Vector2(-3f, -1f),
+		new Vector2(-2f, -2f)
+	};
+
+	public int[,] OptMap;
+
+	public bool[,] bUpdMap;
+
+	public GM_MAP()
+	{
+		base.UID = 6f;
+		OptMap = new int[MAP.MapWidth, MAP.MapHeight];
+		chrThink = new CharaThink();
+		pSys = new ParticleSystem(this);
+	}
+
+	private CellInfo mapdata(int x, int y)
+	{
+		return tohorategy.gi.map[x + y * MAP.MapWidth];
+	}
+
+	private GameInfo GI()
+	{
+		return tohorategy.gi;
+	}
+
+	private bool isStory()
+	{
+		return GI().gameMode == eGameMode.STORY;
+	}
+
+	public override void OnStart()
+	{
+		base.OnStart();
+		base.gameMgr.bgmInfo.bgmname = "TOHO_BGM101";
+		base.gameMgr.bgmInfo.inTime = 0f;
+		base.gameMgr.bgmInfo.outTime = 0f;
+		base.gameMgr.PlayBgm();
+		cntAnim = 0f;
+		cols = base.gameMgr.idWidth / cellW + 4;
+		rows = base.gameMgr.idHeight / cellH + 2;
+		preProcessBuildInfo();
+		preProcessCharaInfo();
+		LoadBuild();
+		CtrlPnl = (GM_BUTAILIST)base.gameMgr.GetMode(eGAMEMODE.BUTAILIST);
+		CtrlPnl.setCaption(getLang(eLangTxt.キャラリスト));
+		setEventTrigger();
+		getSpr("ScrollArrow").OnLButtonDown = OnScrollArrowButtonDown;
+		stat = eGameStatus.AdvMapEnter;
+		if (base.gameMgr.LoadGame)
+		{
+			LoadGameOperate();
+		}
+	}
+
+	public override void OnUpdate()
+	{
+		base.OnUpdate();
+		if (Input.GetKeyUp(KeyCode.Escape) && base.gameMgr.isDebugMode())
+		{
+			bDebugWin = !bDebugWin;
+		}
+		if (Input.GetMouseButtonUp(0) && bMapDrag)
+		{
+			bMapDrag = false;
+		}
+		if (bTrigSysCfg > 0)
+		{
+			if (bTrigSysCfg > 1)
+			{
+				bTrigSysCfg = 0;
+				OverlapMode(eGAMEMODE.GM_SYSDLG);
+			}
+			bTrigSysCfg++;
+		}
+		CheckAdvTrigger();
+		bool flag = false;
+		if (GI().WaitCount % (base.gameMgr.sysInfo.SPEED + 2) == 0)
+		{
+			calcStatus();
+		}
+		GI().WaitCount++;
+		cntAnim += Time.deltaTime;
+		if (cntAnim > GAME_FPS)
+		{
+			cntAnim = 0f;
+			flag = true;
+		}
+		int num = 32;
+		if (Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl))
+		{
+			num = 128;
+		}
+		if (Input.GetKey(KeyCode.LeftArrow) || Input.GetKey(KeyCode.A))
+		{
+			home.x += num;
+			if ((float)home.x > (float)cellW)
+			{
+				home.x = cellW;
+			}
+			flag = true;
+		}
+		if (Input.GetKey(KeyCode.RightArrow) || Input.GetKey(KeyCode.D))
+		{
+			home.x -= num;
+			if ((float)((cols - MAP.MapWidth - 1) * cellW - cellW / 2 + 6) > (float)home.x)
+			{
+				home.x = (cols - MAP.MapWidth - 1) * cellW - cellW / 2 + 6;
+			}
+			flag = true;
+		}
+		if (Input.GetKey(KeyCode.UpArrow) || Input.GetKey(KeyCode.W))
+		{
+			home.y += num;
+			if ((float)home.y > (float)(cellH * 2))
+			{
+				home.y = cellH * 2;
+			}
+			flag = true;
+		}
+		if (Input.GetKey(KeyCode.DownArrow) || Input.GetKey(KeyCode.X))
+		{
+			home.y -= num;
+			if ((float)((rows - MAP.MapHeight - 1) * cellH) > (float)home.y)
+			{
+				home.y = (rows - MAP.MapHeight - 1) * cellH;
+			}
+			flag = true;
+		}
+		if (Input.GetMouseButtonDown(2))
+		{
+			OnTimeClick(null);
+		}
+		Vector2 vector = default(Vector2);
+		int num2 = (int)((float)base.gameMgr.nowCursor.x / base.gameMgr.rateW) - (int)home.x + cellW * 2;
+		int num3 = (int)((float)base.gameMgr.nowCursor.y / base.gameMgr.rateH) - (int)home.y + cellH;
+		vector.y = (float)(num3 / cellH);
+		int num4 = 0;
+		if (vector.y % 2f == 0f)
+		{
+			num4 = cellW / 2;
+		}
+		vector.x = (float)((num2 - num4) / cellW);
+		setCursorFocus(vector);
+		if (vector != Cursor && base.gameMgr.CurrentMode == this)
+		{
+			DispTerrInfo((int)vector.x, (int)vector.y);
+			Cursor = vector;
+		}
+		base.gameMgr.AddtionalMsg = num2 + "," + num3 + " / " + (int)home.x + "," + (int)home.y;
+		float num5 = Input.GetAxis("Mouse ScrollWheel");
+		if (num5 > 0f && 0 < base.gameMgr.sysInfo.SPEED)
+		{
+			base.gameMgr.sysInfo.SPEED--;
+			tohorategy.SysSaveData();
+		}
+		else if (num5 < 0f && base.gameMgr.sysInfo.SPEED < 10)
+		{
+			base.gameMgr.sysInfo.SPEED++;
+			tohorategy.SysSaveData();
+		}
+		if (!bRaised)
+		{
+			int num6 = (int)((float)base.gameMgr.nowCursor.x / base.gameMgr.rateW);
+			int num7 = (int)((float)base.gameMgr.nowCursor.y / base.gameMgr.rateH);
+			Sprite spr = getSpr("StatusPnl");
+			if (spr.Info.Visible)
+			{
+				DispCharaInfo(currentBi);
+			}
+			if (spr.Info.Visible && Common.PointInRect(num6, num7, new Rect(spr.Info.X, spr.Info.Y, spr.Info.Width, spr.Info.Height)))
+			{
+				if (spr.Info.X < 100)
+				{
+					spr.Info.X = base.gameMgr.idWidth - spr.Info.Width - 12;
+				}
+				else
+				{
+					spr.Info.X = 12;
+				}
+				spr.updateChildPosition();
+			}
+			Sprite spr2 = getSpr("TerrPnl");
+			if (spr2.Info.Visible && Common.PointInRect(num6, num7, new Rect(spr2.Info.X, spr2.Info.Y, spr2.Info.Width, spr2.Info.Height)))
+			{
+				if (spr2.Info.X > 12)
+				{
+					spr2.Info.X = base.gameMgr.idWidth - spr.Info.Width - 24 - spr2.Info.Width;
+					spr2.Info.Y = spr.Info.Y + spr.Info.Height + 8;
+				}
+				else
+				{
+					spr2.Info.X = base.gameMgr.idWidth - spr.Info.Width - 24 - spr2.Info.Width;
+					spr2.Info.Y = 76;
+				}
+				spr2.updateChildPosition();
+			}
+		}
+		CheckDead();
+		if (flag || bUpdate)
+		{
+			updateMap();
+			if ((stat & eGameStatus.Summoning) == eGameStatus.Summoning)
+			{
+				SummonMode(summonInfo.butai, summonInfo.summonID, false);
+			}
+		}
+		bUpdate = false;
+		updateScore();
+		if (GI().WaitCount % 5 == 0)
+		{
+			foreach (CellInfo item in build)
+			{
+				BuildInfo buildInfo = BuildData(item.Obj + 13);
+				if (item.HP < buildInfo.HP && item.UnderC == item.UnderCMax)
+				{
+					Vector2 vector2 = chgMAPXY2XY(item.X, item.Y);
+					CreateParticle(52, (int)vector2.x + cellW / 2, (int)vector2.y + cellH / 2, null);
+				}
+			}
+		}
+		if (Time.time - LastCloud > 3f)
+		{
+			LastCloud = Time.time;
+			Sprite spr3 = getSpr("Map");
+			int num8 = UnityEngine.Random.Range(0, MAP.MapHeight * cellH);
+			Sprite sprite = base.gameMgr.CreateDynamicSprite(spr3, -256, num8, 20000, MAP.MapWidth * cellW, num8, "cloud", 256, 256, UnityEngine.Random.Range(0, 4), 2, MAP.MapHeight * cellH * 2);
+		}
+		base.gameMgr.calcDynamicSprite(getSpr("Map"), (int)home.x, (int)home.y);
+		pSys.calc();
+		if (!(bMapDragging || !bMapDrag))
+		{
+			if ((nInLongPressing >= 0 && Environment.TickCount - nInLongPressing > LONG_PRESSED) || Input.GetKey(KeyCode.LeftShift))
+			{
+				if (bRaised)
+				{
+					bInLongPressing = true;
+					CharaSelecting((int)vector.x, (int)vector.y);
+				}
+				else if (!bInLongPressing)
+				{
+					base.gameMgr.PlaySe("se009");
+					bInLongPressing = true;
+					collect = new ArrayList();
+					foreach (ButaiInfo butai in GI().butai)
+					{
+						butai.Checked = false;
+					}
+				}
+			}
+		}
+	}
+
+	private void CheckDead()
+	{
+		foreach (ButaiInfo item in GI().butai)
+		{
+			if (item.STAT != eSTAT.DEAD && (item.STAT & eSTAT.DYING) == eSTAT.DYING)
+			{
+				Sprite spr = getSpr(item.ID);
+				if (item.DeadCount > 0f && item.DeadCount < 1f)
+				{
+					item.DeadCount += 0.2f;
+					if (spr.Info.Alpha < 0f)
+					{
+						spr.Info.Alpha = 1f - item.DeadCount;
+					}
+				}
+				else if (item.DeadCount >= 1f)
+				{
+					item.Die();
+					DebugLog("[Die] " + item.ID + " " + item.STAT);
+					checkGameOver();
+					CheckWinningCondition();
+				}
+			}
+		}
+	}
+
+	public override void OnModeReturned(object obj)
+	{
+		base.OnModeReturned(obj);
+		DebugLog("from " + base.gameMgr.returnValue.From);
+		switch (base.gameMgr.returnValue.From)
+		{
+		case eGAMEMODE.GM_SYSDLG:
+			processSysDlg(base.gameMgr.returnValue.Value);
+			break;
+		case eGAMEMODE.GM_YSENODLG:
+			processYesNoDlg(base.gameMgr.returnValue.Value);
+			break;
+		case eGAMEMODE.GM_ADV:
+			processAdv(base.gameMgr.returnValue.Value);
+			break;
+		case eGAMEMODE.GM_LABEL:
+			processLabel(base.gameMgr.returnValue.Value);
+			break;
+		case eGAMEMODE.GM_SAVELOAD:
+			processSaveLoadDlg(base.gameMgr.returnValue.Value);
+			break;
+		}
+	}
+
+	public void OnBulletParticleEnd(object obj)
+	{
+		stParticleEvent stParticleEvent = (stParticleEvent)obj;
+		stParticleEvent stParticleEvent2 = new stParticleEvent();
+		stParticleEvent2.setOnNotify(null);
+		Vector2 vector = chgMAPXY2XY(stParticleEvent.subBi.X, stParticleEvent.subBi.Y);
+		CreateParticle(stParticleEvent.p1, (int)vector.x + cellW / 2, (int)vector.y + cellH / 2, stParticleEvent2);
+	}
+
+	public void CheckAdvTrigger()
+	{
+		switch (GI().stat)
+		{
+		case eGameStatus.AdvMapEnter:
+			if (isStory())
+			{
+				eraseCharaInfo();
+				eraseTerrInfo();
+				setFlags(eTrigger.TRIG_MapEnter);
+				OverlapMode(eGAMEMODE.GM_ADV);
+				((GM_ADV)base.gameMgr.CurrentMode).SetScrCtrl(base.gameMgr.scrCtrl);
+				((GM_ADV)base.gameMgr.CurrentMode).JumpLabel(eTrigger.TRIG_MapEnter.ToString());
+			}
+			tohorategy.gi.stat = eGameStatus.TimeStopped;
+			break;
+		case eGameStatus.AdvWin:
+			if (isStory())
+			{
+				eraseCharaInfo();
+				eraseTerrInfo();
+				setFlags(eTrigger.TRIG_Win);
+				OverlapMode(eGAMEMODE.GM_ADV);
+				((GM_ADV)base.gameMgr.CurrentMode).SetScrCtrl(base.gameMgr.scrCtrl);
+				((GM_ADV)base.gameMgr.CurrentMode).JumpLabel(eTrigger.TRIG_Win.ToString());
+			}
+			tohorategy.gi.stat = eGameStatus.WinningLabel;
+			break;
+		}
+	}
+
+	public bool calcStatus()
+	{
+		bool result = false;
+		eGameStatus eGameStatus = stat;
+		if (eGameStatus != eGameStatus.TimeGoes)
+		{
+			return false;
+		}
+		if (GI().TimeCount % 10 == 0)
+		{
+			calcBOP();
+			updateSight();
+		}
+		if (GI().TimeCount % 1000 == 1)
+		{
+			foreach (CampInfo item in GI().camp)
+			{
+				if (item.Index != GI().PlayerID - 1)
+				{
+					think[item.Index].StrategicThink();
+				}
+			}
+		}
+		if (GI().TimeCount % 100 == 0)
+		{
+			foreach (CampInfo item2 in GI().camp)
+			{
+				if (item2.Index != GI().PlayerID - 1)
+				{
+					think[item2.Index].CheckEmergency();
+				}
+			}
+		}
+		for (int num = GI().butai.Count - 1; num >= 0; num--)
+		{
+			if (GI().TimeCount % 10 != num % 10)
+			{
+				continue;
+			}
+			ButaiInfo butaiInfo = (ButaiInfo)GI().butai[num];
+			butaiInfo.calc();
+			CampInfo campInfo = (CampInfo)GI().camp[butaiInfo.CampNo - 1];
+			CellInfo cellInfo = tohorategy.gi.map[butaiInfo.X + butaiInfo.Y * MAP.MapWidth];
+			if (butaiInfo.STAT != eSTAT.DEAD && (butaiInfo.STAT & eSTAT.DYING) == eSTAT.DYING)
+			{
+				continue;
+			}
+			if (butaiInfo.CampNo == GI().PlayerID)
+			{
+				RevealByChara(butaiInfo);
+			}
+			int num2 = getTerrainResist(butaiInfo.X, butaiInfo.Y) * 10;
+			if (butaiInfo.ActAmount > num2)
+			{
+				bool flag = false;
+				butaiInfo.ActAmount -= num2;
+				stPreBattle stPreBattle = searchIntercepting(butaiInfo);
+				if (stPreBattle.bi.isExist())
+				{
+					int num3 = butaiInfo.Consumption(stPreBattle.AtkOpt);
+					if (num3 <= butaiInfo.MP)
+					{
+						eATTRIB atrb = stPreBattle.bi.getAtrb();
+						if (butaiInfo.CampNo != stPreBattle.bi.CampNo)
+						{
+							int num4 = ApplyDamage(butaiInfo, stPreBattle.AtkOpt, stPreBattle.bi);
+							int effectNo = butaiInfo.getEffectNo(stPreBattle.AtkOpt);
+							Vector2 vector = chgMAPXY2XY(butaiInfo.X, butaiInfo.Y);
+							stParticleEvent stParticleEvent = new stParticleEvent();
+							stParticleEvent.setOnNotify(OnBulletParticleEnd);
+							stParticleEvent.subBi = stPreBattle.bi;
+							stParticleEvent.p1 = ((num4 >= stPreBattle.bi.getMaxHP() / 10) ? 51 : 50);
+							CreateParticle(effectNo, (int)vector.x + cellW / 2, (int)vector.y + cellH / 2, stParticleEvent, getSpr(stParticleEvent.subBi.ID));
+							flag = true;
+							if (stPreBattle.AtkOpt != 0 && (butaiInfo.CampNo == GI().PlayerID || stPreBattle.bi.CampNo == GI().PlayerID))
+							{
+								string spcID = butaiInfo.getSpcID(stPreBattle.AtkOpt);
+								if (spcID != null)
+								{
+									partInfo(99)[0].File = "spc/" + spcID;
+									int num5 = (butaiInfo.CampNo == GI().PlayerID) ? 256 : 768;
+									CreateStandParticle(99, num5, 576);
+								}
+							}
+						}
+						else if (stPreBattle.bi.HP < stPreBattle.bi.getMaxHP() && butaiInfo.Atk(stPreBattle.AtkOpt) < 0)
+						{
+							stPreBattle.bi.HP -= butaiInfo.Atk(stPreBattle.AtkOpt);
+							if (stPreBattle.bi.HP > stPreBattle.bi.getMaxHP())
+							{
+								stPreBattle.bi.HP = stPreBattle.bi.getMaxHP();
+							}
+							flag = true;
+							Vector2 vector2 = chgMAPXY2XY(stPreBattle.bi.X, stPreBattle.bi.Y);
+							CreateParticle(98, (int)vector2.x + cellW / 2, (int)vector2.y + cellH / 2, null);
+						}
+					}
+				}
+				else if (isEnemyAltar(butaiInfo))
+				{
+					int hexRange = getHexRange(butaiInfo.X, butaiInfo.Y, butaiInfo.DX, butaiInfo.DY);
+					if (hexRange <= butaiInfo.AtkRange(0) && butaiInfo.Atk2Build(0) > 0)
+					{
+						CellInfo cellInfo2 = GI().map[butaiInfo.DX + butaiInfo.DY * MAP.MapWidth];
+						cellInfo2.HP -= butaiInfo.Atk2Build(0);
+						Vector2 vector3 = chgMAPXY2XY(cellInfo2.X, cellInfo2.Y);
+						stParticleEvent stParticleEvent2 = new stParticleEvent();
+						stParticleEvent2.setOnNotify(null);
+						stParticleEvent2.p1 = 50;
+						int num6 = (int)home.x / cellW;
+						int num7 = (int)home.y / cellH;
+						int num8 = cellInfo2.X + num6 + (cellInfo2.Y + num7) * MAP.MapWidth;
+						DebugLog("建物攻撃");
+						CreateParticle(butaiInfo.getEffectNo(stPreBattle.AtkOpt), (int)vector3.x + cellW / 2, (int)vector3.y + cellH / 2, stParticleEvent2, getSpr("Build" + num8));
+						flag = true;
+						if (butaiInfo.CampNo == GI().PlayerID)
+						{
+							string text = getLang(eLID.Cmp, ((CampInfo)GI().camp[cellInfo2.Ocp - 1]).nID) + "(" + cellInfo2.X + "," + cellInfo2.Y + ")" + getLang(eLID.Txt, 152);
+							OutputLog(text);
+						}
+						else if (cellInfo2.Ocp == GI().PlayerID)
+						{
+							string text2 = getLang(eLID.Cmp, ((CampInfo)GI().camp[GI().PlayerID - 1]).nID) + "(" + cellInfo2.X + "," + cellInfo2.Y + ")" + getLang(eLID.Txt, 153);
+							OutputLog(text2);
+						}
+						if (cellInfo2.HP <= 0)
+						{
+							cellInfo2.HP = 0;
+							if (cellInfo2.getCapital() >= 0)
+							{
+								for (int i = 0; i < GI().camp.Count; i++)
+								{
+									if (((CampInfo)GI().camp[i]).nID == cellInfo2.getCapital())
+									{
+										((CampInfo)GI().camp[i]).alive = false;
+										foreach (ButaiInfo item in GI().butai)
+										{
+											if (item.CampNo - 1 == i)
+											{
+												item.STAT = eSTAT.DYING;
+												item.DeadCount = 0.2f;
+											}
+										}
+										break;
+									}
+								}
+								CheckWinningCondition();
+							}
+							build.Remove(cellInfo2);
+							cellInfo2.Obj = 0;
+							updateTerritory();
+							updateTerritoryCell();
+						}
+					}
+				}
+				if (!flag)
+				{
+					BuildInfo instInfo = getInstInfo(butaiInfo.X, butaiInfo.Y);
+					if (instInfo.HHP > 0)
+					{
+						butaiInfo.HP += instInfo.HHP;
+						if (butaiInfo.HP > butaiInfo.getMaxHP())
+						{
+							butaiInfo.HP = butaiInfo.getMaxHP();
+						}
+					}
+					if (instInfo.HMP > 0 && campInfo.SAT >= instInfo.HMP && campInfo.TUE >= instInfo.HMP && campInfo.WED >= instInfo.HMP && campInfo.THI >= instInfo.HMP && campInfo.FRI >= instInfo.HMP)
+					{
+						butaiInfo.MP += instInfo.HMP;
+						campInfo.SAT -= instInfo.HMP;
+						campInfo.TUE -= instInfo.HMP;
+						campInfo.WED -= instInfo.HMP;
+						campInfo.THI -= instInfo.HMP;
+						campInfo.FRI -= instInfo.HMP;
+						if (butaiInfo.MP > butaiInfo.getMaxMP())
+						{
+							butaiInfo.MP = butaiInfo.getMaxMP();
+						}
+					}
+				}
+			}
+			if (butaiInfo.isEnableMove())
+			{
+				if (butaiInfo.isChasing())
+				{
+					ButaiInfo buttaiInfo = getButaiInfo(butaiInfo.Dest);
+					if (buttaiInfo.isExist() && (buttaiInfo.X != butaiInfo.DX || buttaiInfo.Y != butaiInfo.DY))
+					{
+						butaiInfo.DX = buttaiInfo.X;
+						butaiInfo.DY = buttaiInfo.Y;
+						butaiInfo.route = chrThink.ThinkRoute(butaiInfo.X, butaiInfo.Y, butaiInfo.DX, butaiInfo.DY, butaiInfo.isFlying(), butaiInfo.isWater(), setCollisionMap);
+						if (butaiInfo.route.Count == 0)
+						{
+							if (butaiInfo.CampNo != GI().PlayerID)
+							{
+								butaiInfo.Dest = "#BREAKWALL";
+								int tickCount = Environment.TickCount;
+								think[butaiInfo.CampNo - 1].IndvisualThink(butaiInfo);
+								DebugLog("IndvisualThink Interval = " + (Environment.TickCount - tickCount));
+								butaiInfo.route = chrThink.ThinkRoute(butaiInfo.X, butaiInfo.Y, butaiInfo.DX, butaiInfo.DY, butaiInfo.isFlying(), butaiInfo.isWater(), setCollisionMap);
+							}
+							else
+							{
+								butaiInfo.DX = butaiInfo.X;
+								butaiInfo.DY = butaiInfo.Y;
+								butaiInfo.Dest = "#NONE";
+								OutputLog(butaiInfo.CallSign + getLang(eLangTxt.TXT184));
+							}
+						}
+					}
+				}
+				if (butaiInfo.route.Count > 0)
+				{
+					Pair pair = (Pair)butaiInfo.route[0];
+					int num9 = getTerrainResist(pair.x, pair.y) * 1;
+					if (!butaiInfo.isWater() && chrThink.mapw[pair.x, pair.y])
+					{
+						num9 *= 10;
+					}
+					if (num9 >= 0 && butaiInfo.isFlying())
+					{
+						num9 = 1;
+					}
+					ButaiInfo butaiInfo2 = getButaiInfo(pair.x, pair.y);
+					if (butaiInfo == butaiInfo2)
+					{
+						butaiInfo2 = new ButaiInfo();
+					}
+					if (butaiInfo.MoveAmount > num9)
+					{
+						if (butaiInfo2.Z < 0)
+						{
+							butaiInfo.MoveAmount -= num9;
+							butaiInfo.X = pair.x;
+							butaiInfo.Y = pair.y;
+							butaiInfo.route.RemoveAt(0);
+							result = true;
+							if (butaiInfo == currentBi && CtrlPnl.stat != eBUTAILIST_STAT.ButaiList)
+							{
+								UpdateButaiList(butaiInfo);
+							}
+							if (butaiInfo.CampNo == GI().PlayerID && getSpr(butaiInfo.ID).Info.Visible)
+							{
+								if (butaiInfo.isFlying())
+								{
+									base.gameMgr.PlaySe("se087");
+								}
+								else
+								{
+									base.gameMgr.PlaySe("se086");
+								}
+							}
+							bUpdMap[butaiInfo.X / 5, butaiInfo.Y / 5] = true;
+							RevealByChara(butaiInfo);
+						}
+						else
+						{
+							if (butaiInfo.CampNo != GI().PlayerID)
+							{
+								butaiInfo.Dest = "#NONE";
+								think[butaiInfo.CampNo - 1].AreaThinkForThisButai(butaiInfo);
+							}
+							if (getHexRange(butaiInfo.X, butaiInfo.Y, butaiInfo.DX, butaiInfo.DY) < 2)
+							{
+								butaiInfo.route.Clear();
+								if (butaiInfo.CampNo != GI().PlayerID)
+								{
+									think[butaiInfo.CampNo - 1].IndvisualThink(butaiInfo);
+								}
+								bUpdMap[butaiInfo.X / 5, butaiInfo.Y / 5] = true;
+								DebugLog(butaiInfo.CallSign + " RouteBatting " + butaiInfo.X + "," + butaiInfo.Y + " > " + butaiInfo.DX + "," + butaiInfo.DY);
+								butaiInfo.route = chrThink.ThinkRoute(butaiInfo.X, butaiInfo.Y, butaiInfo.DX, butaiInfo.DY, butaiInfo.isFlying(), butaiInfo.isWater(), setCollisionMap);
+								if (butaiInfo.route.Count == 0)
+								{
+									if (butaiInfo.CampNo != GI().PlayerID)
+									{
+										butaiInfo.Dest = "#BREAKWALL";
+										int tickCount2 = Environment.TickCount;
+										think[butaiInfo.CampNo - 1].IndvisualThink(butaiInfo);
+										butaiInfo.route = chrThink.ThinkRoute(butaiInfo.X, butaiInfo.Y, butaiInfo.DX, butaiInfo.DY, butaiInfo.isFlying(), butaiInfo.isWater(), setCollisionMap);
+									}
+									else
+									{
+										butaiInfo.DX = butaiInfo.X;
+										butaiInfo.DY = butaiInfo.Y;
+										butaiInfo.Dest = "#NONE";
+										OutputLog(butaiInfo.CallSign + getLang(eLangTxt.TXT184));
+									}
+								}
+							}
+						}
+					}
+				}
+				else
+				{
+					if (butaiInfo.CampNo != GI().PlayerID && butaiInfo.Dest.IndexOf("RETURN") != 0)
+					{
+						butaiInfo.Dest = "#NONE";
+						int tickCount3 = Environment.TickCount;
+						think[butaiInfo.CampNo - 1].AreaThinkForThisButai(butaiInfo);
+						think[butaiInfo.CampNo - 1].IndvisualThink(butaiInfo);
+					}
+					DebugLog(butaiInfo.CallSign + " ThinkRoute " + butaiInfo.X + "," + butaiInfo.Y + " > " + butaiInfo.DX + "," + butaiInfo.DY);
+					butaiInfo.route = chrThink.ThinkRoute(butaiInfo.X, butaiInfo.Y, butaiInfo.DX, butaiInfo.DY, butaiInfo.isFlying(), butaiInfo.isWater(), setCollisionMap);
+					if (butaiInfo.route.Count == 0)
+					{
+						if (butaiInfo.CampNo != GI().PlayerID)
+						{
+							butaiInfo.Dest = "#BREAKWALL";
+							int tickCount4 = Environment.TickCount;
+							think[butaiInfo.CampNo - 1].IndvisualThink(butaiInfo);
+							butaiInfo.route = chrThink.ThinkRoute(butaiInfo.X, butaiInfo.Y, butaiInfo.DX, butaiInfo.DY, butaiInfo.isFlying(), butaiInfo.isWater(), setCollisionMap);
+						}
+						else
+						{
+							butaiInfo.DX = butaiInfo.X;
+							butaiInfo.DY = butaiInfo.Y;
+							butaiInfo.Dest = "#NONE";
+							OutputLog(butaiInfo.CallSign + getLang(eLangTxt.TXT184));
+						}
+					}
+				}
+			}
+			else
+			{
+				if (butaiInfo.isIdle() && (butaiInfo.STAT & eSTAT.COMMASK) != 0)
+				{
+					butaiInfo.eraseDestiny();
+					int num10 = 119;
+					if (cellInfo.Obj == 158)
+					{
+						cellInfo.Obj = 0;
+						build.Remove(cellInfo);
+					}
+					if (cellInfo.Obj != 0)
+					{
+						num10 = cellInfo.Obj + 13;
+					}
+					if ((butaiInfo.STAT & eSTAT.BUILDING) == eSTAT.BUILDING)
+					{
+						if (isEnableToBuildAltar(butaiInfo.CampNo, num10) && num10 == 119)
+						{
+							BulidAltar(butaiInfo);
+						}
+						butaiInfo.STAT &= (eSTAT)(-3);
+					}
+				}
+				if (butaiInfo.isPraying())
+				{
+					stepResearch(butaiInfo);
+				}
+				if (butaiInfo.CampNo != GI().PlayerID && butaiInfo.isIdle())
+				{
+					butaiInfo.Dest = "#IDLE";
+					int tickCount5 = Environment.TickCount;
+					think[butaiInfo.CampNo - 1].IndvisualThink(butaiInfo);
+					DebugLog("IndvisualThink Interval = " + (Environment.TickCount - tickCount5));
+				}
+			}
+		}
+		bool flag2 = false;
+		for (int num11 = GI().butai.Count - 1; num11 >= 0; num11--)
+		{
+			if (((ButaiInfo)GI().butai[num11]).HP == 0)
+			{
+				DebugLog(((ButaiInfo)GI().butai[num11]).ID + " HP=0 " + ((ButaiInfo)GI().butai[num11]).STAT);
+			}
+			if (((ButaiInfo)GI().butai[num11]).STAT != eSTAT.DEAD)
+			{
+				continue;
+			}
+			base.gameMgr.deleteSprite(getSpr(((ButaiInfo)GI().butai[num11]).ID));
+			base.gameMgr.deleteSprite(getSpr(((ButaiInfo)GI().butai[num11]).ID + "s"));
+			if (((ButaiInfo)GI().butai[num11]).Hpbar != null)
+			{
+				base.gameMgr.deleteSprite(((ButaiInfo)GI().butai[num11]).Hpbar);
+			}
+			if (((ButaiInfo)GI().butai[num11]).Mpbar != null)
+			{
+				base.gameMgr.deleteSprite(((ButaiInfo)GI().butai[num11]).Mpbar);
+			}
+			int count = GI().butai.Count;
+			GI().butai.RemoveAt(num11);
+			DebugLog("部隊リスト削除 " + count + "->" + GI().butai.Count);
+			flag2 = true;
+		}
+		if (flag2 && (int)CtrlPnl.stat < 6)
+		{
+			DebugLog("CtrlPnl.stat :" + CtrlPnl.stat);
+			ArrayList arrayList = new ArrayList();
+			foreach (ButaiInfo item3 in GI().butai)
+			{
+				if (item3.CampNo == GI().PlayerID)
+				{
+					arrayList.Add(item3);
+				}
+			}
+			CtrlPnl.RemoveList();
+			CtrlPnl.setList(arrayList);
+		}
+		if (GI().TimeCount % 10 == 0)
+		{
+			foreach (CellInfo item4 in build)
+			{
+				BuildInfo buildInfo2 = BuildData(item4.Obj + 13);
+				int ocp = item4.Ocp;
+				if (ocp <= 0)
+				{
+					continue;
+				}
+				switch (buildInfo2.Type)
+				{
+				case eBuild.SPOT:
+					CampNoData(ocp - 1).TUE += buildInfo2.TUE;
+					CampNoData(ocp - 1).WED += buildInfo2.WED;
+					CampNoData(ocp - 1).THI += buildInfo2.THI;
+					CampNoData(ocp - 1).FRI += buildInfo2.FRI;
+					CampNoData(ocp - 1).SAT += buildInfo2.SAT;
+					break;
+				case eBuild.ALTAR:
+					if (item4.UnderC < item4.UnderCMax && item4.Constructor.X == item4.X && item4.Constructor.Y == item4.Y)
+					{
+						item4.UnderC += (int)((float)cstBuild * CampNoData(ocp - 1).ResearchRate[0]);
+						item4.Constructor.DoingRate = item4.UnderC * 100 / item4.UnderCMax;
+						if (item4.UnderC >= item4.UnderCMax)
+						{
+							if (item4.Constructor.CampNo == GI().PlayerID)
+							{
+								base.gameMgr.PlaySe("se093");
+							}
+							item4.UnderC = item4.UnderCMax;
+							item4.HP = buildInfo2.HP;
+							item4.Constructor.setSTAT(eSTAT.NORMAL);
+							item4.Constructor.STAT &= (eSTAT)(-257);
+							item4.Constructor.Dest = "#NONE";
+							item4.Constructor = null;
+							updateTerritory();
+							updateTerritoryCell();
+							bUpdMap[item4.X / 5, item4.Y / 5] = true;
+							if (item4.Ocp == GI().PlayerID)
+							{
+								string text3 = getLang(eLID.Obj, item4.Obj);
+								string lang = getLang(eLID.Txt, 150);
+								OutputLog(text3 + lang);
+							}
+							DebugLog("建設完了");
+						}
+					}
+					else
+					{
+						RevealByBuild(item4);
+					}
+					break;
+				case eBuild.BASE:
+					RevealByBuild(item4);
+					break;
+				}
+			}
+		}
+		if (GI().TimeCount % 100 == 1)
+		{
+			for (int num12 = 0; num12 < MAP.MapHeight / 5; num12++)
+			{
+				for (int num13 = 0; num13 < MAP.MapWidth / 5; num13++)
+				{
+					if (bUpdMap[num13, num12])
+					{
+						foreach (CampInfo item5 in GI().camp)
+						{
+							if (item5.Index != GI().PlayerID - 1)
+							{
+								think[item5.Index].AreaThink(num13, num12);
+							}
+						}
+					}
+					bUpdMap[num13, num12] = false;
+				}
+			}
+		}
+		GI().TimeCount++;
+		return result;
+	}
+
+	private int[,] setCollisionMap(int x, int y)
+	{
+		int[,] array = new int[12, 12];
+		for (int i = 0; i < GI().butai.Count; i++)
+		{
+			ButaiInfo butaiInfo = (ButaiInfo)GI().butai[i];
+			if (x <= butaiInfo.X && butaiInfo.X < x + 12 && y <= butaiInfo.Y && butaiInfo.Y < y + 12)
+			{
+				array[butaiInfo.X - x, butaiInfo.Y - y] = i + 1;
+			}
+		}
+		return array;
+	}
+
+	private int ApplyDamage(ButaiInfo atk, int opt, ButaiInfo def)
+	{
+		string empty = string.Empty;
+		empty = "攻: " + atk.CallSign + "-> 防: " + def.CallSign + " dam:";
+		int num = atk.Atk(opt);
+		atk.MP -= atk.Consumption(opt);
+		empty = empty + num + " *ksu:";
+		num = (int)((float)num * KZoku[(int)atk.getAtrb(), (int)def.getAtrb()]);
+		empty = empty + num + " -def:";
+		num -= def.Def();
+		empty = empty + num + " *rate:";
+		CellInfo cellInfo = mapdata(def.X, def.Y);
+		if (cellInfo.getAltar() >= 0 && BuildData(cellInfo.Obj + 13).bldCap == eBldCap.BORDER)
+		{
+			num -= BuildData(cellInfo.Obj + 13).HP / 10;
+		}
+		if (tohorategy.DbgDiff == 0f)
+		{
+			num /= 2;
+		}
+		if (num < 0)
+		{
+			num = 0;
+		}
+		int num2 = UnityEngine.Random.Range(0, 100);
+		int parryRate = getParryRate(def.X, def.Y);
+		if (num2 < parryRate / 2)
+		{
+			num = 0;
+		}
+		else if (num2 < parryRate)
+		{
+			num /= 2;
+		}
+		DebugLog(empty + num);
+		string langTxt = getLang(eLID.Txt, 143);
+		string text = atk.CallSign;
+		if (atk.CampNo == GI().PlayerID || def.CampNo == GI().PlayerID)
+		{
+			OutputLog(string.Format(langTxt, text));
+			text = def.CallSign;
+			if (num > 0)
+			{
+				langTxt = getLang(eLID.Txt, 144);
+				OutputLog(string.Format(langTxt, text, num));
+			}
+			else
+			{
+				langTxt = getLang(eLID.Txt, 145);
+				OutputLog(string.Format(langTxt, text));
+			}
+		}
+		def.HP -= num;
+		if (def.HP <= 0)
+		{
+			def.HP = 0;
+			def.DeadCount = 0.2f;
+			def.STAT = eSTAT.DYING;
+			if (def.MasterID != string.Empty)
+			{
+				ButaiInfo buttaiInfo = getButaiInfo(def.MasterID);
+				buttaiInfo.nSummon--;
+				if (buttaiInfo.nSummon < 0)
+				{
+					buttaiInfo.nSummon = 0;
+				}
+			}
+			if (atk.CampNo == GI().PlayerID || def.CampNo == GI().PlayerID)
+			{
+				langTxt = getLang(eLID.Txt, 147);
+				OutputLog(string.Format(langTxt, text));
+			}
+		}
+		return num;
+	}
+
+	private void OutputLog(string s)
+	{
+		outLog.Add(s);
+		if (outLog.Count > 5)
+		{
+			outLog.RemoveAt(0);
+		}
+		string text = "<ALIGNRIGHT>";
+		foreach (string item in outLog)
+		{
+			text = text + item + "\n";
+			DebugLog("[gamelog] " + text);
+		}
+		getSpr("GameLog").Info.Text = text;
+		getSpr("GameLog_S").Info.Text = text;
+		getSpr("GameLog_S2").Info.Text = text;
+	}
+
+	private ButaiInfo searchNearestEnemy(ButaiInfo bi, int maxrange)
+	{
+		ButaiInfo result = new ButaiInfo();
+		int num = maxrange * maxrange;
+		foreach (ButaiInfo item in GI().butai)
+		{
+			if (!(item == bi) && item.CampNo != bi.CampNo)
+			{
+				int num2 = (bi.X - item.X) * (bi.X - item.X) + (bi.Y - item.Y) * (bi.Y - item.Y);
+				if (num2 < num)
+				{
+					result = item;
+				}
+			}
+		}
+		return result;
+	}
+
+	private Hashtable searchNearestEnemy(ButaiInfo bi)
+	{
+		Hashtable hashtable = new Hashtable();
+		int num = int.MaxValue;
+		foreach (ButaiInfo item in GI().butai)
+		{
+			if (!(item == bi) && item.CampNo != bi.CampNo && item.HP > 0)
+			{
+				CellInfo cellInfo = tohorategy.gi.map[item.X + item.Y * MAP.MapWidth];
+				if (cellInfo.alpha < 128 && item.CampNo == GI().PlayerID)
+				{
+					continue;
+				}
+				int hexRange = getHexRange(bi.X, bi.Y, item.X, item.Y);
+				if (hexRange < num)
+				{
+					hashtable[hexRange] = item;
+				}
+			}
+		}
+		return hashtable;
+	}
+
+	private Hashtable searchNearestFriend(ButaiInfo bi)
+	{
+		Hashtable hashtable = new Hashtable();
+		int num = int.MaxValue;
+		foreach (ButaiInfo item in GI().butai)
+		{
+			if (!(item == bi) && item.CampNo == bi.CampNo)
+			{
+				int hexRange = getHexRange(bi.X, bi.Y, item.X, item.Y);
+				if (hexRange < num)
+				{
+					hashtable[hexRange] = item;
+				}
+			}
+		}
+		return hashtable;
+	}
+
+	private void CheckWinningCondition()
+	{
+		if (!CampNoData(GI().PlayerID - 1).alive)
+		{
+			stat = eGameStatus.TimeStopped;
+			pSys.DeleteAllSprite();
+			OverlapMode(eGAMEMODE.GM_LABEL);
+			((GM_LABEL)base.gameMgr.CurrentMode).setLabel(1);
+			return;
+		}
+		int num = 0;
+		for (int i = 0; i < GI().camp.Count; i++)
+		{
+			if (CampNoData(i).alive)
+			{
+				num++;
+			}
+		}
+		if (num == 1)
+		{
+			pSys.DeleteAllSprite();
+			stat = eGameStatus.AdvWin;
+		}
+	}
+
+	private bool isEnemyAltar(ButaiInfo bi)
+	{
+		if (0 <= bi.DX && bi.DX < MAP.MapWidth && 0 <= bi.DY && bi.DY < MAP.MapHeight)
+		{
+			CellInfo cellInfo = GI().map[bi.DX + bi.DY * MAP.MapWidth];
+			if (cellInfo.Ocp != bi.CampNo && (cellInfo.getAltar() >= 0 || cellInfo.getCapital() >= 0))
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	private stPreBattle searchIntercepting(ButaiInfo bi)
+	{
+		stPreBattle stPreBattle = default(stPreBattle);
+		stPreBattle.bi = new ButaiInfo();
+		Hashtable hashtable = new Hashtable();
+		hashtable = searchNearestEnemy(bi);
+		Hashtable hashtable2 = new Hashtable();
+		if (bi.Atk(0) < 0 || bi.Atk(1) < 0 || bi.Atk(2) < 0)
+		{
+			hashtable2 = searchNearestFriend(bi);
+		}
+		int num = bi.AtkRange(0);
+		if ((int)bi.sp1stat == 0)
+		{
+			if (bi.Atk(0) >= 0)
+			{
+				for (int num2 = num; num2 >= 0; num2--)
+				{
+					if (hashtable.ContainsKey(num2))
+					{
+						ButaiInfo butaiInfo = (ButaiInfo)hashtable[num2];
+						if (butaiInfo.isExist())
+						{
+							stPreBattle.bi = butaiInfo;
+							break;
+						}
+					}
+				}
+			}
+			else
+			{
+				for (int num3 = num; num3 >= 0; num3--)
+				{
+					if (hashtable2.ContainsKey(num3))
+					{
+						ButaiInfo butaiInfo2 = (ButaiInfo)hashtable2[num3];
+						if (butaiInfo2.isExist())
+						{
+							stPreBattle.bi = butaiInfo2;
+							break;
+						}
+					}
+				}
+			}
+		}
+		else if (bi.sp1stat == eATKSTAT.TARGET && bi.Dest != null && bi.isChasing())
+		{
+			ButaiInfo buttaiInfo = getButaiInfo(bi.Dest);
+			if ((bi.X - buttaiInfo.X) * (bi.X - buttaiInfo.X) + (bi.Y - buttaiInfo.Y) * (bi.Y - buttaiInfo.Y) < num * num)
+			{
+				stPreBattle.bi = buttaiInfo;
+			}
+		}
+		if (stPreBattle.bi.isExist())
+		{
+			stPreBattle.AtkOpt = 0;
+			return stPreBattle;
+		}
+		num = bi.AtkRange(1);
+		if ((int)bi.sp2stat == 0)
+		{
+			if (bi.Atk(1) >= 0)
+			{
+				for (int num4 = num; num4 >= 0; num4--)
+				{
+					if (hashtable.ContainsKey(num4))
+					{
+						ButaiInfo butaiInfo3 = (ButaiInfo)hashtable[num4];
+						if (butaiInfo3.isExist())
+						{
+							stPreBattle.bi = butaiInfo3;
+							break;
+						}
+					}
+				}
+			}
+			else
+			{
+				for (int num5 = num; num5 >= 0; num5--)
+				{
+					if (hashtable2.ContainsKey(num5))
+					{
+						ButaiInfo butaiInfo4 = (ButaiInfo)hashtable2[num5];
+						if (butaiInfo4.isExist())
+						{
+							stPreBattle.bi = butaiInfo4;
+							break;
+						}
+					}
+				}
+			}
+		}
+		else if (bi.sp2stat == eATKSTAT.TARGET && bi.Dest != null && bi.isChasing())
+		{
+			ButaiInfo buttaiInfo2 = getButaiInfo(bi.Dest);
+			if ((bi.X - buttaiInfo2.X) * (bi.X - buttaiInfo2.X) + (bi.Y - buttaiInfo2.Y) * (bi.Y - buttaiInfo2.Y) < num * num)
+			{
+				stPreBattle.bi = buttaiInfo2;
+			}
+		}
+		if (stPreBattle.bi.isExist())
+		{
+			stPreBattle.AtkOpt = 1;
+			return stPreBattle;
+		}
+		num = bi.AtkRange(2);
+		if ((int)bi.sp3stat == 0)
+		{
+			if (bi.Atk(2) >= 0)
+			{
+				for (int num6 = num; num6 >= 0; num6--)
+				{
+					if (hashtable.ContainsKey(num6))
+					{
+						ButaiInfo butaiInfo5 = (ButaiInfo)hashtable[num6];
+						if (butaiInfo5.isExist())
+						{
+							stPreBattle.bi = butaiInfo5;
+							break;
+						}
+					}
+				}
+			}
+			else
+			{
+				for (int num7 = num; num7 >= 0; num7--)
+				{
+					if (hashtable2.ContainsKey(num7))
+					{
+						ButaiInfo butaiInfo6 = (ButaiInfo)hashtable2[num7];
+						if (butaiInfo6.isExist())
+						{
+							stPreBattle.bi = butaiInfo6;
+							break;
+						}
+					}
+				}
+			}
+		}
+		else if (bi.sp3stat == eATKSTAT.TARGET && bi.isChasing())
+		{
+			ButaiInfo buttaiInfo3 = getButaiInfo(bi.Dest);
+			if ((bi.X - buttaiInfo3.X) * (bi.X - buttaiInfo3.X) + (bi.Y - buttaiInfo3.Y) * (bi.Y - buttaiInfo3.Y) < num * num)
+			{
+				stPreBattle.bi = buttaiInfo3;
+			}
+		}
+		if (stPreBattle.bi.isExist())
+		{
+			stPreBattle.AtkOpt = 2;
+		}
+		return stPreBattle;
+	}
+
+	public void stepResearch(ButaiInfo bi)
+	{
+		BuildInfo instInfo = getInstInfo(bi.X, bi.Y);
+		CampInfo campInfo = CampNoData(bi.CampNo - 1);
+		if (bi.Dest.IndexOf("@") != 0)
+		{
+			if (instInfo.level > 0)
+			{
+				bi.cntResearch += (1 << instInfo.level - 1) * 5;
+			}
+			eCommandBtn eCommandBtn = (eCommandBtn)((int)Enum.Parse(typeof(eCommandBtn), bi.Dest));
+			switch (eCommandBtn)
+			{
+			case eCommandBtn.ImprConst:
+				if (bi.cntResearch >= TOHORATEGY.research[0].COUNT)
+				{
+					campInfo.UpgradeBuild();
+					bi.PrayEnd();
+					base.gameMgr.PlaySe("se094");
+					if (bi.CampNo == tohorategy.gi.PlayerID)
+					{
+						int num4 = (int)(eCommandBtn - 9);
+						string text4 = getLang(eLID.Txt, 67 + num4 * 2 - 1) + getLang(eLID.Txt, 183);
+						OutputLog(text4);
+					}
+				}
+				bi.DoingRate = bi.cntResearch * 100 / TOHORATEGY.research[0].COUNT;
+				break;
+			case eCommandBtn.ImprAtkHu:
+			case eCommandBtn.ImprAtkYo:
+			case eCommandBtn.ImprAtkGh:
+			case eCommandBtn.ImprAtkGd:
+			{
+				int num3 = (int)(eCommandBtn - 14);
+				if (bi.cntResearch >= TOHORATEGY.research[1 + num3].COUNT)
+				{
+					campInfo.UpgradeAtkRate(num3);
+					bi.PrayEnd();
+					if (bi.CampNo == tohorategy.gi.PlayerID)
+					{
+						int num5 = (int)(eCommandBtn - 9);
+						string text3 = getLang(eLID.Txt, 67 + num5 * 2 - 1) + getLang(eLID.Txt, 183);
+						OutputLog(text3);
+					}
+				}
+				bi.DoingRate = bi.cntResearch * 100 / TOHORATEGY.research[1 + num3].COUNT;
+				break;
+			}
+			case eCommandBtn.ImprDefHu:
+			case eCommandBtn.ImprDefYo:
+			case eCommandBtn.ImprDefGh:
+			case eCommandBtn.ImprDefGd:
+			{
+				int num2 = (int)(eCommandBtn - 18);
+				if (bi.cntResearch >= TOHORATEGY.research[5 + num2].COUNT)
+				{
+					campInfo.UpgradeDefRate(num2);
+					bi.PrayEnd();
+					if (bi.CampNo == tohorategy.gi.PlayerID)
+					{
+						int num6 = (int)(eCommandBtn - 9);
+						string text2 = getLang(eLID.Txt, 67 + num6 * 2 - 1) + getLang(eLID.Txt, 183);
+						OutputLog(text2);
+					}
+				}
+				bi.DoingRate = bi.cntResearch * 100 / TOHORATEGY.research[5 + num2].COUNT;
+				break;
+			}
+			case eCommandBtn.ImprSpdHu:
+			case eCommandBtn.ImprSpdYo:
+			case eCommandBtn.ImprSpdGh:
+			case eCommandBtn.ImprSpdGd:
+			{
+				int num = (int)(eCommandBtn - 14);
+				if (bi.cntResearch >= TOHORATEGY.research[1 + num].COUNT)
+				{
+					campInfo.UpgradeAtkRate(num);
+					bi.PrayEnd();
+					if (bi.CampNo == tohorategy.gi.PlayerID)
+					{
+						int num7 = (int)(eCommandBtn - 9);
+						string text = getLang(eLID.Txt, 67 + num7 * 2 - 1) + getLang(eLID.Txt, 183);
+						OutputLog(text);
+					}
+				}
+				bi.DoingRate = bi.cntResearch * 100 / TOHORATEGY.research[1 + num].COUNT;
+				break;
+			}
+			}
+		}
+		else
+		{
+			string cardID = bi.Dest.Substring(1);
+			DevelopInfo developInfo = campInfo.DevelopList[tohorategy.CharaDataIndex(cardID)];
+			developInfo.Progress(instInfo.level);
+			bi.DoingRate = developInfo.DevelopRate * 100 / developInfo.DevelopLimit;
+			if (developInfo.Developed)
+			{
+				if (bi.CampNo == tohorategy.gi.PlayerID)
+				{
+					string text5 = getLang(cardID) + getLang(eLID.Txt, 181);
+					OutputLog(text5);
+				}
+				bi.PrayEnd();
+			}
+		}
+	}
+
+	public void CreateMap(int no)
+	{
+		GI().mapNo = no;
+		MapInfo info = new MapInfo();
+		if (no < tohorategy.map.Length)
+		{
+			info = tohorategy.map[no];
+		}
+		MAP.Info = info;
+		if (tohorategy.DbgSize > 0f)
+		{
+			MAP.Info.WIDTH = (short)((int)tohorategy.DbgSize * 25);
+			MAP.Info.HEIGHT = (short)((int)tohorategy.DbgSize * 25);
+		}
+		tohorategy.gi.map = new CellInfo[MAP.MapWidth * MAP.MapHeight];
+		OptMap = new int[MAP.MapWidth, MAP.MapHeight];
+		RandomTerrain randomTerrain = new RandomTerrain();
+		randomTerrain.logOutput = DebugLog;
+		MAP.RandomSeed = info.SEED;
+		if (tohorategy.DbgSeed > 0f)
+		{
+			MAP.RandomSeed = (int)tohorategy.DbgSeed;
+		}
+		DebugLog("Seed num = " + MAP.RandomSeed);
+		if (tohorategy.DbgPara1 > 0f)
+		{
+			int num = (int)tohorategy.DbgPara1 % 16;
+			int num2 = (int)(tohorategy.DbgPara1 / 16f) % 16;
+			int num3 = (int)(tohorategy.DbgPara1 / 256f) % 16;
+			int num4 = (int)(tohorategy.DbgPara1 / 4096f) % 16;
+			MAP.thld[0, 0] = 255 * num / (num + num2 + num3 + num4);
+			MAP.thld[0, 1] = 255 * (num + num2) / (num + num2 + num3 + num4);
+			MAP.thld[0, 2] = 255 * (num + num2 + num3) / (num + num2 + num3 + num4);
+		}
+		if (tohorategy.DbgPara2 > 0f)
+		{
+			int num5 = (int)tohorategy.DbgPara2 % 16;
+			int num6 = (int)(tohorategy.DbgPara2 / 16f) % 16;
+			int num7 = (int)(tohorategy.DbgPara2 / 256f) % 16;
+			int num8 = (int)(tohorategy.DbgPara2 / 4096f) % 16;
+			MAP.thld[1, 0] = 255 * num5 / (num5 + num6 + num7 + num8);
+			MAP.thld[1, 1] = 255 * (num5 + num6) / (num5 + num6 + num7 + num8);
+			MAP.thld[1, 2] = 255 * (num5 + num6 + num7) / (num5 + num6 + num7 + num8);
+		}
+		if (tohorategy.DbgPara3 > 0f)
+		{
+			int num9 = (int)tohorategy.DbgPara3 % 16;
+			int num10 = (int)(tohorategy.DbgPara3 / 16f) % 16;
+			int num11 = (int)(tohorategy.DbgPara3 / 256f) % 16;
+			int num12 = (int)(tohorategy.DbgPara3 / 4096f) % 16;
+			MAP.thld[2, 0] = 255 * num9 / (num9 + num10 + num11 + num12);
+			MAP.thld[2, 1] = 255 * (num9 + num10) / (num9 + num10 + num11 + num12);
+			MAP.thld[2, 2] = 255 * (num9 + num10 + num11) / (num9 + num10 + num11 + num12);
+		}
+		if (tohorategy.DbgPara4 > 0f)
+		{
+			int num13 = (int)tohorategy.DbgPara4 % 16;
+			int num14 = (int)(tohorategy.DbgPara4 / 16f) % 16;
+			int num15 = (int)(tohorategy.DbgPara4 / 256f) % 16;
+			int num16 = (int)(tohorategy.DbgPara4 / 4096f) % 16;
+			MAP.thld[3, 0] = 255 * num13 / (num13 + num14 + num15 + num16);
+			MAP.thld[3, 1] = 255 * (num13 + num14) / (num13 + num14 + num15 + num16);
+			MAP.thld[3, 2] = 255 * (num13 + num14 + num15) / (num13 + num14 + num15 + num16);
+		}
+		DebugLog("Camp = " + tohorategy.DbgCamp1 + " / " + tohorategy.DbgCamp2 + " / " + tohorategy.DbgCamp3 + " / " + tohorategy.DbgCamp4);
+		if (tohorategy.DbgCamp1 < 999999f)
+		{
+			MAP.Info.ENTRY1 = (short)tohorategy.DbgCamp1;
+		}
+		if (tohorategy.DbgCamp2 < 999999f)
+		{
+			MAP.Info.ENTRY2 = (short)tohorategy.DbgCamp2;
+		}
+		if (tohorategy.DbgCamp3 < 999999f)
+		{
+			MAP.Info.ENTRY3 = (short)tohorategy.DbgCamp3;
+		}
+		if (tohorategy.DbgCamp4 < 999999f)
+		{
+			MAP.Info.ENTRY4 = (short)tohorategy.DbgCamp4;
+		}
+		DebugLog("Camp = " + MAP.Info.ENTRY1 + " / " + MAP.Info.ENTRY2 + " / " + MAP.Info.ENTRY3 + " / " + MAP.Info.ENTRY4);
+		randomTerrain.setMAP(MAP);
+		randomTerrain.setRandomSeed(MAP.RandomSeed);
+		randomTerrain.createMap();
+		CellData[,] mapCell = randomTerrain.getMapCell();
+		for (int i = 0; i < MAP.MapHeight; i++)
+		{
+			for (int j = 0; j < MAP.MapWidth; j++)
+			{
+				int num17 = j + i * MAP.MapWidth;
+				tohorategy.gi.map[num17] = new CellInfo();
+				tohorategy.gi.map[num17].X = j;
+				tohorategy.gi.map[num17].Y = i;
+				tohorategy.gi.map[num17].Hei = mapCell[j, i].height;
+				tohorategy.gi.map[num17].Atr = mapCell[j, i].attrib;
+				tohorategy.gi.map[num17].Obj = mapCell[j, i].obj;
+				tohorategy.gi.map[num17].Ter = mapCell[j, i].terr;
+				tohorategy.gi.map[num17].Own = new byte[27];
+				tohorategy.gi.map[num17].MgcRate = new byte[27];
+				chrThink.map[j, i] = getTerrainResist(num17);
+				chrThink.mapw[j, i] = ((mapCell[j, i].terr < 3) ? true : false);
+				chrThink.width = MAP.MapWidth;
+				chrThink.height = MAP.MapHeight;
+			}
+		}
+		prepareCamp();
+		PrepareStarting();
+		if (isStory())
+		{
+			LoadScn();
+		}
+		Centering(CampNoData(0).Capital.x, CampNoData(0).Capital.y);
+	}
+
+	private void makeHQ(int no)
+	{
+		Texture2D texture2D = new Texture2D(MAP.MapWidth * 8, MAP.MapHeight * 8);
+		byte[] bytes = texture2D.EncodeToPNG();
+		File.WriteAllBytes(Application.dataPath + "/../map" + no + ".png", bytes);
+	}
+
+	private void PrepareStarting()
+	{
+		bUpdMap = new bool[MAP.MapWidth / 5, MAP.MapHeight / 5];
+		for (int i = 0; i < MAP.MapWidth / 5; i++)
+		{
+			for (int j = 0; j < MAP.MapHeight / 5; j++)
+			{
+				bUpdMap[i, j] = true;
+			}
+		}
+		LoadMapSprite();
+		updateBuildCell();
+		makeOptiMap();
+		DrawMap();
+		ArrayList arrayList = new ArrayList();
+		foreach (ButaiInfo item in GI().butai)
+		{
+			if (item.CampNo == GI().PlayerID)
+			{
+				arrayList.Add(item);
+			}
+		}
+		CtrlPnl.setList(arrayList);
+		outLog.Clear();
+	}
+
+	public void calcBOP()
+	{
+		DebugLog("COUNT = " + GI().TimeCount);
+		CellInfo[] map = tohorategy.gi.map;
+		foreach (CellInfo cellInfo in map)
+		{
+			int ocp = cellInfo.Ocp;
+			int powerSpot = cellInfo.getPowerSpot();
+			if (powerSpot >= 0 && ocp > 0)
+			{
+				int num = cellInfo.MgcRate[ocp] + 1;
+				((CampInfo)GI().camp[ocp - 1]).TUE += BuildData(cellInfo.Obj + 13).TUE * num;
+				((CampInfo)GI().camp[ocp - 1]).WED += BuildData(cellInfo.Obj + 13).WED * num;
+				((CampInfo)GI().camp[ocp - 1]).THI += BuildData(cellInfo.Obj + 13).THI * num;
+				((CampInfo)GI().camp[ocp - 1]).FRI += BuildData(cellInfo.Obj + 13).FRI * num;
+				((CampInfo)GI().camp[ocp - 1]).SAT += BuildData(cellInfo.Obj + 13).SAT * num;
+			}
+			if (tohorategy.DbgDiff < 2f && ocp > 0)
+			{
+				((CampInfo)GI().camp[ocp - 1]).TUE += (int)(1f * (2f - tohorategy.DbgDiff));
+				((CampInfo)GI().camp[ocp - 1]).WED += (int)(1f * (2f - tohorategy.DbgDiff));
+				((CampInfo)GI().camp[ocp - 1]).THI += (int)(1f * (2f - tohorategy.DbgDiff));
+				((CampInfo)GI().camp[ocp - 1]).FRI += (int)(1f * (2f - tohorategy.DbgDiff));
+				((CampInfo)GI().camp[ocp - 1]).SAT += (int)(1f * (2f - tohorategy.DbgDiff));
+			}
+		}
+	}
+
+	private void preProcessBuildInfo()
+	{
+		foreach (BuildInfo buildDatum in BuildDatas)
+		{
+			if (buildDatum.Type != eBuild.ALTAR)
+			{
+				continue;
+			}
+			buildDatum.upgrade = new ArrayList();
+			BuildInfo[] buildDatas = BuildDatas;
+			foreach (BuildInfo buildInfo in buildDatas)
+			{
+				if (buildDatum.ID == buildInfo.orgID)
+				{
+					buildDatum.upgrade.Add(buildInfo.ID);
+				}
+			}
+		}
+	}
+
+	private void preProcessCharaInfo()
+	{
+		foreach (CardInfo cardData in tohorategy._CardDatas)
+		{
+			if (!(cardData.orgID == "C000"))
+			{
+				if (tohorategy.CharaData(cardData.orgID).upgrade == null)
+				{
+					tohorategy.CharaData(cardData.orgID).upgrade = new ArrayList();
+				}
+				tohorategy.CharaData(cardData.orgID).upgrade.Add(cardData);
+			}
+		}
+	}
+
+	public void prepareCamp()
+	{
+		CellInfo[] array = new CellInfo[4];
+		int[] array2 = new int[4];
+		CellInfo[] map = tohorategy.gi.map;
+		foreach (CellInfo cellInfo in map)
+		{
+			int capital = cellInfo.getCapital();
+			if (0 < capital && capital <= 4)
+			{
+				array[capital - 1] = cellInfo;
+				if (capital == 1)
+				{
+					array2[capital - 1] = MAP.Info.ENTRY1;
+				}
+				if (capital == 2)
+				{
+					array2[capital - 1] = MAP.Info.ENTRY2;
+				}
+				if (capital == 3)
+				{
+					array2[capital - 1] = MAP.Info.ENTRY3;
+				}
+				if (capital == 4)
+				{
+					array2[capital - 1] = MAP.Info.ENTRY4;
+				}
+			}
+		}
+		for (int j = 0; j < 4; j++)
+		{
+			if (array2[j] < 10000)
+			{
+				if (array2[j] < 0)
+				{
+					DebugLog("Player's Camp");
+					array2[j] *= -1;
+					GI().PlayerID = j + 1;
+					tohorategy.CopyUserDeck(j);
+				}
+				else
+				{
+					DebugLog("Com's Camp");
+					tohorategy.InitializePlayer(j);
+				}
+				array[j].Obj = (byte)getBuildObjIndex(CampInfoData(array2[j]).Base);
+				array[j].HP = BuildData(array[j].Obj + 13).HP;
+				array[j].Ocp = (byte)(j + 1);
+				CampInfo campInfo = new CampInfo();
+				campInfo = CampInfoData(array2[j]).DeepClone();
+				campInfo.Capital = new POS(array[j].X, array[j].Y);
+				campInfo.Index = j;
+				think[campInfo.Index] = new CampThink(this, j + 1);
+				GI().camp.Add(campInfo);
+				foreach (CardInfo cardInfo in tohorategy._cardInfo)
+				{
+					DevelopInfo developInfo = new DevelopInfo();
+					developInfo.Developed = cardInfo.Developed;
+					developInfo.DevelopLimit = cardInfo.HP / 10;
+					campInfo.DevelopList.Add(developInfo);
+				}
+				InstallAltar(array[j].Ocp, 106, 2, array[j].X, array[j].Y);
+				InstallAltar(array[j].Ocp, 111, 1, array[j].X, array[j].Y);
+				updateBuildCell();
+				campInfo.sight = new byte[10000];
+				RevealByBuild(array[j]);
+				DebugLog("entryCamp " + CampInfoData(array2[j]).ID + " x: " + array[j].X + " y: " + array[j].Y);
+			}
+			else
+			{
+				array[j].Obj = 0;
+			}
+		}
+		foreach (CampInfo campDatum in GI().camp)
+		{
+			if (campDatum.Index != GI().PlayerID - 1)
+			{
+				tohorategy.EntryDeckFromCampData(tohorategy.deck[campDatum.Index], campDatum);
+			}
+			ArrayList arrayList = new ArrayList();
+			for (int l = 0; l < tohorategy.deck[campDatum.Index].Num; l++)
+			{
+				UserCardInfo userCardInfo = tohorategy.deck[campDatum.Index][l];
+				if (userCardInfo.TYPE != eSUMMON.SPELLCARD && userCardInfo.EquipedBy == -1)
+				{
+					DebugLog("Camp= " + ((CampInfo)GI().camp[campDatum.Index]).ID + " entryButai no=" + l);
+					ButaiInfo butaiInfo = entryButai(campDatum.Index + 1, l);
+					butaiInfo.campId = campDatum.nID;
+					butaiInfo.CampNo = campDatum.Index + 1;
+					arrayList.Add(butaiInfo);
+				}
+			}
+			deployChara(campDatum.Capital.x, campDatum.Capital.y, arrayList);
+		}
+	}
+
+	public ButaiInfo searchButai(string id)
+	{
+		foreach (ButaiInfo item in GI().butai)
+		{
+			if (item.ID == id)
+			{
+				return item;
+			}
+		}
+		return new ButaiInfo();
+	}
+
+	public void setCursorFocus(Vector2 mp)
+	{
+		int num = 0;
+		if (mp.y % 2f == 0f)
+		{
+			num = cellW / 2;
+		}
+		int num2 = (int)home.x / cellW;
+		int num3 = (int)home.y / cellH;
+		int num4 = (int)home.x % cellW;
+		int num5 = (int)home.y % cellH;
+		int num6 = (int)mp.x + num2;
+		int num7 = (int)mp.y + num3;
+		Sprite spr = getSpr("HexCursor");
+		spr.Info.X = (num6 - 2) * cellW + num + num4 + 6 - (spr.Info.Width - cellW) / 2;
+		spr.Info.Y = (num7 - 1) * cellH + num5 + 6 - (spr.Info.Height - cellH) / 2;
+		spr.Info.U = 0;
+		spr.Info.V = 96;
+		if (bRaised)
+		{
+			spr.Info.V += spr.Info.Height;
+			if ((currentBi.STAT & eSTAT.CHOOSING) == eSTAT.CHOOSING)
+			{
+				spr.Info.V += spr.Info.Height * 2;
+			}
+		}
+		if (GI().TimeCount % 8 == 0)
+		{
+			spr.Info.Cell++;
+			if (spr.Info.Cell >= 4)
+			{
+				spr.Info.Cell = 0;
+			}
+		}
+	}
+
+	private void setSpritePos(Sprite s, int x, int y)
+	{
+		int num = 0;
+		if (y % 2 == 0)
+		{
+			num = cellW / 2;
+		}
+		int num2 = (int)home.x / cellW;
+		int num3 = (int)home.y / cellH;
+		int num4 = (int)home.x % cellW;
+		int num5 = (int)home.y % cellH;
+		int num6 = x + num2;
+		int num7 = y + num3;
+		DebugLog("x=" + x + " y=" + y + "ii=" + num6 + " jj=" + num7);
+		s.Info.X = (num6 - 2) * cellW + num + num4 + 6;
+		s.Info.Y = (num7 - 1) * cellH - (cellW - cellH) + num5 + 6;
+	}
+
+	public void setCharaFocus(string id)
+	{
+		ButaiInfo bi = searchButai(id);
+		DispCharaInfo(bi);
+	}
+
+	public void setMapFocus(int x, int y)
+	{
+		int num = base.gameMgr.idWidth / cellW;
+		int num2 = base.gameMgr.idHeight / cellH;
+		x -= num / 2 + 1;
+		y -= num2 / 2;
+		DebugLog("focus=" + x + "," + y);
+		home.x = x * cellW * -1;
+		home.y = y * cellH * -1;
+		if (home.x > cellW)
+		{
+			home.x = cellW;
+		}
+		if ((float)home.x < (float)cellW * ((float)MAP.MapWidth - (float)num - 2.5f) * -1f)
+		{
+			home.x = (float)cellW * ((float)MAP.MapWidth - (float)num - 2.5f) * -1f;
+		}
+		if (home.y > cellH * 2)
+		{
+			home.y = cellH * 2;
+		}
+		bUpdate = true;
+	}
+
+	private Vector2 transIdx2Vec(int i)
+	{
+		return new Vector2(i % MAP.MapWidth, i / MAP.MapWidth);
+	}
+
+	private eGameStatus stat
+	{
+		get
+		{
+			return ((TOHORATEGY)base.gameMgr).gi.stat;
+		}
+		set
+		{
+			((TOHORATEGY)base.gameMgr).gi.stat = value;
+		}
+	}
+
+	public UserCardInfo CardData(int campno, int n)
+	{
+		return tohorategy.deck[campno - 1][n];
+	}
+
+	public UserCardInfo getUserCardInfo(int campno, string s)
+	{
+		UserCardInfo result = new UserCardInfo();
+		for (int i = 0; i < tohorategy.deck[campno - 1].Num; i++)
+		{
+			result = tohorategy.deck[campno - 1][i];
+			if (result.ID == s)
+			{
+				return result;
+			}
+		}
+		return result;
+	}
+
+	public ItemInfo[] ItemDatas
+	{
+		get
+		{
+			return ((TOHORATEGY)base.gameMgr).item;
+		}
+	}
+
+	public ItemInfo ItemData(int n)
+	{
+		return ((TOHORATEGY)base.gameMgr).item[n];
+	}
+
+	public BuildInfo[] BuildDatas
+	{
+		get
+		{
+			return ((TOHORATEGY)base.gameMgr).buildInfo;
+		}
+	}
+
+	public BuildInfo BuildData(int n)
+	{
+		if (((TOHORATEGY)base.gameMgr).buildInfo.Length <= n)
+		{
+			DebugLog("BuildData Error n = " + n);
+		}
+		return ((TOHORATEGY)base.gameMgr).buildInfo[n];
+	}
+
+	public BuildInfo getBuildInfo(string s)
+	{
+		for (int i = 0; i < BuildDatas.Length; i++)
+		{
+			if (BuildDatas[i].ID == s)
+			{
+				return BuildDatas[i];
+			}
+		}
+		return null;
+	}
+
+	public int getBuildObjIndex(string s)
+	{
+		for (int i = 13; i < BuildDatas.Length; i++)
+		{
+			if (BuildDatas[i].ID == s)
+			{
+				return i - 13;
+			}
+		}
+		return -1;
+	}
+
+	public BuildInfo getInstInfo(int x, int y)
+	{
+		return BuildData(tohorategy.gi.map[x + y * MAP.MapWidth].Obj + 13);
+	}
+
+	public SpellCardInfo[] SpcDatas
+	{
+		get
+		{
+			return ((TOHORATEGY)base.gameMgr).spellcard;
+		}
+	}
+
+	public SpellCardInfo SpcData(int n)
+	{
+		return ((TOHORATEGY)base.gameMgr).spellcard[n];
+	}
+
+	public CampInfo CampNoData(int n)
+	{
+		return (CampInfo)GI().camp[n];
+	}
+
+	public CampInfo CampInfoData(int n)
+	{
+		return ((TOHORATEGY)base.gameMgr).campInfo[n];
+	}
+
+	public int CampIndex(string id)
+	{
+		int result = -1;
+		for (int i = 0; i < ((TOHORATEGY)base.gameMgr).campInfo.Length; i++)
+		{
+			if (((TOHORATEGY)base.gameMgr).campInfo[i].ID == id)
+			{
+				return i;
+			}
+		}
+		return result;
+	}
+
+	public int getCharaMove(ButaiInfo bi)
+	{
+		UserCardInfo userCardInfo = tohorategy.deck[bi.CampNo - 1][bi.UID];
+		int num = userCardInfo.MOVE;
+		num += ItemData(bi.ITEM).MOVE;
+		return num + ItemData(bi.ITEM).MOVE;
+	}
+
+	public int getParryRate(int x, int y)
+	{
+		if (0 > x || x >= MAP.MapWidth || 0 > y || y >= MAP.MapHeight)
+		{
+			return 0;
+		}
+		CellInfo cellInfo = tohorategy.gi.map[x + y * MAP.MapWidth];
+		BuildInfo buildInfo = ((TOHORATEGY)base.gameMgr).buildInfo[(int)cellInfo.Ter];
+		int num = buildInfo.Parry;
+		if (0 < cellInfo.Obj)
+		{
+			buildInfo = ((TOHORATEGY)base.gameMgr).buildInfo[cellInfo.Obj + 13];
+			num += buildInfo.Parry;
+		}
+		return num;
+	}
+
+	public int getTerrainResist(int x, int y)
+	{
+		if (0 > x || x >= MAP.MapWidth || 0 > y || y >= MAP.MapHeight)
+		{
+			return 0;
+		}
+		return getTerrainResist(x + y * MAP.MapWidth);
+	}
+
+	public int getTerrainResist(int idx)
+	{
+		CellInfo cellInfo = tohorategy.gi.map[idx];
+		BuildInfo buildInfo = ((TOHORATEGY)base.gameMgr).buildInfo[(int)cellInfo.Ter];
+		int resist = buildInfo.Resist;
+		if (0 < cellInfo.Obj)
+		{
+			buildInfo = ((TOHORATEGY)base.gameMgr).buildInfo[cellInfo.Obj + 13];
+			if (buildInfo.Resist >= 0)
+			{
+				resist += buildInfo.Resist;
+			}
+			else
+			{
+				resist = -1;
+			}
+		}
+		return resist;
+	}
+
+	public string getLang(eLID lid, int num)
+	{
+		int language = (int)base.gameMgr.sysInfo.Language;
+		LangInfo langInfo = ((TOHORATEGY)base.gameMgr).lang[(int)lid + num];
+		return langInfo.Lang[language];
+	}
+
+	public string getLang(string cid)
+	{
+		int language = (int)base.gameMgr.sysInfo.Language;
+		LangInfo langInfo = ((TOHORATEGY)base.gameMgr).lang[0 + tohorategy.CharaDataIndex(cid) + 1];
+		return langInfo.Lang[language];
+	}
+
+	public string getLang(eLangTxt lid)
+	{
+		return getLang(eLID.Txt, (int)lid);
+	}
+
+	public string getLang(eLangRce lid)
+	{
+		return getLang(eLID.Rce, (int)lid);
+	}
+
+	public string getLang(eLangTyp lid)
+	{
+		return getLang(eLID.Typ, (int)lid);
+	}
+
+	public string getLangLetter(eLangTxt lid, int n)
+	{
+		try
+		{
+			return getLang(eLID.Txt, (int)lid).Substring(n, 1);
+		}
+		catch
+		{
+			DebugLog("getLangLetter " + lid + " n=" + n);
+			return getLang(eLID.Txt, 0).Substring(0, 1);
+		}
+	}
+
+	public void DispTerrInfo(int x, int y)
+	{
+		if (0 > x || x >= MAP.MapWidth || 0 > y || y >= MAP.MapHeight)
+		{
+			return;
+		}
+		if (tohorategy.sysInfo.Reveal == 0 && tohorategy.gi.map[x + y * MAP.MapWidth].alpha < 128)
+		{
+			base.gameMgr.SM.SetVisible(getSpr("TerrPnl"), false);
+			return;
+		}
+		base.gameMgr.SM.SetVisible(getSpr("TerrPnl"), true);
+		string text = string.Empty;
+		int num = 0;
+		CellInfo cellInfo = tohorategy.gi.map[x + y * MAP.MapWidth];
+		if (cellInfo.Obj == 0)
+		{
+			if (0 <= cellInfo.Ter && cellInfo.Ter < 10)
+			{
+				text = getLang(eLID.Terr, (int)cellInfo.Ter);
+			}
+		}
+		else
+		{
+			text = getLang(eLID.Obj, (int)cellInfo.Obj);
+		}
+		string text2 = getLang(eLID.Cmp, 0);
+		if (cellInfo.Ocp > 0)
+		{
+			text2 = getLang(eLID.Cmp, ((CampInfo)GI().camp[cellInfo.Ocp - 1]).nID);
+		}
+		Sprite spr = getSpr("TerrText");
+		string text3 = getLang(eLangTxt.TXT038);
+		int terrainResist = getTerrainResist(x, y);
+		if (terrainResist >= 0)
+		{
+			text3 = terrainResist.ToString();
+		}
+		spr.Info.Text = text + string.Format(getLang(eLangTxt.TXT047), num, text3);
+		if (cellInfo.getAltar() >= 0 || cellInfo.getCapital() >= 0)
+		{
+			spr.Info.Text += string.Format(getLang(eLangTxt.TXT039), cellInfo.HP, BuildData(cellInfo.Obj + 13).HP);
+		}
+		spr.Info.Text = spr.Info.Text + "(" + x + "," + y + ") " + getLang(eLangTxt.TXT046) + text2;
+	}
+
+	public void DispWarning(string text)
+	{
+		Sprite spr = getSpr("TerrText");
+		spr.Info.Visible = true;
+		spr.Info.Text = text;
+	}
+
+	public void openButaiPanel()
+	{
+		for (int i = 1; i < 7; i++)
+		{
+			getSpr("Summon" + i).Info.Visible = false;
+		}
+		ArrayList arrayList = new ArrayList();
+		foreach (ButaiInfo item in GI().butai)
+		{
+			if (item.CampNo == GI().PlayerID)
+			{
+				arrayList.Add(item);
+			}
+		}
+		CtrlPnl.changeStat(eBUTAILIST_STAT.ButaiList, arrayList);
+	}
+
+	public void refreshButaiPanel()
+	{
+		CtrlPnl.RefreshPage();
+	}
+
+	public void UpdateButaiList(ButaiInfo bi)
+	{
+		switch (CtrlPnl.stat)
+		{
+		case eBUTAILIST_STAT.Command:
+		{
+			ArrayList arrayList = collectOccasionalIconList(bi);
+			CtrlPnl.updateList(arrayList);
+			break;
+		}
+		case eBUTAILIST_STAT.SummonSub:
+		case eBUTAILIST_STAT.AdvanceSub:
+		case eBUTAILIST_STAT.ImproveSub:
+			openButaiPanel();
+			break;
+		}
+	}
+
+	public ArrayList collectOccasionalIconList(ButaiInfo b)
+	{
+		bool flag = false;
+		ArrayList arrayList = new ArrayList();
+		arrayList.Add(new CommandInfo(eCommandBtn.Move, b, true));
+		DebugLog("openComPanel eCommandBtn.Move");
+		if (b.isUnique())
+		{
+			if (tohorategy.gi.map[b.X + b.Y * MAP.MapWidth].Obj == 0)
+			{
+				flag = isEnableToBuildAltar(b.CampNo, 119);
+				arrayList.Add(new CommandInfo(eCommandBtn.Build, b, flag));
+				flag = isEnableToBuildAltar(b.CampNo, 172);
+				arrayList.Add(new CommandInfo(eCommandBtn.BuildWall, b, flag));
+				DebugLog("openComPanel eCommandBtn.Build");
+			}
+			flag = false;
+			CellInfo cellInfo = tohorategy.gi.map[b.X + b.Y * MAP.MapWidth];
+			int altar = cellInfo.getAltar();
+			if (altar >= 0 && cellInfo.Ocp == b.CampNo)
+			{
+				BuildInfo buildInfo = BuildData(cellInfo.Obj + 13);
+				if (buildInfo.upgrade != null)
+				{
+					for (int i = 0; i < buildInfo.upgrade.Count; i++)
+					{
+						int num = matchBuildId((string)buildInfo.upgrade[i]);
+						BuildInfo buildInfo2 = BuildData(num);
+						if (buildInfo.ID != buildInfo2.orgID)
+						{
+							continue;
+						}
+						if (buildInfo.bldCap == buildInfo2.bldCap)
+						{
+							arrayList.Add(new CommandInfo(eCommandBtn.ReBuild, b, isEnableToBuildAltar(b.CampNo, num)));
+							DebugLog("openComPanel eCommandBtn.ReBuild");
+							continue;
+						}
+						switch (buildInfo2.bldCap)
+						{
+						case eBldCap.MAGIC:
+							arrayList.Add(new CommandInfo(eCommandBtn.BuildMana, b, isEnableToBuildAltar(b.CampNo, num)));
+							DebugLog("openComPanel eCommandBtn.BuildMana");
+							break;
+						case eBldCap.SUMMON:
+							arrayList.Add(new CommandInfo(eCommandBtn.BuildSmmn, b, isEnableToBuildAltar(b.CampNo, num)));
+							DebugLog("openComPanel eCommandBtn.BuildSmmn");
+							break;
+						case eBldCap.BORDER:
+							arrayList.Add(new CommandInfo(eCommandBtn.BuildFort, b, isEnableToBuildAltar(b.CampNo, num)));
+							DebugLog("openComPanel eCommandBtn.BuildFort");
+							break;
+						case eBldCap.SHRINE:
+							arrayList.Add(new CommandInfo(eCommandBtn.BuildAltar, b, isEnableToBuildAltar(b.CampNo, num)));
+							DebugLog("openComPanel eCommandBtn.BuildAltar");
+							break;
+						}
+					}
+				}
+				if ((buildInfo.bldCap & eBldCap.SUMMON) == eBldCap.SUMMON && CardData(b.CampNo, b.UID).SMON != eSUMMON.SPELLCARD)
+				{
+					ArrayList arrayList2 = makeSummonList(b);
+					flag = false;
+					foreach (string item in arrayList2)
+					{
+						flag |= isEnableToSummon(b.CampNo, item, b);
+					}
+					arrayList.Add(new CommandInfo(eCommandBtn.Summon, b, flag));
+					DebugLog("openComPanel eCommandBtn.Summon");
+				}
+				if ((buildInfo.bldCap & eBldCap.SHRINE) == eBldCap.SHRINE)
+				{
+					flag = isEnableImproveBuild(b.campId);
+					arrayList.Add(new CommandInfo(eCommandBtn.ImprConst, b, flag));
+					DebugLog("openComPanel eCommandBtn.ImprConst");
+					flag = isEnableUpgradeChara(b);
+					arrayList.Add(new CommandInfo(eCommandBtn.UpgChara, b, flag));
+					DebugLog("openComPanel eCommandBtn.UpgChara");
+					flag = isEnableImproveSkill(b.campId);
+					arrayList.Add(new CommandInfo(eCommandBtn.ImprSkillAtk, b, flag));
+					arrayList.Add(new CommandInfo(eCommandBtn.ImprSkillDef, b, flag));
+					arrayList.Add(new CommandInfo(eCommandBtn.ImprSkillSpd, b, flag));
+					DebugLog("openComPanel eCommandBtn.ImprSkill");
+				}
+			}
+		}
+		else
+		{
+			UserCardInfo userCardInfo = tohorategy.deck[b.CampNo - 1][b.UID];
+			if (tohorategy.CharaData(userCardInfo.ID).upgrade != null)
+			{
+				flag = false;
+				foreach (CardInfo item2 in tohorategy.CharaData(userCardInfo.ID).upgrade)
+				{
+					flag |= isEnableUpgradeSelf(b.CampNo, tohorategy.CharaData(userCardInfo.ID));
+				}
+				arrayList.Add(new CommandInfo(eCommandBtn.UpgSelf, b, flag));
+				DebugLog("openComPanel eCommandBtn.UpgSelf");
+			}
+		}
+		return arrayList;
+	}
+
+	public void openComPanel(ButaiInfo b)
+	{
+		ArrayList arrayList = collectOccasionalIconList(b);
+		DebugLog("openComPanel add com num = " + arrayList.Count);
+		if (arrayList.Count > 0)
+		{
+			CtrlPnl.changeStat(eBUTAILIST_STAT.Command, arrayList);
+		}
+	}
+
+	public void openMassComPanel()
+	{
+		ArrayList arrayList = new ArrayList();
+		arrayList.Add(new CommandInfo(eCommandBtn.Move, null, true));
+		DebugLog("openMassComPanel eCommandBtn.Move");
+		CtrlPnl.changeStat(eBUTAILIST_STAT.Command, arrayList);
+	}
+
+	private ArrayList makeSummonList(ButaiInfo b)
+	{
+		ArrayList arrayList = new ArrayList();
+		UserCardInfo userCardInfo = tohorategy.deck[b.CampNo - 1][b.UID];
+		for (int i = 0; i < 4; i++)
+		{
+			if (userCardInfo.getAppend(i) != 0)
+			{
+				arrayList.Add(tohorategy.deck[b.CampNo - 1][userCardInfo.getAppend(i)].ID);
+			}
+		}
+		CardInfo[] cardInfo = tohorategy._cardInfo;
+		foreach (CardInfo cardInfo2 in cardInfo)
+		{
+			if (cardInfo2.TYPE == userCardInfo.SMON && !arrayList.Contains(cardInfo2.ID))
+			{
+				arrayList.Add(cardInfo2.ID);
+			}
+		}
+		return arrayList;
+	}
+
+	public int matchBuildId(string id)
+	{
+		for (int i = 0; i < BuildDatas.Length; i++)
+		{
+			if (BuildDatas[i].ID == id)
+			{
+				return i;
+			}
+		}
+		return -1;
+	}
+
+	private bool isEnableUpgradeSelf(int campNo, CardInfo c)
+	{
+		CampInfo campInfo = (CampInfo)GI().camp[campNo - 1];
+		DevelopInfo developInfo = campInfo.DevelopList[tohorategy.CharaDataIndex(c.ID)];
+		if (!developInfo.Developed)
+		{
+			return false;
+		}
+		return true;
+	}
+
+	private bool isEnableToEnforce(int campNo, UserCardInfo c)
+	{
+		CampInfo campInfo = (CampInfo)GI().camp[campNo - 1];
+		if (campInfo.TUE < c.TUE * 10 || campInfo.WED < c.WED * 10 || campInfo.THI < c.THI * 10 || campInfo.FRI < c.FRI * 10 || campInfo.SAT < c.SAT * 10)
+		{
+			DebugLog("資金不足");
+			return false;
+		}
+		return true;
+	}
+
+	public bool isEnableToSummon(int campNo, string cid, ButaiInfo masterBu)
+	{
+		CardInfo cardInfo = tohorategy.CharaData(cid);
+		CampInfo campInfo = (CampInfo)GI().camp[campNo - 1];
+		if (campInfo.TUE < cardInfo.TUE || campInfo.WED < cardInfo.WED || campInfo.THI < cardInfo.THI || campInfo.FRI < cardInfo.FRI || campInfo.SAT < cardInfo.SAT)
+		{
+			DebugLog("資金不足");
+			return false;
+		}
+		if (masterBu.nSummon >= 8)
+		{
+			DebugLog("召喚数オーバー");
+			return false;
+		}
+		return true;
+	}
+
+	public bool isEnableUpgradeChara(int campNo, string cid)
+	{
+		CardInfo cardInfo = tohorategy.CharaData(cid);
+		CampInfo campInfo = (CampInfo)GI().camp[campNo - 1];
+		if (campInfo.TUE < cardInfo.TUE * 10 || campInfo.WED < cardInfo.WED * 10 || campInfo.THI < cardInfo.THI * 10 || campInfo.FRI < cardInfo.FRI * 10 || campInfo.SAT < cardInfo.SAT * 10)
+		{
+			DebugLog("資金不足");
+			return false;
+		}
+		return true;
+	}
+
+	public bool isEnableUpgradeChara(ButaiInfo b)
+	{
+		ArrayList arrayList = CollectDevelopment(b.CampNo);
+		bool flag = false;
+		foreach (string item in arrayList)
+		{
+			flag |= isEnableUpgradeChara(b.CampNo, item);
+		}
+		return flag;
+	}
+
+	public bool isEnableImproveSkill(int campNo)
+	{
+		return true;
+	}
+
+	public bool isEnableImproveAtk(int campNo, int m)
+	{
+		return CampNoData(campNo - 1).isEnableUpgradeAtkRate(m);
+	}
+
+	public bool isEnableImproveDef(int campNo, int m)
+	{
+		return CampNoData(campNo - 1).isEnableUpgradeDefRate(m);
+	}
+
+	public bool isEnableImproveSpd(int campNo, int m)
+	{
+		return CampNoData(campNo - 1).isEnableUpgradeSpdRate(m);
+	}
+
+	public bool isEnableImproveBuild(int campNo)
+	{
+		return CampNoData(campNo - 1).isEnableUpgradeBuild();
+	}
+
+	public bool isEnableToBuildAltar(int campNo, int n)
+	{
+		CampInfo campInfo = (CampInfo)GI().camp[campNo - 1];
+		if (campInfo.TUE < BuildData(n).TUE || campInfo.WED < BuildData(n).WED || campInfo.THI < BuildData(n).THI || campInfo.FRI < BuildData(n).FRI || campInfo.SAT < BuildData(n).SAT)
+		{
+			DebugLog("資金不足");
+			return false;
+		}
+		return true;
+	}
+
+	public void ConsumeAltar(int campNo, int n)
+	{
+		CampInfo campInfo = (CampInfo)GI().camp[campNo - 1];
+		campInfo.TUE -= BuildData(n).TUE;
+		campInfo.WED -= BuildData(n).WED;
+		campInfo.THI -= BuildData(n).THI;
+		campInfo.FRI -= BuildData(n).FRI;
+		campInfo.SAT -= BuildData(n).SAT;
+	}
+
+	public void consumeSummon(int campNo, string cid)
+	{
+		CampInfo campInfo = (CampInfo)GI().camp[campNo - 1];
+		CardInfo cardInfo = tohorategy.CharaData(cid);
+		campInfo.TUE -= cardInfo.TUE;
+		campInfo.WED -= cardInfo.WED;
+		campInfo.THI -= cardInfo.THI;
+		campInfo.FRI -= cardInfo.FRI;
+		campInfo.SAT -= cardInfo.SAT;
+	}
+
+	public void ConsumeDevelop(int campNo, string cid)
+	{
+		CampInfo campInfo = (CampInfo)GI().camp[campNo - 1];
+		CardInfo cardInfo = tohorategy.CharaData(cid);
+		campInfo.TUE -= cardInfo.TUE * 10;
+		campInfo.WED -= cardInfo.WED * 10;
+		campInfo.THI -= cardInfo.THI * 10;
+		campInfo.FRI -= cardInfo.FRI * 10;
+		campInfo.SAT -= cardInfo.SAT * 10;
+	}
+
+	public void DispCharaInfo(ButaiInfo b)
+	{
+		if (b.Z < 0)
+		{
+			eraseCharaInfo();
+			openButaiPanel();
+			return;
+		}
+		base.gameMgr.SM.SetVisible(getSpr("StatusPnl"), true);
+		UserCardInfo userCardInfo = tohorategy.deck[b.CampNo - 1][b.UID];
+		currentBi = b;
+		Sprite spr = getSpr("StatName");
+		spr.Info.Text = b.CallSign;
+		spr = getSpr("StatHP");
+		spr.Info.Width = b.HP * 100 / userCardInfo.HP;
+		spr = getSpr("StatHPNum");
+		spr.Info.Text = getLang(eLangTxt.HP) + b.HP;
+		spr = getSpr("StatMP");
+		spr.Info.Width = b.MP * 100 / userCardInfo.MP;
+		spr = getSpr("StatMPNum");
+		spr.Info.Text = getLang(eLangTxt.MP) + b.MP;
+		spr = getSpr("StatAttr");
+		spr.Info.Text = getLang(eLangTxt.種族) + getLang(eLangRce.人 + (int)userCardInfo.ATTR);
+		spr = getSpr("StatHeight");
+		if (b.Z == 0)
+		{
+			spr.Info.Text = getLang(eLangTxt.状態) + "    " + getLang(eLangTxt.地上);
+		}
+		else
+		{
+			spr.Info.Text = getLang(eLangTxt.状態) + "    " + getLang(eLangTxt.空中);
+		}
+		spr = getSpr("StatMove");
+		spr.Info.Text = getLang(eLangTxt.移動力) + " " + b.Move();
+		spr = getSpr("StatAtk");
+		spr.Info.Text = getLang(eLangTxt.防御) + " " + b.Def();
+		spr = getSpr("StatDest");
+		if (b.isChasing())
+		{
+			spr.Info.Text = getLang(eLangTxt.目標) + " " + getButaiInfo(b.Dest).CallSign;
+		}
+		else if (b.DY < 0)
+		{
+			spr.Info.Text = getLang(eLangTxt.目標) + " " + getLang(eLangTxt.TXT037);
+		}
+		else
+		{
+			spr.Info.Text = getLang(eLangTxt.目標) + " (" + b.DX + "," + b.DY + ")";
+		}
+		if ((b.STAT & eSTAT.BUILDING) == eSTAT.BUILDING)
+		{
+			spr.Info.Text = spr.Info.Text + " " + getLang(eLangTxt.TXT028);
+		}
+		spr = getSpr("StatThk1");
+		spr.Info.Text = getLang(eLangTxt.行動) + "    ";
+		getSpr("StatThk1a").Info.Text = string.Format(getLang(eLangTxt.TXT178), b.Atk(0), b.AtkRange(0));
+		GUIContent[] obj = new GUIContent[3]
+		{
+			new GUIContent(getLang(eLangTxt.常に攻撃)),
+			new GUIContent(getLang(eLangTxt.目標のみ攻撃)),
+			new GUIContent(getLang(eLangTxt.攻撃しない))
+		};
+		spr = getSpr("StatBtn1");
+		spr.Info.obj = obj;
+		spr.Info.Value = (int)b.sp1stat;
+		((ComboBox)getSpr("StatBtn1").ctrlobj).setSelectedItemIndex((int)getSpr("StatBtn1").Info.Value);
+		((ComboBox)getSpr("StatBtn1").ctrlobj).onChange = OnAttackOptionChange;
+		string statement = getLang(eLangTxt.スペルカード1);
+		if (userCardInfo.getSPC(1) > 0)
+		{
+			spr = getSpr("StatThk2");
+			spr.Info.Visible = true;
+			statement = getLang(CardData(b.CampNo, userCardInfo.getSPC(1)).ID);
+			spr.Info.Text = statement;
+			getSpr("StatThk2a").Info.Text = string.Format(getLang(eLangTxt.TXT178), b.Atk(1), b.AtkRange(1));
+			spr = getSpr("StatBtn2");
+			spr.Info.Visible = true;
+			spr.Info.obj = obj;
+			spr.Info.Value = (int)b.sp2stat;
+			((ComboBox)getSpr("StatBtn2").ctrlobj).setSelectedItemIndex((int)getSpr("StatBtn2").Info.Value);
+			((ComboBox)getSpr("StatBtn2").ctrlobj).onChange = OnAttackOptionChange;
+		}
+		else
+		{
+			getSpr("StatThk2").Info.Visible = false;
+			getSpr("StatThk2a").Info.Visible = false;
+			getSpr("StatBtn2").Info.Visible = false;
+		}
+		if (userCardInfo.getSPC(2) > 0)
+		{
+			spr = getSpr("StatThk3");
+			spr.Info.Visible = true;
+			statement = getLang(CardData(b.CampNo, userCardInfo.getSPC(2)).ID);
+			spr.Info.Text = statement;
+			getSpr("StatThk3a").Info.Text = string.Format(getLang(eLangTxt.TXT178), b.Atk(2), b.AtkRange(2));
+			spr = getSpr("StatBtn3");
+			spr.Info.Visible = true;
+			spr.Info.obj = obj;
+			spr.Info.Value = (int)b.sp3stat;
+			((ComboBox)getSpr("StatBtn3").ctrlobj).setSelectedItemIndex((int)getSpr("StatBtn3").Info.Value);
+			((ComboBox)getSpr("StatBtn3").ctrlobj).onChange = OnAttackOptionChange;
+		}
+		else
+		{
+			getSpr("StatThk3").Info.Visible = false;
+			getSpr("StatThk3a").Info.Visible = false;
+			getSpr("StatBtn3").Info.Visible = false;
+		}
+	}
+
+	public void OnAttackOptionChange()
+	{
+		UserCardInfo userCardInfo = tohorategy.deck[currentBi.CampNo - 1][currentBi.UID];
+		currentBi.sp1stat = (eATKSTAT)((ComboBox)getSpr("StatBtn1").ctrlobj).GetSelectedItemIndex();
+		if (userCardInfo.getSPC(1) > 0)
+		{
+			currentBi.sp2stat = (eATKSTAT)((ComboBox)getSpr("StatBtn2").ctrlobj).GetSelectedItemIndex();
+		}
+		if (userCardInfo.getSPC(2) > 0)
+		{
+			currentBi.sp3stat = (eATKSTAT)((ComboBox)getSpr("StatBtn3").ctrlobj).GetSelectedItemIndex();
+		}
+	}
+
+	public void eraseCharaInfo()
+	{
+		bRaised = false;
+		if (currentBi != null)
+		{
+			currentBi.Checked = false;
+		}
+		currentBi = null;
+		base.gameMgr.SM.SetVisible(getSpr("StatusPnl"), false);
+	}
+
+	public void eraseTerrInfo()
+	{
+		base.gameMgr.SM.SetVisible(getSpr("TerrPnl"), false);
+	}
+
+	public bool isInMap(int x, int y)
+	{
+		if (0 <= x && x < MAP.MapWidth && 0 <= y && y < MAP.MapHeight)
+		{
+			return true;
+		}
+		return false;
+	}
+
+	private void makeOptiMap()
+	{
+		for (int i = 0; i < MAP.MapWidth; i++)
+		{
+			for (int j = 0; j < MAP.MapHeight; j++)
+			{
+				OptMap[i, j] = 1;
+			}
+		}
+		for (int k = 0; k < MAP.MapWidth * MAP.MapHeight; k++)
+		{
+			if (tohorategy.gi.map[k].getPowerSpot() < 0)
+			{
+				continue;
+			}
+			for (int l = 1; l < thlOPTIDIST; l++)
+			{
+				int num = k % MAP.MapWidth;
+				int num2 = k / MAP.MapWidth;
+				for (int m = -l; m <= l; m++)
+				{
+					int num3 = num + m;
+					int num4 = num2 - l;
+					if (0 <= num3 && num3 < MAP.MapWidth && 0 <= num4 && num4 < MAP.MapHeight)
+					{
+						if (tohorategy.gi.map[num3 + num4 * MAP.MapWidth].Obj != 0)
+						{
+							continue;
+						}
+						OptMap[num3, num4] *= thlOPTIDIST * 2 - l;
+					}
+					num3 = num + m;
+					num4 = num2 + l;
+					if (0 <= num3 && num3 < MAP.MapWidth && 0 <= num4 && num4 < MAP.MapHeight)
+					{
+						if (tohorategy.gi.map[num3 + num4 * MAP.MapWidth].Obj != 0)
+						{
+							continue;
+						}
+						OptMap[num3, num4] *= thlOPTIDIST * 2 - l;
+					}
+					num3 = num - l;
+					num4 = num2 + m;
+					if (0 <= num3 && num3 < MAP.MapWidth && 0 <= num4 && num4 < MAP.MapHeight)
+					{
+						if (tohorategy.gi.map[num3 + num4 * MAP.MapWidth].Obj != 0)
+						{
+							continue;
+						}
+						OptMap[num3, num4] *= thlOPTIDIST * 2 - l;
+					}
+					num3 = num + l;
+					num4 = num2 + m;
+					if (0 <= num3 && num3 < MAP.MapWidth && 0 <= num4 && num4 < MAP.MapHeight)
+					{
+						if (tohorategy.gi.map[num3 + num4 * MAP.MapWidth].Obj != 0)
+						{
+							continue;
+						}
+						OptMap[num3, num4] *= thlOPTIDIST * 2 - l;
+					}
+				}
+			}
+		}
+	}
+
+	private void deployPowerSpot()
+	{
+		for (int i = 0; i < MAP.MapWidth * MAP.MapHeight; i++)
+		{
+			if (tohorategy.gi.map[i].Obj == 0 && UnityEngine.Random.Range(0, 100) < thlPOWERSPOT)
+			{
+				int num = 100 + UnityEngine.Random.Range(0, 5);
+				tohorategy.gi.map[i].Obj = (byte)num;
+			}
+		}
+	}
+
+	public void updateBuildCell()
+	{
+		build = new ArrayList();
+		for (int i = 0; i < MAP.MapWidth * MAP.MapHeight; i++)
+		{
+			if (tohorategy.gi.map[i].Obj > 99)
+			{
+				build.Add(tohorategy.gi.map[i]);
+			}
+		}
+	}
+
+	public void LoadMapSprite()
+	{
+		for (int i = 0; i < rows; i++)
+		{
+			for (int j = 0; j < cols; j++)
+			{
+				int num = 0;
+				if (i % 2 == 0)
+				{
+					num = cellW / 2;
+				}
+				int num2 = j + i * MAP.MapWidth;
+				SpriteInfo spriteInfo = new SpriteInfo();
+				spriteInfo.Name = "Cell" + num2;
+				spriteInfo.Visible = true;
+				spriteInfo.Enabled = true;
+				spriteInfo.X = (j - 2) * cellW + num;
+				spriteInfo.Y = (i - 1) * cellH;
+				spriteInfo.Type = eSpriteType.ST_PLANE;
+				spriteInfo.File = "MapTerr";
+				spriteInfo.Width = cellW + 12;
+				spriteInfo.Height = cellH + 12;
+				spriteInfo.Col = 4;
+				spriteInfo.Cell = tohorategy.gi.map[num2].Ter;
+				spriteInfo.Z = num2 + tohorategy.gi.map[num2].Ter * rows * cols;
+				Sprite sprite = base.gameMgr.preCreateSprite(spriteInfo);
+				base.gameMgr.createNewSprite(sprite);
+				sprite.OnLClick = OnTerrainClick;
+				spriteInfo = new SpriteInfo();
+				num2 = j + i * MAP.MapWidth;
+				spriteInfo.Name = "Mesh" + num2;
+				spriteInfo.Visible = false;
+				spriteInfo.Enabled = true;
+				spriteInfo.X = (j - 2) * cellW + num;
+				spriteInfo.Y = (i - 1) * cellH;
+				spriteInfo.Type = eSpriteType.ST_PLANE;
+				spriteInfo.File = "HEXCOLOR";
+				spriteInfo.Width = cellW;
+				spriteInfo.Height = cellH;
+				spriteInfo.Col = 10;
+				spriteInfo.Cell = 0;
+				spriteInfo.Z = num2 + 2500;
+				sprite = base.gameMgr.preCreateSprite(spriteInfo);
+				base.gameMgr.createNewSprite(sprite);
+				spriteInfo = new SpriteInfo();
+				num2 = j + i * MAP.MapWidth;
+				spriteInfo.Name = "Build" + num2;
+				spriteInfo.Visible = false;
+				spriteInfo.Enabled = false;
+				spriteInfo.X = (j - 2) * cellW + num;
+				spriteInfo.Y = (i - 1) * cellH - (cellW - cellH) + cellH;
+				spriteInfo.Type = eSpriteType.ST_PLANE;
+				spriteInfo.File = "MapObject";
+				spriteInfo.Width = cellW;
+				spriteInfo.Height = cellW;
+				spriteInfo.Col = 10;
+				spriteInfo.Cell = tohorategy.gi.map[num2].Obj;
+				spriteInfo.Z = j + i * MAP.MapWidth * 2 + 5000;
+				sprite = base.gameMgr.preCreateSprite(spriteInfo);
+				base.gameMgr.createNewSprite(sprite);
+			}
+		}
+	}
+
+	private void updateSight()
+	{
+		for (int i = 0; i < MAP.MapWidth * MAP.MapHeight; i++)
+		{
+			if (tohorategy.sysInfo.Reveal == 0 && tohorategy.gi.map[i].alpha > 128)
+			{
+				CampNoData(GI().PlayerID - 1).sight[i]--;
+				if (CampNoData(GI().PlayerID - 1).sight[i] <= 0)
+				{
+					tohorategy.gi.map[i].alpha = 0;
+					CampNoData(GI().PlayerID - 1).sight[i] = 0;
+				}
+				tohorategy.gi.map[i].alpha = (byte)((float)(int)tohorategy.gi.map[i].alpha * 0.95f);
+				if (tohorategy.gi.map[i].alpha < 128)
+				{
+					tohorategy.gi.map[i].alpha = 128;
+				}
+			}
+		}
+	}
+
+	public void updateScore()
+	{
+		int num = GI().TimeCount / 1000;
+		int num2 = num / 360;
+		int num3 = num % 360 / 12 + 1;
+		int num4 = num % 12;
+		int num5 = num3 % 10;
+		int num6 = num3 / 10;
+		getSpr("TimeText").Info.Text = getLang(eLID.Txt, 131 + num2) + getLangLetter(eLangTxt.漢数字, num6) + getLangLetter(eLangTxt.漢数字, num5) + "\n" + getLang(eLID.Txt, 160 + num4);
+		getSpr("ManaText1").Info.Text = CampNoData(GI().PlayerID - 1).TUE.ToString("D6");
+		getSpr("ManaText2").Info.Text = CampNoData(GI().PlayerID - 1).WED.ToString("D6");
+		getSpr("ManaText3").Info.Text = CampNoData(GI().PlayerID - 1).THI.ToString("D6");
+		getSpr("ManaText4").Info.Text = CampNoData(GI().PlayerID - 1).FRI.ToString("D6");
+		getSpr("ManaText5").Info.Text = CampNoData(GI().PlayerID - 1).SAT.ToString("D6");
+		int num7 = GI().TimeCount % 1000;
+		getSpr("CountText").Info.Text = num7.ToString("D3");
+	}
+
+	public void updateMap()
+	{
+		int num = (int)home.x / cellW;
+		int num2 = (int)home.y / cellH;
+		int num3 = (int)home.x % cellW;
+		int num4 = (int)home.y % cellH;
+		for (int i = 0; i < rows; i++)
+		{
+			for (int j = 0; j < cols; j++)
+			{
+				int num5 = j - num;
+				int num6 = i - num2;
+				int num7 = j + i * MAP.MapWidth;
+				int num8 = num5 + num6 * MAP.MapWidth;
+				int num9 = 0;
+				if (num6 % 2 == 0)
+				{
+					num9 = cellW / 2;
+				}
+				Sprite spr = getSpr("Cell" + num7);
+				spr.Info.Value = num8;
+				if (0 <= num5 && num5 < MAP.MapWidth && 0 <= num6 && num6 < MAP.MapHeight)
+				{
+					spr.Info.X = (j - 2) * cellW + num9 + num3;
+					spr.Info.Y = (i - 1) * cellH + num4;
+					spr.Info.Cell = tohorategy.gi.map[num8].Ter;
+					spr.Info.Z = num7 + tohorategy.gi.map[num8].Ter * cols * rows;
+					spr.Info.Visible = true;
+					spr.Info.Alpha = ((tohorategy.sysInfo.Reveal != 0) ? 255f : (((int)tohorategy.gi.map[num8].alpha | HIDDEN) / 255f));
+					base.gameMgr.changeZorder(spr);
+					if (spr.Info.Alpha == 0f)
+					{
+						spr.Info.Z += 40001;
+					}
+				}
+				else
+				{
+					spr.Info.Visible = false;
+				}
+				Sprite spr2 = getSpr("Mesh" + num7);
+				if (0 <= num5 && num5 < MAP.MapWidth && 0 <= num6 && num6 < MAP.MapHeight)
+				{
+					spr2.Info.X = (j - 2) * cellW + num9 + num3 + 6;
+					spr2.Info.Y = (i - 1) * cellH + num4 + 6;
+					if (tohorategy.gi.map[num8].Ocp > 0 && tohorategy.gi.map[num8].Mask > 0)
+					{
+						spr2.Info.Cell = tohorategy.gi.map[num8].Mask;
+						spr2.Info.Red = CampColor[tohorategy.gi.map[num8].Ocp - 1].r;
+						spr2.Info.Green = CampColor[tohorategy.gi.map[num8].Ocp - 1].g;
+						spr2.Info.Blue = CampColor[tohorategy.gi.map[num8].Ocp - 1].b;
+						spr2.Info.Enabled = false;
+						spr2.Info.Visible = ((tohorategy.sysInfo.Reveal == 0 && tohorategy.gi.map[num8].alpha < 128) ? false : true);
+					}
+					else
+					{
+						spr2.Info.Visible = false;
+					}
+				}
+				else
+				{
+					spr2.Info.Visible = false;
+				}
+				Sprite spr3 = getSpr("Build" + num7);
+				if (0 <= num5 && num5 < MAP.MapWidth && 0 <= num6 && num6 < MAP.MapHeight)
+				{
+					spr3.Info.X = (j - 2) * cellW + num9 + num3 + 6;
+					spr3.Info.Y = (i - 1) * cellH - (cellW - cellH) + num4 + 6;
+					if (tohorategy.gi.map[num8].Obj > 0)
+					{
+						spr3.Info.Cell = tohorategy.gi.map[num8].Obj;
+						spr3.Info.Visible = true;
+						spr3.Info.Value = num8;
+						spr3.Info.Alpha = ((tohorategy.sysInfo.Reveal == 0) ? ((float)(int)tohorategy.gi.map[num8].alpha / 255f * (tohorategy.gi.map[num8].UCRate + 1f) / 2f) : 255f);
+					}
+					else
+					{
+						spr3.Info.Visible = false;
+					}
+				}
+				else
+				{
+					spr3.Info.Visible = false;
+				}
+			}
+		}
+		foreach (ButaiInfo item in GI().butai)
+		{
+			bool flag = false;
+			Sprite spr4 = getSpr(item.ID);
+			Sprite spr5 = getSpr(item.ID + "s");
+			if (spr4 == null)
+			{
+				DebugLog(item.ID + " is null");
+			}
+			if ((item.STAT & eSTAT.RESIDENT) == eSTAT.RESIDENT || (item.STAT & eSTAT.DEAD) == eSTAT.DEAD)
+			{
+				spr4.Info.Visible = false;
+				spr5.Info.Visible = false;
+				continue;
+			}
+			int num10 = item.X + num;
+			int num11 = item.Y + num2;
+			int num12 = 0;
+			if (item.Y % 2 == 0)
+			{
+				num12 = cellW / 2;
+			}
+			int num13 = -1 * num;
+			int num14 = -1 * num2;
+			if (num13 <= item.X && item.X < num13 + cols && num14 <= item.Y && item.Y < num14 + rows)
+			{
+				item.degree += 30;
+				if (item.degree > 360)
+				{
+					item.degree -= 360;
+				}
+				int num15 = 0;
+				if (item.isFlying())
+				{
+					num15 = 1;
+				}
+				if (Environment.TickCount % 3 == 0)
+				{
+					if (spr4.Info.Cell == 0)
+					{
+						spr4.Info.Cell = ((!item.isIdle()) ? 1 : 2);
+					}
+					else
+					{
+						spr4.Info.Cell = 0;
+					}
+				}
+				spr4.Info.X = (num10 - 2) * cellW + num12 + num3 + 6;
+				spr4.Info.Y = (num11 - 1) * cellH - (cellW - cellH) + num4 + 6 + (short)(Mathf.Sin((float)Math.PI / 180f * (float)(int)item.degree) * 8f - 32f) * num15;
+				spr4.Info.Z = num10 + num11 * MAP.MapWidth * 2 + 5000 + MAP.MapWidth;
+				spr4.Info.Visible = ((tohorategy.sysInfo.Reveal == 0 && tohorategy.gi.map[item.X + item.Y * MAP.MapWidth].alpha <= 128) ? false : true);
+				base.gameMgr.changeZorder(spr4);
+				int index = item.X + item.Y * MAP.MapWidth;
+				if (item.isAlive())
+				{
+					spr4.Info.Alpha = ((!tohorategy.gi.map[index].isAltarOrCapital()) ? 1f : 0.7f);
+				}
+				spr5.Info.X = spr4.Info.X;
+				spr5.Info.Y = (num11 - 1) * cellH - (cellW - cellH) + num4 + 6;
+				spr5.Info.Z = spr4.Info.Z - 1;
+				spr5.Info.Visible = spr4.Info.Visible;
+				base.gameMgr.changeZorder(spr5);
+				if (item.Hpbar == null && item.Checked)
+				{
+					bool show = (tohorategy.sysInfo.Reveal == 0 && tohorategy.gi.map[item.X + item.Y * MAP.MapWidth].alpha < byte.MaxValue) ? false : true;
+					int num16 = item.HP * 50 / item.getMaxHP();
+					item.Hpbar = MakeSprite(spr4.Info.Name + "Hpbar", "FrmSlg", 23, 0, num16, 4, 458, 152, num16, 4, 0, 0, show, spr4, eGAMEMODE.GM_MAP);
+					int num17 = item.MP * 50 / item.getMaxMP();
+					item.Mpbar = MakeSprite(spr4.Info.Name + "Mpbar", "FrmSlg", 23, 4, num17, 4, 458, 156, num17, 4, 0, 0, show, spr4, eGAMEMODE.GM_MAP);
+					flag = true;
+				}
+				if (item.Hpbar != null)
+				{
+					if (item.Checked)
+					{
+						int num18 = item.HP * 50 / item.getMaxHP();
+						item.Hpbar.Info.Width = num18;
+						item.Hpbar.Info.UW = num18;
+						item.Hpbar.Info.scaleU = 1f;
+						item.Hpbar.Info.Visible = true;
+						int num19 = item.MP * 50 / item.getMaxMP();
+						item.Mpbar.Info.Width = num19;
+						item.Mpbar.Info.UW = num19;
+						item.Mpbar.Info.scaleU = 1f;
+						item.Mpbar.Info.Visible = false;
+						flag = true;
+					}
+					else
+					{
+						spr4.ChildList.Remove(item.Hpbar);
+						spr4.ChildList.Remove(item.Mpbar);
+						base.gameMgr.deleteSprite(item.Hpbar);
+						base.gameMgr.deleteSprite(item.Mpbar);
+						item.Hpbar = null;
+						item.Mpbar = null;
+						flag = true;
+					}
+				}
+				if (item.sprStat == null && (item.STAT & eSTAT.DOING) == eSTAT.DOING)
+				{
+					SpriteInfo spriteInfo = new SpriteInfo();
+					spriteInfo.Name = spr4.Info.Name + "sub";
+					spriteInfo.Type = eSpriteType.ST_PLANE;
+					spriteInfo.File = "Anim_Action";
+					spriteInfo.Width = 64;
+					spriteInfo.Height = 64;
+					spriteInfo.U = (((item.STAT & eSTAT.PRAYING) == eSTAT.PRAYING) ? 128 : 0);
+					spriteInfo.V = 0;
+					spriteInfo.Col = 2;
+					spriteInfo.Cell = 0;
+					spriteInfo.X = 0;
+					spriteInfo.Y = -16;
+					spriteInfo.Z = spr4.Info.Z + 1;
+					spriteInfo.Visible = ((tohorategy.sysInfo.Reveal == 0 && tohorategy.gi.map[item.X + item.Y * MAP.MapWidth].alpha < byte.MaxValue) ? false : true);
+					spriteInfo.Enabled = false;
+					Sprite sprite6 = base.gameMgr.preCreateSprite(spriteInfo);
+					base.gameMgr.createNewSprite(eGAMEMODE.GM_MAP, sprite6);
+					item.sprStat = sprite6;
+					spr4.Info.Affiliation = UID;
+					spr4.ChildList.Add(sprite6);
+					spriteInfo = new SpriteInfo();
+					spriteInfo.Name = spr4.Info.Name + "prg";
+					spriteInfo.Type = eSpriteType.ST_PLANE;
+					spriteInfo.File = "FrmSlg";
+					spriteInfo.Width = 1;
+					spriteInfo.Height = 8;
+					spriteInfo.UW = 100;
+					spriteInfo.VH = 8;
+					spriteInfo.U = 558;
+					spriteInfo.V = 104;
+					spriteInfo.Col = 0;
+					spriteInfo.Cell = 0;
+					spriteInfo.X = 0;
+					spriteInfo.Y = 88;
+					spriteInfo.Z = spr4.Info.Z + 2;
+					spriteInfo.Visible = ((tohorategy.sysInfo.Reveal == 0 && tohorategy.gi.map[item.X + item.Y * MAP.MapWidth].alpha < byte.MaxValue) ? false : true);
+					spriteInfo.Enabled = false;
+					Sprite sprite7 = base.gameMgr.preCreateSprite(spriteInfo);
+					base.gameMgr.createNewSprite(eGAMEMODE.GM_MAP, sprite7);
+					spr4.ChildList.Add(sprite7);
+					sprite6.Info.obj = sprite7;
+					flag = true;
+				}
+				if (item.sprStat != null)
+				{
+					flag = true;
+					if ((item.STAT & eSTAT.DOING) == eSTAT.DOING)
+					{
+						item.sprStat.Info.Cell++;
+						item.sprStat.Info.Visible = ((tohorategy.sysInfo.Reveal == 0 && tohorategy.gi.map[item.X + item.Y * MAP.MapWidth].alpha < byte.MaxValue) ? false : true);
+						if (item.sprStat.Info.Cell > 3)
+						{
+							item.sprStat.Info.Cell = 0;
+						}
+						Sprite sprite8 = (Sprite)item.sprStat.Info.obj;
+						sprite8.Info.Visible = ((tohorategy.sysInfo.Reveal == 0 && tohorategy.gi.map[item.X + item.Y * MAP.MapWidth].alpha < byte.MaxValue) ? false : true);
+						sprite8.Info.Width = item.DoingRate;
+						sprite8.Info.UW = item.DoingRate;
+						sprite8.Info.scaleU = 1f;
+						if (item.CampNo == GI().PlayerID && item.sprStat.Info.Cell == 3)
+						{
+							if ((item.STAT & eSTAT.PRAYING) == eSTAT.PRAYING)
+							{
+								base.gameMgr.PlaySe("se092");
+							}
+							else
+							{
+								base.gameMgr.PlaySe("se091");
+							}
+						}
+					}
+					else
+					{
+						Sprite sprite9 = getSpr(spr4.Info.Name + "sub");
+						spr4.ChildList.Remove(sprite9);
+						base.gameMgr.deleteSprite(sprite9);
+						item.sprStat = null;
+						sprite9 = getSpr(spr4.Info.Name + "prg");
+						spr4.ChildList.Remove(sprite9);
+						base.gameMgr.deleteSprite(sprite9);
+						flag = true;
+					}
+				}
+			}
+			else
+			{
+				spr4.Info.Visible = false;
+				spr5.Info.Visible = false;
+				if (item.sprStat != null)
+				{
+					item.sprStat.Info.Visible = false;
+					((Sprite)item.sprStat.Info.obj).Info.Visible = false;
+				}
+				if (item.Hpbar != null)
+				{
+					item.Hpbar.Info.Visible = false;
+					item.Mpbar.Info.Visible = false;
+				}
+			}
+			if (flag)
+			{
+				spr4.updateChildPosition();
+			}
+		}
+		Sprite spr6 = getSpr("DestCursor");
+		if (spr6.Info.Visible)
+		{
+			int num20 = (int)target.x + num;
+			int num21 = (int)target.y + num2;
+			int num22 = 0;
+			if ((int)target.y % 2 == 0)
+			{
+				num22 = cellW / 2;
+			}
+			int num23 = -1 * num;
+			int num24 = -1 * num2;
+			if (num23 <= target.x && target.x < num23 + cols && num24 <= target.y && target.y < num24 + rows)
+			{
+				spr6.Info.X = (num20 - 2) * cellW + num22 + num3 + 6;
+				spr6.Info.Y = (num21 - 1) * cellH - (cellW - cellH) + num4 + 6;
+				spr6.Info.Z = num20 + num21 * MAP.MapWidth * 2 + 5000 + MAP.MapWidth;
+				spr6.Info.Visible = true;
+				base.gameMgr.changeZorder(spr6);
+			}
+			else
+			{
+				spr6.Info.Visible = false;
+			}
+		}
+		else
+		{
+			getSpr("DestCursor").Info.X = 1024;
+		}
+	}
+
+	private void collectButaiInRect(int x, int y, int dx, int dy)
+	{
+		if (dx < x)
+		{
+			Common.Swap(ref x, ref dx);
+		}
+		if (dy < y)
+		{
+			Common.Swap(ref y, ref dy);
+		}
+		collect = new ArrayList();
+		foreach (ButaiInfo item in GI().butai)
+		{
+			item.Checked = false;
+		}
+		foreach (ButaiInfo item2 in GI().butai)
+		{
+			if (!item2.Checked && item2.CampNo == GI().PlayerID)
+			{
+				Vector2 vector = chgMAPXY2XY(item2.X, item2.Y);
+				vector.y -= 36f;
+				if (Common.OverlapRect(new Rect((int)vector.x, (int)vector.y + (cellW - cellH), cellW, cellH), new Rect(x, y, dx - x, dy - y)))
+				{
+					DebugLog("overlap x,y=(" + vector.x + ", " + (vector.y + (float)(cellW - cellH)) + ") - x,y=(" + (vector.x + (float)cellW) + ", " + (vector.y + (float)cellW) + " IN x,y=(" + x + ", " + y + ") - x,y=(" + dx + ", " + dy + ")");
+					item2.Checked = true;
+					collect.Add(item2);
+				}
+			}
+		}
+	}
+
+	public void DrawMap()
+	{
+		updateTerritory();
+		updateTerritoryCell();
+		updateMap();
+		updateBuildColor();
+	}
+
+	public void LoadBuild()
+	{
+	}
+
+	public void updateBuildColor()
+	{
+	}
+
+	public bool makeCharaSprite(string no, ButaiInfo bi)
+	{
+		bool result = false;
+		SpriteInfo spriteInfo = new SpriteInfo();
+		spriteInfo.Name = bi.ID;
+		spriteInfo.Visible = false;
+		spriteInfo.Enabled = false;
+		spriteInfo.Type = eSpriteType.ST_PLANE;
+		spriteInfo.File = "Chara/" + no;
+		spriteInfo.Width = cellW;
+		spriteInfo.Height = cellW;
+		spriteInfo.Col = 2;
+		spriteInfo.Cell = 0;
+		spriteInfo.UW = 0;
+		spriteInfo.VH = 0;
+		Sprite sprite = base.gameMgr.preCreateSprite(spriteInfo);
+		base.gameMgr.createNewSprite(sprite);
+		spriteInfo = new SpriteInfo();
+		spriteInfo.Name = bi.ID + "s";
+		spriteInfo.Visible = false;
+		spriteInfo.Enabled = false;
+		spriteInfo.Type = eSpriteType.ST_PLANE;
+		spriteInfo.File = "Shadow";
+		spriteInfo.Width = cellW;
+		spriteInfo.Height = cellW;
+		spriteInfo.Col = 0;
+		spriteInfo.Cell = 0;
+		spriteInfo.Red = CampColor[bi.CampNo - 1].r;
+		spriteInfo.Green = CampColor[bi.CampNo - 1].g;
+		spriteInfo.Blue = CampColor[bi.CampNo - 1].b;
+		spriteInfo.U = 0;
+		spriteInfo.V = 0;
+		spriteInfo.UW = 0;
+		spriteInfo.VH = 0;
+		sprite = base.gameMgr.preCreateSprite(spriteInfo);
+		base.gameMgr.createNewSprite(sprite);
+		result = true;
+		return result;
+	}
+
+	public bool makeCharaSpriteNZS(int no, string bid)
+	{
+		bool result = false;
+		string path = Application.dataPath + "/Chara/Chara" + no.ToString("D3") + ".nzs";
+		if (File.Exists(path))
+		{
+			SpriteInfo spriteInfo = new SpriteInfo();
+			spriteInfo.Name = bid;
+			spriteInfo.Visible = false;
+			spriteInfo.Enabled = false;
+			spriteInfo.Type = eSpriteType.ST_PLANE;
+			spriteInfo.File = "#Chara/Chara" + no.ToString("D3") + "#Chara" + no.ToString("D3") + ".png";
+			spriteInfo.Width = cellW;
+			spriteInfo.Height = cellW;
+			spriteInfo.Col = 2;
+			spriteInfo.Cell = 0;
+			Sprite sprite = base.gameMgr.preCreateSprite(spriteInfo);
+			base.gameMgr.createNewSprite(sprite);
+			result = true;
+		}
+		return result;
+	}
+
+	public void updateTerritory()
+	{
+		for (int i = 0; i < MAP.MapWidth * MAP.MapHeight; i++)
+		{
+			tohorategy.gi.map[i].Own = new byte[27];
+			tohorategy.gi.map[i].MgcRate = new byte[27];
+			if (tohorategy.sysInfo.Reveal == 0 && tohorategy.gi.map[i].alpha > 0)
+			{
+				CampNoData(GI().PlayerID - 1).sight[i]--;
+				if (CampNoData(GI().PlayerID - 1).sight[i] <= 0)
+				{
+					tohorategy.gi.map[i].alpha = 0;
+				}
+				tohorategy.gi.map[i].alpha = (byte)((float)(int)tohorategy.gi.map[i].alpha * 0.95f);
+			}
+		}
+		for (int j = 0; j < build.Count; j++)
+		{
+			CellInfo cellInfo = (CellInfo)build[j];
+			int range = ((TOHORATEGY)base.gameMgr).buildInfo[cellInfo.Obj + 13].Range;
+			if (range <= 0 || cellInfo.UnderC != cellInfo.UnderCMax)
+			{
+				continue;
+			}
+			int num = 0;
+			if (((TOHORATEGY)base.gameMgr).buildInfo[cellInfo.Obj + 13].bldCap == eBldCap.MAGIC)
+			{
+				num = ((TOHORATEGY)base.gameMgr).buildInfo[cellInfo.Obj + 13].level - 1;
+			}
+			SetUnderInfl(cellInfo.X, cellInfo.Y, cellInfo.Ocp, range, num);
+		}
+		for (int k = 0; k < MAP.MapWidth * MAP.MapHeight; k++)
+		{
+			if (GI().map[k].getAltar() >= 0 || GI().map[k].getCapital() >= 0)
+			{
+				continue;
+			}
+			int num2 = 0;
+			int num3 = -1;
+			for (int l = 0; l < GI().camp.Count; l++)
+			{
+				if (num2 < tohorategy.gi.map[k].Own[l + 1])
+				{
+					num3 = l + 1;
+					num2 = tohorategy.gi.map[k].Own[l + 1];
+				}
+			}
+			if (num3 > 0)
+			{
+				tohorategy.gi.map[k].Ocp = (byte)num3;
+			}
+		}
+	}
+
+	public void updateTerritoryCell()
+	{
+		for (int i = 0; i < MAP.MapHeight; i++)
+		{
+			for (int j = 0; j < MAP.MapWidth; j++)
+			{
+				int num = j + i * MAP.MapWidth;
+				CellInfo cellInfo = tohorategy.gi.map[num];
+				byte b = 0;
+				if (cellInfo.Ocp == 0)
+				{
+					continue;
+				}
+				if (getAroundCellInfo(j, i, eAround.LEFTUP).Ocp == cellInfo.Ocp)
+				{
+					b |= 1;
+				}
+				if (getAroundCellInfo(j, i, eAround.LEFT).Ocp == cellInfo.Ocp)
+				{
+					b |= 2;
+				}
+				if (getAroundCellInfo(j, i, eAround.LEFTDOWN).Ocp == cellInfo.Ocp)
+				{
+					b |= 4;
+				}
+				if (getAroundCellInfo(j, i, eAround.RIGHTDOWN).Ocp == cellInfo.Ocp)
+				{
+					b |= 8;
+				}
+				if (getAroundCellInfo(j, i, eAround.RIGHT).Ocp == cellInfo.Ocp)
+				{
+					b |= 0x10;
+				}
+				if (getAroundCellInfo(j, i, eAround.RIGHTUP).Ocp == cellInfo.Ocp)
+				{
+					b |= 0x20;
+				}
+				cellInfo.Mask = (byte)(b ^ 0x3F);
+			}
+		}
+	}
+
+	public ButaiInfo entryButai(int campno, int uid)
+	{
+		UserCardInfo userCardInfo = CardData(campno, uid);
+		ButaiInfo butaiInfo = new ButaiInfo();
+		butaiInfo.ID = "B_" + campno + GI().ButaiCount[campno - 1].ToString("D4");
+		GI().ButaiCount[campno - 1]++;
+		butaiInfo.UID = uid;
+		butaiInfo.STAT = eSTAT.RESIDENT;
+		butaiInfo.HP = userCardInfo.HP;
+		butaiInfo.MP = userCardInfo.MP;
+		butaiInfo.WEAPON = userCardInfo.WEAPON;
+		butaiInfo.ARMOR = userCardInfo.ARMOR;
+		butaiInfo.ITEM = userCardInfo.ITEM;
+		butaiInfo.sp1stat = eATKSTAT.ALWAYS;
+		if (campno == GI().PlayerID)
+		{
+			butaiInfo.sp2stat = eATKSTAT.TARGET;
+		}
+		else
+		{
+			butaiInfo.sp1stat = eATKSTAT.ALWAYS;
+		}
+		butaiInfo.sp3stat = eATKSTAT.TARGET;
+		butaiInfo.CampNo = campno;
+		butaiInfo.CallSign = getLang(userCardInfo.ID);
+		butaiInfo.degree = UnityEngine.Random.Range(0, 360);
+		butaiInfo.setCardList(tohorategy.deck[campno - 1]);
+		makeCharaSprite(userCardInfo.ID, butaiInfo);
+		GI().butai.Add(butaiInfo);
+		return butaiInfo;
+	}
+
+	private UserCardInfo entryProductiveCard(int campno, string cid)
+	{
+		int num = tohorategy.deck[campno - 1].Indexof(cid);
+		if (num >= 0)
+		{
+			return tohorategy.deck[campno - 1][num];
+		}
+		CardInfo cardInfo = tohorategy.CharaData(cid);
+		int index = tohorategy.deck[campno - 1].AddNew(cardInfo);
+		return tohorategy.deck[campno - 1][index];
+	}
+
+	public ButaiInfo entryProductiveButai(int campno, string cid)
+	{
+		UserCardInfo userCardInfo = entryProductiveCard(campno, cid);
+		ButaiInfo butaiInfo = new ButaiInfo();
+		butaiInfo.ID = "B_" + campno + GI().ButaiCount[campno - 1].ToString("D4");
+		butaiInfo.UID = userCardInfo.UID;
+		butaiInfo.STAT = eSTAT.RESIDENT;
+		butaiInfo.HP = userCardInfo.HP;
+		butaiInfo.MP = userCardInfo.MP;
+		butaiInfo.WEAPON = userCardInfo.WEAPON;
+		butaiInfo.ARMOR = userCardInfo.ARMOR;
+		butaiInfo.ITEM = userCardInfo.ITEM;
+		butaiInfo.sp1stat = eATKSTAT.ALWAYS;
+		butaiInfo.sp2stat = eATKSTAT.TARGET;
+		butaiInfo.sp3stat = eATKSTAT.SKILLED;
+		butaiInfo.CampNo = campno;
+		butaiInfo.CallSign = getLang(userCardInfo.ID) + GI().butai.Count;
+		butaiInfo.degree = UnityEngine.Random.Range(0, 360);
+		butaiInfo.setCardList(tohorategy.deck[campno - 1]);
+		makeCharaSprite(userCardInfo.ID, butaiInfo);
+		GI().butai.Add(butaiInfo);
+		GI().ButaiCount[campno - 1]++;
+		DebugLog("entryButai " + butaiInfo.ID);
+		return butaiInfo;
+	}
+
+	public void reentryButai()
+	{
+		foreach (ButaiInfo item in GI().butai)
+		{
+			UserCardInfo userCardInfo = CardData(item.CampNo, item.UID);
+			item.degree = UnityEngine.Random.Range(0, 360);
+			item.setCardList(tohorategy.deck[item.CampNo - 1]);
+			makeCharaSprite(userCardInfo.ID, item);
+		}
+	}
+
+	public ButaiInfo getButaiInfo(string id)
+	{
+		foreach (ButaiInfo item in GI().butai)
+		{
+			if (item.ID == id)
+			{
+				return item;
+			}
+		}
+		return new ButaiInfo();
+	}
+
+	public ButaiInfo getButaiInfo(int x, int y)
+	{
+		ButaiInfo result = new ButaiInfo();
+		foreach (ButaiInfo item in GI().butai)
+		{
+			if (item.X == x && item.Y == y && result.Z < item.Z)
+			{
+				result = item;
+			}
+		}
+		return result;
+	}
+
+	public ButaiInfo getButaiInfo(int x, int y, int z)
+	{
+		ButaiInfo result = new ButaiInfo();
+		foreach (ButaiInfo item in GI().butai)
+		{
+			if (item.X == x && item.Y == y && result.Z < item.Z && item.Z < z)
+			{
+				result = item;
+			}
+		}
+		return result;
+	}
+
+	public CellInfo getAroundCellInfo(int x, int y, eAround ard)
+	{
+		int num = 0;
+		int num2 = 0;
+		switch (ard)
+		{
+		case eAround.LEFTUP:
+			if (y % 2 == 0)
+			{
+				num = 0;
+				num2 = -1;
+			}
+			else
+			{
+				num = -1;
+				num2 = -1;
+			}
+			break;
+		case eAround.RIGHTUP:
+			if (y % 2 == 0)
+			{
+				num = 1;
+				num2 = -1;
+			}
+			else
+			{
+				num = 0;
+				num2 = -1;
+			}
+			break;
+		case eAround.LEFT:
+			num = -1;
+			num2 = 0;
+			break;
+		case eAround.RIGHT:
+			num = 1;
+			num2 = 0;
+			break;
+		case eAround.LEFTDOWN:
+			if (y % 2 == 0)
+			{
+				num = 0;
+				num2 = 1;
+			}
+			else
+			{
+				num = -1;
+				num2 = 1;
+			}
+			break;
+		case eAround.RIGHTDOWN:
+			if (y % 2 == 0)
+			{
+				num = 1;
+				num2 = 1;
+			}
+			else
+			{
+				num = 0;
+				num2 = 1;
+			}
+			break;
+		}
+		if (0 <= x + num && x + num < MAP.MapWidth && 0 <= y + num2 && y + num2 < MAP.MapHeight)
+		{
+			return tohorategy.gi.map[x + num + (y + num2) * MAP.MapWidth];
+		}
+		return new CellInfo();
+	}
+
+	public void SetUnderInfl(int x, int y, int cmp, int infl, int rate)
+	{
+		if (x < 0 || y < 0 || MAP.MapWidth - 1 < x || MAP.MapHeight - 1 < y || infl < tohorategy.gi.map[x + y * MAP.MapWidth].Own[cmp])
+		{
+			return;
+		}
+		tohorategy.gi.map[x + y * MAP.MapWidth].Own[cmp] = (byte)infl;
+		tohorategy.gi.map[x + y * MAP.MapWidth].MgcRate[cmp] = (byte)rate;
+		if (infl > 1)
+		{
+			if (y % 2 == 0)
+			{
+				SetUnderInfl(x, y - 1, cmp, infl - 1, rate);
+			}
+			else
+			{
+				SetUnderInfl(x - 1, y - 1, cmp, infl - 1, rate);
+			}
+			SetUnderInfl(x - 1, y, cmp, infl - 1, rate);
+			if (y % 2 == 0)
+			{
+				SetUnderInfl(x, y + 1, cmp, infl - 1, rate);
+			}
+			else
+			{
+				SetUnderInfl(x - 1, y + 1, cmp, infl - 1, rate);
+			}
+			if (y % 2 == 0)
+			{
+				SetUnderInfl(x + 1, y + 1, cmp, infl - 1, rate);
+			}
+			else
+			{
+				SetUnderInfl(x, y + 1, cmp, infl - 1, rate);
+			}
+			SetUnderInfl(x + 1, y, cmp, infl - 1, rate);
+			if (y % 2 == 0)
+			{
+				SetUnderInfl(x + 1, y - 1, cmp, infl - 1, rate);
+			}
+			else
+			{
+				SetUnderInfl(x, y - 1, cmp, infl - 1, rate);
+			}
+		}
+	}
+
+	private void setEventTrigger()
+	{
+		getSpr("ToolIcon1").OnLClick = OnSysMenuClick;
+		getSpr("ToolIcon2").OnLClick = OnDatabaseClick;
+		getSpr("ToolIcon3").OnLClick = OnTimeClick;
+		getSpr("AnimClock").OnLClick = OnTimeClick;
+	}
+
+	public override void OnLButtonDown(object obj)
+	{
+		base.OnLButtonDown(obj);
+		if (nInLongPressing < 0)
+		{
+			nInLongPressing = Environment.TickCount;
+		}
+		bMapDrag = true;
+		DragPos = base.gameMgr.nowCursor;
+	}
+
+	public override void OnLButtonUp(object obj)
+	{
+		base.OnLButtonUp(obj);
+		bMapDrag = false;
+		bMapDragging = false;
+		nInLongPressing = -1;
+		if (bInLongPressing)
+		{
+			bInLongPressing = false;
+			getSpr("RECT").Info.Visible = false;
+		}
+	}
+
+	public override void OnMouseMove(object obj)
+	{
+		if (bInLongPressing)
+		{
+			Sprite spr = getSpr("RECT");
+			spr.Info.Visible = true;
+			spr.Info.X = (int)DragPos.x;
+			spr.Info.Y = (int)DragPos.y;
+			spr.Info.Width = (int)(base.gameMgr.nowCursor.x - DragPos.x);
+			spr.Info.Height = (int)(base.gameMgr.nowCursor.y - DragPos.y);
+			if (spr.Info.Width < 0)
+			{
+				spr.Info.X += spr.Info.Width;
+				spr.Info.Width *= -1;
+			}
+			if (spr.Info.Height < 0)
+			{
+				spr.Info.Y += spr.Info.Height;
+				spr.Info.Height *= -1;
+			}
+			spr.Info.scaleU = (float)spr.Info.Width / (float)spr.Info.UW;
+			spr.Info.scaleV = (float)spr.Info.Height / (float)spr.Info.VH;
+			collectButaiInRect((int)DragPos.x, (int)DragPos.y, (int)base.gameMgr.nowCursor.x, (int)base.gameMgr.nowCursor.y);
+			if (collect.Count > 0)
+			{
+				openMassComPanel();
+			}
+		}
+		else if (bMapDrag)
+		{
+			bMapDragging = true;
+			Vector3 origin = base.gameMgr.nowCursor - DragPos;
+			Vector3 origin2 = home;
+			home.x += (int)origin.x;
+			home.y += (int)origin.y;
+			if ((float)home.x > (float)cellW)
+			{
+				home.x = cellW;
+			}
+			if ((float)((cols - MAP.MapWidth - 1) * cellW - cellW / 2 + 6) > (float)home.x)
+			{
+				home.x = (cols - MAP.MapWidth - 1) * cellW - cellW / 2 + 6;
+			}
+			if ((float)home.y > (float)(cellH * 2))
+			{
+				home.y = cellH * 2;
+			}
+			if ((float)((rows - MAP.MapHeight - 1) * cellH) > (float)home.y)
+			{
+				home.y = (rows - MAP.MapHeight - 1) * cellH;
+			}
+			DragPos = base.gameMgr.nowCursor;
+			updateMap();
+			if ((stat & eGameStatus.Summoning) == eGameStatus.Summoning)
+			{
+				SummonMode(summonInfo.butai, summonInfo.summonID, false);
+			}
+		}
+	}
+
+	public bool OnScrollArrowButtonDown(object obj)
+	{
+		OnMouseMove(obj);
+		return true;
+	}
+
+	public bool OnSysMenuClick(object obj)
+	{
+		base.gameMgr.PlaySe("se099");
+		CtrlPnl.EraseFuki();
+		string dataPath = Application.persistentDataPath;
+		if (Application.platform == RuntimePlatform.Android)
+		{
+			dataPath = string.Empty;
+		}
+		Application.CaptureScreenshot(dataPath + "/GYDNSave/temp.", 1);
+		bTrigSysCfg = 1;
+		return true;
+	}
+
+	public bool OnTimeClick(object obj)
+	{
+		base.gameMgr.PlaySe("se015");
+		switch (stat)
+		{
+		case eGameStatus.TimeGoes:
+			getSpr("ToolIcon3").Info.Visible = true;
+			getSpr("AnimClock").Info.Visible = false;
+			stat = eGameStatus.TimeStopped;
+			break;
+		case eGameStatus.TimeStopped:
+			getSpr("ToolIcon3").Info.Visible = false;
+			getSpr("AnimClock").Info.Visible = true;
+			getSpr("AnimClock").startAnime(0, 6, 0f, true);
+			stat = eGameStatus.TimeGoes;
+			break;
+		}
+		return true;
+	}
+
+	public bool OnDatabaseClick(object obj)
+	{
+		base.gameMgr.PlaySe("se099");
+		OverlapMode(eGAMEMODE.GM_CampInfoDLG);
+		((GM_CampInfoDLG)base.gameMgr.CurrentMode).setMap(this);
+		return true;
+	}
+
+	private bool CharaSelecting(object obj)
+	{
+		Sprite sprite = (Sprite)obj;
+		int num = (int)sprite.Info.Value % MAP.MapWidth;
+		int num2 = (int)sprite.Info.Value / MAP.MapWidth;
+		return CharaSelecting(num, num2);
+	}
+
+	private bool CharaSelecting(int x, int y)
+	{
+		DebugLog("Click Pos = " + x + " , " + y);
+		CellInfo cellInfo = tohorategy.gi.map[x + y * MAP.MapWidth];
+		ButaiInfo buttaiInfo = getButaiInfo(x, y);
+		if (buttaiInfo.Z >= 0 && !bRaised && collect.Count == 0)
+		{
+			OnCharaClick(buttaiInfo);
+			return false;
+		}
+		if (bRaised && collect.Count == 0)
+		{
+			base.gameMgr.PlaySe("se020");
+			if (cellInfo.Obj != 0 && cellInfo.Ocp != GI().PlayerID && currentBi != null)
+			{
+				currentBi.DX = x;
+				currentBi.DY = y;
+				currentBi.route.Clear();
+			}
+			else if (currentBi != null)
+			{
+				if (buttaiInfo != currentBi)
+				{
+					if (buttaiInfo.Z >= 0 && !bInLongPressing)
+					{
+						currentBi.Dest = buttaiInfo.ID;
+					}
+					else if (currentBi.Dest != null && currentBi.Dest.IndexOf("B_") == 0)
+					{
+						currentBi.Dest = string.Empty;
+					}
+				}
+				CellInfo item = new CellInfo();
+				if (currentBi.DX >= 0 && currentBi.DY >= 0)
+				{
+					item = tohorategy.gi.map[currentBi.DX + currentBi.DY * MAP.MapWidth];
+					if (item.Obj == 158)
+					{
+						item.Obj = 0;
+						item.Constructor = null;
+						build.Remove(item);
+					}
+				}
+				currentBi.DX = x;
+				currentBi.DY = y;
+				currentBi.route.Clear();
+				currentBi.STAT &= (eSTAT)(-2);
+				if ((currentBi.STAT & eSTAT.CHOOSING) == eSTAT.CHOOSING && cellInfo.isEnableToBuild())
+				{
+					currentBi.STAT &= (eSTAT)(-1025);
+					currentBi.setSTAT(eSTAT.BUILDING);
+					cellInfo.Obj = 158;
+					cellInfo.Constructor = currentBi;
+					build.Add(cellInfo);
+					updateScore();
+				}
+				else
+				{
+					currentBi.STAT &= (eSTAT)(-3);
+				}
+				BlinkDestny(x, y);
+			}
+		}
+		if (collect.Count > 0)
+		{
+			foreach (ButaiInfo item2 in collect)
+			{
+				if (buttaiInfo != item2)
+				{
+					if (buttaiInfo.Z >= 0)
+					{
+						item2.Dest = buttaiInfo.ID;
+					}
+					else if (item2.Dest != null && item2.Dest.IndexOf("B_") == 0)
+					{
+						item2.Dest = string.Empty;
+					}
+				}
+				DebugLog(item2.CallSign + " 集団移動 = " + x + " , " + y);
+				item2.route.Clear();
+				item2.DX = x;
+				item2.DY = y;
+				item2.Checked = false;
+				base.gameMgr.PlaySe("se020");
+			}
+			collect.Clear();
+		}
+		eraseCharaInfo();
+		if (CtrlPnl.stat == eBUTAILIST_STAT.Resident || CtrlPnl.stat == eBUTAILIST_STAT.Command)
+		{
+			openButaiPanel();
+		}
+		return true;
+	}
+
+	public bool OnSummonClick(object obj)
+	{
+		ButaiInfo butaiInfo;
+		if (summonInfo.summonID.IndexOf("_") == 0)
+		{
+			base.gameMgr.PlaySe("se088");
+			UserCardInfo userCardInfo = CardData(GI().PlayerID, summonInfo.butai.UID);
+			int append = userCardInfo.getAppend(int.Parse(summonInfo.summonID.Substring(1)));
+			butaiInfo = entryButai(GI().PlayerID, append);
+		}
+		else
+		{
+			base.gameMgr.PlaySe("se088");
+			butaiInfo = entryProductiveButai(GI().PlayerID, summonInfo.summonID);
+			butaiInfo.MasterID = summonInfo.butai.ID;
+			summonInfo.butai.nSummon++;
+		}
+		eHexDir eHexDir = (eHexDir)(int)((Sprite)obj).Info.Value;
+		DebugLog("spr d= " + eHexDir);
+		CellInfo uniHex = getUniHex(summonInfo.x, summonInfo.y, eHexDir);
+		butaiInfo.X = uniHex.X;
+		butaiInfo.Y = uniHex.Y;
+		butaiInfo.Z = 0;
+		butaiInfo.STAT = eSTAT.NORMAL;
+		butaiInfo.CampNo = summonInfo.butai.CampNo;
+		getSpr("Summon" + ((int)(eHexDir + 1))).startAnime(0, 4, 0.1f, false);
+		for (int i = 1; i < 7; i++)
+		{
+			if ((int)(eHexDir + 1) != i)
+			{
+				getSpr("Summon" + i).Info.Visible = false;
+			}
+		}
+		stat &= eGameStatus.ModeMask;
+		refreshButaiPanel();
+		consumeSummon(butaiInfo.CampNo, butaiInfo.getCharaData().ID);
+		updateScore();
+		CtrlPnl.MakeSummonSubMenu(summonInfo.butai);
+		if (currentBi != null)
+		{
+			currentBi.Checked = false;
+		}
+		bRaised = false;
+		return false;
+	}
+
+	public void EraseSummonSprite()
+	{
+		for (int i = 1; i < 7; i++)
+		{
+			if (getSpr("Summon" + i) != null)
+			{
+				getSpr("Summon" + i).Info.Visible = false;
+			}
+		}
+		stat &= eGameStatus.ModeMask;
+	}
+
+	public bool OnTerrainClick(object obj)
+	{
+		if (base.gameMgr.SM.isInModal())
+		{
+			return false;
+		}
+		if (bInLongPressing || Input.GetKeyDown(KeyCode.LeftShift))
+		{
+			return false;
+		}
+		if ((stat & eGameStatus.Summoning) != 0)
+		{
+			bool flag = false;
+			Sprite sprite = (Sprite)obj;
+			int num = (int)sprite.Info.Value % MAP.MapWidth;
+			int num2 = (int)sprite.Info.Value / MAP.MapWidth;
+			for (int i = 1; i < 7; i++)
+			{
+				getSpr("Summon" + i).Info.Visible = false;
+			}
+			foreach (string key in checkTerrain.Keys)
+			{
+				int num3 = num * 1000 + num2;
+				if (key == num3.ToString())
+				{
+					Sprite sprite2 = (Sprite)checkTerrain[key];
+					sprite2.OnLClick(sprite2);
+					flag = true;
+				}
+			}
+			stat &= eGameStatus.ModeMask;
+			if (!flag)
+			{
+				openButaiPanel();
+			}
+		}
+		else
+		{
+			CharaSelecting(obj);
+		}
+		return true;
+	}
+
+	private void Centering(int x, int y)
+	{
+		setMapFocus(x, y);
+	}
+
+	private void BlinkDestny(int x, int y)
+	{
+		getSpr("DestCursor").Info.Visible = true;
+		getSpr("DestCursor").startAnime(0, 4, 0f, false);
+		target = new Vector2(x, y);
+		bUpdate = true;
+	}
+
+	public bool OnCharaClick(ButaiInfo bi)
+	{
+		if (currentBi == null)
+		{
+			base.gameMgr.PlaySe("se019");
+			DebugLog("現在フォーカスがない");
+			if (bi.Z < 0)
+			{
+				return false;
+			}
+			focus = Cursor;
+			focusID = bi.ID;
+			DispCharaInfo(bi);
+			if (bi.X != bi.DX || bi.Y != bi.DY)
+			{
+				BlinkDestny(bi.DX, bi.DY);
+			}
+		}
+		else
+		{
+			DebugLog("フォーカスされている");
+			if (bi.ID != focusID)
+			{
+				DebugLog("改めてフォーカス");
+				eraseCharaInfo();
+				DispCharaInfo(bi);
+				focusID = bi.ID;
+			}
+			else
+			{
+				ButaiInfo buttaiInfo = getButaiInfo(bi.X, bi.Y, bi.Z);
+				if (buttaiInfo.Z >= 0)
+				{
+					DebugLog("低高度部隊がいる");
+					eraseCharaInfo();
+					DispCharaInfo(buttaiInfo);
+					focusID = buttaiInfo.ID;
+				}
+				else if (bRaised)
+				{
+					DebugLog("いない");
+					DispCharaInfo(new ButaiInfo());
+					openButaiPanel();
+					focus.x = -1f;
+					focusID = string.Empty;
+				}
+				else if (currentBi.CampNo == GI().PlayerID)
+				{
+					DebugLog("コマンドオープン : " + currentBi);
+					base.gameMgr.PlaySe("se014");
+					openComPanel(bi);
+					bRaised = true;
+					currentBi.Checked = true;
+				}
+			}
+		}
+		return true;
+	}
+
+	public void OnCommandClick(CommandInfo cm)
+	{
+		switch (cm.com)
+		{
+		case eCommandBtn.Move:
+			if (cm.bu == null)
+			{
+				if (collect.Count > 0)
+				{
+					foreach (ButaiInfo item in collect)
+					{
+						if (item.isFlying())
+						{
+							item.Z = 0;
+						}
+						else
+						{
+							item.Z = 1;
+						}
+						item.setSTAT(eSTAT.NORMAL);
+					}
+				}
+			}
+			else
+			{
+				if (cm.bu.isFlying())
+				{
+					cm.bu.Z = 0;
+				}
+				else
+				{
+					cm.bu.Z = 1;
+				}
+				cm.bu.setSTAT(eSTAT.NORMAL);
+				DispCharaInfo(cm.bu);
+			}
+			break;
+		case eCommandBtn.Build:
+		case eCommandBtn.BuildWall:
+			cm.bu.Dest = cm.com.ToString();
+			cm.bu.STAT |= eSTAT.CHOOSING;
+			break;
+		case eCommandBtn.ReBuild:
+		case eCommandBtn.BuildMana:
+		case eCommandBtn.BuildSmmn:
+		case eCommandBtn.BuildFort:
+		case eCommandBtn.BuildAltar:
+			cm.bu.Dest = cm.com.ToString();
+			cm.bu.setSTAT(eSTAT.BUILDING);
+			BulidAltar(cm.bu);
+			bRaised = false;
+			cm.bu.Checked = false;
+			openButaiPanel();
+			break;
+		case eCommandBtn.Summon:
+			break;
+		case eCommandBtn.ImprConst:
+		case eCommandBtn.ImprAtkHu:
+		case eCommandBtn.ImprAtkYo:
+		case eCommandBtn.ImprAtkGh:
+		case eCommandBtn.ImprAtkGd:
+		case eCommandBtn.ImprDefHu:
+		case eCommandBtn.ImprDefYo:
+		case eCommandBtn.ImprDefGh:
+		case eCommandBtn.ImprDefGd:
+		case eCommandBtn.ImprSpdHu:
+		case eCommandBtn.ImprSpdYo:
+		case eCommandBtn.ImprSpdGh:
+		case eCommandBtn.ImprSpdGd:
+			break;
+		}
+	}
+
+	public CellInfo getUniHex(int x, int y, eHexDir hd)
+	{
+		int num = 0;
+		int num2 = 0;
+		bool flag = false;
+		bool flag2 = false;
+		switch (hd)
+		{
+		case eHexDir.LeftTop:
+			if (y % 2 == 0)
+			{
+				num = 0;
+				flag = true;
+			}
+			else if (0 < x)
+			{
+				num = -1;
+				flag = true;
+			}
+			if (0 < y)
+			{
+				num2 = -1;
+				flag2 = true;
+			}
+			break;
+		case eHexDir.RightTop:
+			if (y % 2 == 0)
+			{
+				if (x < MAP.MapWidth - 1)
+				{
+					num = 1;
+					flag = true;
+				}
+			}
+			else
+			{
+				num = 0;
+				flag = true;
+			}
+			if (0 < y)
+			{
+				num2 = -1;
+				flag2 = true;
+			}
+			break;
+		case eHexDir.Left:
+			if (0 < x)
+			{
+				num = -1;
+				flag = true;
+			}
+			flag2 = true;
+			break;
+		case eHexDir.Right:
+			if (x < MAP.MapWidth - 1)
+			{
+				num = 1;
+				flag = true;
+			}
+			flag2 = true;
+			break;
+		case eHexDir.LeftBottom:
+			if (y % 2 == 0)
+			{
+				num = 0;
+				flag = true;
+			}
+			else if (0 < x)
+			{
+				num = -1;
+				flag = true;
+			}
+			if (y < MAP.MapHeight - 1)
+			{
+				num2 = 1;
+				flag2 = true;
+			}
+			break;
+		case eHexDir.RightBottom:
+			if (y % 2 == 0)
+			{
+				if (x < MAP.MapWidth - 1)
+				{
+					num = 1;
+					flag = true;
+				}
+			}
+			else
+			{
+				num = 0;
+				flag = true;
+			}
+			if (y < MAP.MapHeight - 1)
+			{
+				num2 = 1;
+				flag2 = true;
+			}
+			break;
+		}
+		CellInfo result = tohorategy.gi.map[x + y * MAP.MapWidth];
+		if (flag && flag2)
+		{
+			result = tohorategy.gi.map[x + num + (y + num2) * MAP.MapWidth];
+		}
+		return result;
+	}
+
+	private void RevealByBuild(CellInfo c)
+	{
+		BuildInfo buildInfo = BuildData(tohorategy.gi.map[c.X + c.Y * MAP.MapWidth].Obj + 13);
+		Reveal(c.Ocp - 1, c.X, c.Y, buildInfo.Range);
+	}
+
+	private void RevealByChara(ButaiInfo b)
+	{
+		UserCardInfo charaData = b.getCharaData();
+		Reveal(b.CampNo - 1, b.X, b.Y, (!b.isFlying()) ? charaData.SIGHT_L : charaData.SIGHT_A);
+	}
+
+	private void Reveal(int cno, int x, int y, int range)
+	{
+		if (cno < 0)
+		{
+			return;
+		}
+		for (int i = -range; i < range + 1; i++)
+		{
+			for (int j = -range; j < range + 1; j++)
+			{
+				if (0 <= x + j && x + j < MAP.MapWidth && 0 <= y + i && y + i < MAP.MapHeight && getHexRange(x, y, x + j, y + i) < range)
+				{
+					CampNoData(cno).sight[x + j + (y + i) * MAP.MapWidth] = SIGHT_EXTINCTION;
+					if (cno == GI().PlayerID - 1)
+					{
+						CellInfo cellInfo = tohorategy.gi.map[x + j + (y + i) * MAP.MapWidth];
+						cellInfo.Revealed = 1;
+						cellInfo.alpha = byte.MaxValue;
+						getUniHex(x + j, y + i, eHexDir.LeftTop).alpha |= 128;
+						getUniHex(x + j, y + i, eHexDir.RightTop).alpha |= 128;
+						getUniHex(x + j, y + i, eHexDir.Left).alpha |= 128;
+						getUniHex(x + j, y + i, eHexDir.Right).alpha |= 128;
+						getUniHex(x + j, y + i, eHexDir.LeftBottom).alpha |= 128;
+						getUniHex(x + j, y + i, eHexDir.RightBottom).alpha |= 128;
+					}
+				}
+			}
+		}
+	}
+
+	public int getHexRange(int x, int y, int dx, int dy)
+	{
+		int num = dx - x;
+		int num2 = dy - y;
+		int num3 = Mathf.Abs(dx - x);
+		int num4 = Mathf.Abs(dy - y);
+		if (num2 % 2 == 0)
+		{
+			if (num3 * 2 <= num4)
+			{
+				return num4;
+			}
+			return num3 + num4 / 2;
+		}
+		int num5 = (y % 2 != 0) ? 1 : (-1);
+		int num6 = Mathf.Abs(num * 2 + num5);
+		if (num6 <= num4)
+		{
+			return num4;
+		}
+		return num6 / 2 + (num4 + 1) / 2;
+	}
+
+	public void BulidAltar(ButaiInfo b)
+	{
+		BuildInfo buildInfo = null;
+		BuildInfo buildInfo2 = null;
+		switch (b.Dest)
+		{
+		case "Build":
+		{
+			buildInfo = BuildData(119);
+			CellInfo cellInfo = tohorategy.gi.map[b.X + b.Y * MAP.MapWidth];
+			cellInfo.Obj = 106;
+			cellInfo.Ocp = (byte)b.CampNo;
+			cellInfo.UnderC = 0;
+			cellInfo.UnderCMax = buildInfo.HP;
+			cellInfo.Constructor = b;
+			cellInfo.Constructor.DoingRate = 0;
+			build.Add(cellInfo);
+			b.STAT |= eSTAT.DOING;
+			ConsumeAltar(b.CampNo, 119);
+			updateScore();
+			break;
+		}
+		case "ReBuild":
+		{
+			int num = tohorategy.gi.map[b.X + b.Y * MAP.MapWidth].Obj + 13;
+			buildInfo = BuildData(num);
+			foreach (string item in buildInfo.upgrade)
+			{
+				buildInfo2 = getBuildInfo(item);
+				if (buildInfo2 != null)
+				{
+					CellInfo cellInfo = tohorategy.gi.map[b.X + b.Y * MAP.MapWidth];
+					cellInfo.Obj = (byte)(buildInfo2.Index - 13);
+					cellInfo.Ocp = (byte)b.CampNo;
+					cellInfo.UnderC = 0;
+					cellInfo.UnderCMax = buildInfo2.HP;
+					cellInfo.Constructor = b;
+					cellInfo.Constructor.DoingRate = 0;
+					build.Add(cellInfo);
+					b.STAT |= eSTAT.DOING;
+					ConsumeAltar(b.CampNo, buildInfo2.Index);
+					updateScore();
+					break;
+				}
+			}
+			break;
+		}
+		case "BuildMana":
+		case "BuildFort":
+		case "BuildSmmn":
+		case "BuildAltar":
+		{
+			int num = tohorategy.gi.map[b.X + b.Y * MAP.MapWidth].Obj + 13;
+			buildInfo = BuildData(num);
+			int num2 = (int)Enum.Parse(typeof(eCommandBtn), b.Dest);
+			num2 -= 3;
+			int num3 = 1 << num2;
+			{
+				foreach (string item2 in buildInfo.upgrade)
+				{
+					buildInfo2 = getBuildInfo(item2);
+					if (buildInfo2 != null && buildInfo2.bldCap == (eBldCap)num3)
+					{
+						CellInfo cellInfo = tohorategy.gi.map[b.X + b.Y * MAP.MapWidth];
+						cellInfo.Obj = (byte)(buildInfo2.Index - 13);
+						cellInfo.Ocp = (byte)b.CampNo;
+						cellInfo.UnderC = 0;
+						cellInfo.UnderCMax = buildInfo2.HP;
+						cellInfo.Constructor = b;
+						cellInfo.Constructor.DoingRate = 0;
+						build.Add(cellInfo);
+						b.STAT |= eSTAT.DOING;
+						ConsumeAltar(b.CampNo, buildInfo2.Index);
+						updateScore();
+						break;
+					}
+				}
+				break;
+			}
+		}
+		case "BuildWall":
+		{
+			buildInfo = BuildData(172);
+			CellInfo cellInfo = tohorategy.gi.map[b.X + b.Y * MAP.MapWidth];
+			cellInfo.Obj = 159;
+			cellInfo.Ocp = (byte)b.CampNo;
+			cellInfo.UnderC = 0;
+			cellInfo.UnderCMax = buildInfo.HP;
+			cellInfo.Constructor = b;
+			cellInfo.Constructor.DoingRate = 0;
+			build.Add(cellInfo);
+			b.STAT |= eSTAT.DOING;
+			chrThink.map[b.X, b.Y] = getTerrainResist(b.X + b.Y * MAP.MapWidth);
+			ConsumeAltar(b.CampNo, 172);
+			updateScore();
+			break;
+		}
+		}
+	}
+
+	public BuildInfo getUpgradeBuildNo(int x, int y, eCommandBtn cmdbtn)
+	{
+		int num = tohorategy.gi.map[x + y * MAP.MapWidth].Obj + 13;
+		BuildInfo buildInfo = BuildData(num);
+		BuildInfo buildInfo2 = new BuildInfo();
+		switch (cmdbtn)
+		{
+		case eCommandBtn.Build:
+			num = 119;
+			buildInfo2 = BuildData(num);
+			break;
+		case eCommandBtn.ReBuild:
+		{
+			num = tohorategy.gi.map[x + y * MAP.MapWidth].Obj + 13;
+			buildInfo = BuildData(num);
+			foreach (string item in buildInfo.upgrade)
+			{
+				buildInfo2 = getBuildInfo(item);
+				if (buildInfo2 != null)
+				{
+					return buildInfo2;
+				}
+			}
+			break;
+		}
+		case eCommandBtn.BuildMana:
+		case eCommandBtn.BuildSmmn:
+		case eCommandBtn.BuildFort:
+		case eCommandBtn.BuildAltar:
+		{
+			int num2 = (int)cmdbtn;
+			num2 -= 3;
+			int num3 = 1 << num2;
+			{
+				foreach (string item2 in buildInfo.upgrade)
+				{
+					buildInfo2 = getBuildInfo(item2);
+					if (buildInfo2 != null && buildInfo2.bldCap == (eBldCap)num3)
+					{
+						return buildInfo2;
+					}
+				}
+				break;
+			}
+		}
+		}
+		return buildInfo2;
+	}
+
+	private void processSysDlg(int value)
+	{
+		bTrigSysCfg = 0;
+		switch (value)
+		{
+		case 1:
+			CtrlPnl.setPanelVisible(false);
+			OverlapMode(eGAMEMODE.GM_SAVELOAD);
+			((GM_SAVELOAD)base.gameMgr.CurrentMode).setSaveLoadMode(false);
+			((GM_SAVELOAD)base.gameMgr.CurrentMode).onPreLoad = PreLoad;
+			break;
+		case 2:
+			CtrlPnl.setPanelVisible(false);
+			prepareSave();
+			OverlapMode(eGAMEMODE.GM_SAVELOAD);
+			((GM_SAVELOAD)base.gameMgr.CurrentMode).setSaveLoadMode(true);
+			break;
+		case 3:
+			OverlapMode(eGAMEMODE.GM_CONFIG);
+			break;
+		case 4:
+			break;
+		case 5:
+			tohorategy.gi.stat = eGameStatus.AskReturnTitle;
+			OverlapMode(eGAMEMODE.GM_YSENODLG);
+			((GM_YSENODLG)base.gameMgr.CurrentMode).setText(getLang(eLID.Wrn, 1));
+			break;
+		}
+	}
+
+	private int setWonFlag()
+	{
+		tohorategy.UserPlayerInfo.setMapClear(GI().mapNo + 1);
+		int num = -1;
+		CampaignInfo[] array = tohorategy.campaign;
+		foreach (CampaignInfo campaignInfo in array)
+		{
+			if (campaignInfo.MAP0 == GI().mapNo + 1)
+			{
+				num = int.Parse(campaignInfo.ID);
+				break;
+			}
+			if (campaignInfo.MAP1 == GI().mapNo + 1)
+			{
+				num = int.Parse(campaignInfo.ID);
+				break;
+			}
+			if (campaignInfo.MAP2 == GI().mapNo + 1)
+			{
+				num = int.Parse(campaignInfo.ID);
+				break;
+			}
+			if (campaignInfo.MAP3 == GI().mapNo + 1)
+			{
+				num = int.Parse(campaignInfo.ID);
+				break;
+			}
+			if (campaignInfo.MAP4 == GI().mapNo + 1)
+			{
+				num = int.Parse(campaignInfo.ID);
+				break;
+			}
+			if (campaignInfo.MAP5 == GI().mapNo + 1)
+			{
+				num = int.Parse(campaignInfo.ID);
+				break;
+			}
+			if (campaignInfo.MAP6 == GI().mapNo + 1)
+			{
+				num = int.Parse(campaignInfo.ID);
+				break;
+			}
+			if (campaignInfo.MAP7 == GI().mapNo + 1)
+			{
+				num = int.Parse(campaignInfo.ID);
+				break;
+			}
+			if (campaignInfo.MAP8 == GI().mapNo + 1)
+			{
+				num = int.Parse(campaignInfo.ID);
+				break;
+			}
+			if (campaignInfo.MAP9 == GI().mapNo + 1)
+			{
+				num = int.Parse(campaignInfo.ID);
+				break;
+			}
+			if (campaignInfo.MAP10 == GI().mapNo + 1)
+			{
+				num = int.Parse(campaignInfo.ID);
+				break;
+			}
+			if (campaignInfo.MAP11 == GI().mapNo + 1)
+			{
+				num = int.Parse(campaignInfo.ID);
+				break;
+			}
+			if (campaignInfo.MAP12 == GI().mapNo + 1)
+			{
+				num = int.Parse(campaignInfo.ID);
+				break;
+			}
+			if (campaignInfo.MAP13 == GI().mapNo + 1)
+			{
+				num = int.Parse(campaignInfo.ID);
+				break;
+			}
+			if (campaignInfo.MAP14 == GI().mapNo + 1)
+			{
+				num = int.Parse(campaignInfo.ID);
+				break;
+			}
+			if (campaignInfo.MAP15 == GI().mapNo + 1)
+			{
+				num = int.Parse(campaignInfo.ID);
+				break;
+			}
+		}
+		int num2 = 0;
+		MapInfo mapInfo = tohorategy.map[GI().mapNo];
+		if (mapInfo.NEXT1 > 0)
+		{
+			DebugLog("mi.NEXT1 =" + mapInfo.NEXT1);
+			tohorategy.UserPlayerInfo.setMapOpen(mapInfo.NEXT1 - 1);
+			num2++;
+		}
+		if (mapInfo.NEXT2 > 0)
+		{
+			DebugLog("mi.NEXT2 =" + mapInfo.NEXT2);
+			tohorategy.UserPlayerInfo.setMapOpen(mapInfo.NEXT2 - 1);
+			num2++;
+		}
+		if (mapInfo.NEXT3 > 0)
+		{
+			DebugLog("mi.NEXT3 =" + mapInfo.NEXT3);
+			tohorategy.UserPlayerInfo.setMapOpen(mapInfo.NEXT3 - 1);
+			num2++;
+		}
+		if (mapInfo.NEXT4 > 0)
+		{
+			DebugLog("mi.NEXT4 =" + mapInfo.NEXT4);
+			tohorategy.UserPlayerInfo.setMapOpen(mapInfo.NEXT4 - 1);
+			num2++;
+		}
+		int num3 = -1;
+		if (num2 == 0 && num >= 0)
+		{
+			DebugLog("Cleared campaign idx= " + (num - 1));
+			CampaignInfo campaignInfo2 = tohorategy.campaign[num - 1];
+			for (int j = 0; j < 32; j++)
+			{
+				if (((long)campaignInfo2.NEXT0 & (1L << j)) != 0L)
+				{
+					DebugLog("i=" + j);
+					if (num3 == -1)
+					{
+						num3 = j + 1 + 1;
+					}
+					tohorategy.UserPlayerInfo.setCampaignOpen(j + 1);
+					CampaignInfo campaignInfo3 = tohorategy.campaign[num3 - 1];
+					tohorategy.UserPlayerInfo.setMapOpen(campaignInfo3.MAP0 - 1);
+				}
+			}
+		}
+		else
+		{
+			num3 = num;
+		}
+		if (tohorategy.campaign.Length < num3)
+		{
+			num3 = -1;
+		}
+		else
+		{
+			tohorategy.gi.capNo = num3;
+		}
+		DebugLog("next campaign = " + num3);
+		return num3;
+	}
+
+	private void processLabel(int value)
+	{
+		int num = -1;
+		if (value == 0 && isStory())
+		{
+			num = setWonFlag();
+		}
+		base.gameMgr.LoadGame = false;
+		base.gameMgr.StopBgm();
+		ChangeMode(eGAMEMODE.GM_MAPSELECT);
+		DebugLog("tohorategy.gi.capNo " + tohorategy.gi.capNo);
+		if (isStory() && num >= 0)
+		{
+			((GM_MAPSELECT)base.gameMgr.CurrentMode).setCampaignNo(tohorategy.gi.capNo);
+		}
+	}
+
+	private void processAdv(int value)
+	{
+		switch (tohorategy.gi.stat)
+		{
+		case eGameStatus.WinningLabel:
+			OverlapMode(eGAMEMODE.GM_LABEL);
+			((GM_LABEL)base.gameMgr.CurrentMode).setLabel(0);
+			break;
+		}
+	}
+
+	private void processYesNoDlg(int value)
+	{
+		switch (tohorategy.gi.stat)
+		{
+		case eGameStatus.AskReturnTitle:
+			if (base.gameMgr.returnValue.Value == 0)
+			{
+				base.gameMgr.LoadGame = false;
+				base.gameMgr.StopBgm();
+				ChangeMode(eGAMEMODE.GM_TITLEMENU);
+			}
+			break;
+		}
+	}
+
+	private void processSaveLoadDlg(int value)
+	{
+		if (base.gameMgr.returnValue.Value > 99)
+		{
+			int page = base.gameMgr.returnValue.Value - 100;
+			LoadGameOperate();
+		}
+		CtrlPnl.setPanelVisible(true);
+	}
+
+	private void LoadGameOperate()
+	{
+		afterLoad();
+		LoadScn();
+		PrepareStarting();
+		Centering(CampNoData(0).Capital.x, CampNoData(0).Capital.y);
+		foreach (CampInfo item in GI().camp)
+		{
+			if (item.Index != GI().PlayerID - 1)
+			{
+				think[item.Index].StrategicThink();
+			}
+		}
+		stat = eGameStatus.TimeStopped;
+	}
+
+	public void PreLoad(object obj)
+	{
+		foreach (ButaiInfo item in GI().butai)
+		{
+			Sprite spr = getSpr(item.ID);
+			Sprite spr2 = getSpr(item.ID + "s");
+			base.gameMgr.deleteSprite(spr);
+			base.gameMgr.deleteSprite(spr2);
+			if (item.Hpbar != null)
+			{
+				base.gameMgr.deleteSprite(item.Hpbar);
+			}
+			if (item.Mpbar != null)
+			{
+				base.gameMgr.deleteSprite(item.Mpbar);
+			}
+		}
+		GI().camp.Clear();
+		GI().butai.Clear();
+		GI().devInfo.Clear();
+	}
+
+	private void prepareSave()
+	{
+		tohorategy.gi.psd = new ArrayList();
+		for (int i = 0; i < 4; i++)
+		{
+			if (tohorategy.playerInfo[i] != null)
+			{
+				PlayerSaveData psd = default(PlayerSaveData);
+				tohorategy.playerInfo[i].save(ref psd, tohorategy.COMMON_KEY);
+				tohorategy.deck[i].save(ref psd, tohorategy.COMMON_KEY);
+				tohorategy.gi.psd.Add(psd);
+			}
+		}
+	}
+
+	private void afterLoad()
+	{
+		MAP.Info = tohorategy.map[GI().mapNo];
+		OptMap = new int[MAP.MapWidth, MAP.MapHeight];
+		for (int i = 0; i < tohorategy.gi.psd.Count; i++)
+		{
+			tohorategy.playerInfo[i] = new PlayerInfo();
+			tohorategy.playerInfo[i].init();
+			tohorategy.deck[i] = new Deck(tohorategy.playerInfo[i]);
+			PlayerSaveData playerSaveData = (PlayerSaveData)tohorategy.gi.psd[i];
+			tohorategy.playerInfo[i].load(playerSaveData, tohorategy.COMMON_KEY);
+			tohorategy.deck[i].load(playerSaveData, tohorategy.COMMON_KEY);
+		}
+		foreach (CampInfo item in GI().camp)
+		{
+			think[item.Index] = new CampThink(this, item.Index + 1);
+		}
+		for (int j = 0; j < MAP.MapHeight; j++)
+		{
+			for (int k = 0; k < MAP.MapWidth; k++)
+			{
+				int num = k + j * MAP.MapWidth;
+				chrThink.map[k, j] = getTerrainResist(num);
+				chrThink.mapw[k, j] = ((tohorategy.gi.map[num].Ter < 3) ? true : false);
+				chrThink.width = MAP.MapWidth;
+				chrThink.height = MAP.MapHeight;
+				if (mapdata(k, j).Constructor != null)
+				{
+					ButaiInfo constructor = mapdata(k, j).Constructor;
+					foreach (ButaiInfo item2 in GI().butai)
+					{
+						if (item2.ID == constructor.ID && item2.CampNo == constructor.CampNo)
+						{
+							mapdata(k, j).Constructor = item2;
+							break;
+						}
+					}
+				}
+			}
+		}
+		reentryButai();
+	}
+
+	private bool isExistButai(int x, int y)
+	{
+		foreach (ButaiInfo item in GI().butai)
+		{
+			if (item.X == x && item.Y == y)
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	public void SummonMode(ButaiInfo bu, string id, bool bAnim)
+	{
+		summonInfo = new SummonInfo();
+		summonInfo.x = bu.X;
+		summonInfo.y = bu.Y;
+		summonInfo.summonID = id;
+		summonInfo.butai = bu;
+		BuildInfo instInfo = getInstInfo(bu.X, bu.Y);
+		bool flag = (instInfo.level > 2) ? true : false;
+		checkTerrain = new Hashtable();
+		int num = 0;
+		bool flag2 = false;
+		foreach (eHexDir value in Enum.GetValues(typeof(eHexDir)))
+		{
+			if (!flag && 2 < num)
+			{
+				break;
+			}
+			num++;
+			CellInfo uniHex = getUniHex(bu.X, bu.Y, value);
+			if (uniHex.X == bu.X && uniHex.Y == bu.Y)
+			{
+				continue;
+			}
+			if (uniHex.Obj == 0 && !isExistButai(uniHex.X, uniHex.Y))
+			{
+				Sprite sprite = getSpr("Summon" + (int)(value + 1));
+				setSpritePos(sprite, uniHex.X, uniHex.Y);
+				sprite.Info.Enabled = false;
+				sprite.Info.Visible = true;
+				sprite.Info.Value = (int)value;
+				if (bAnim)
+				{
+					sprite.startAnime(0, 2, 0.1f, true);
+				}
+				DebugLog("d= " + value);
+				sprite.OnLClick = OnSummonClick;
+				Hashtable hashtable = checkTerrain;
+				int num2 = uniHex.X * 1000 + uniHex.Y;
+				hashtable.Add(num2.ToString(), sprite);
+				flag2 = true;
+			}
+		}
+		if (flag2)
+		{
+			stat |= eGameStatus.Summoning;
+		}
+	}
+
+	public ArrayList CollectDevelopment(int campno)
+	{
+		ArrayList arrayList = new ArrayList();
+		foreach (ButaiInfo item in GI().butai)
+		{
+			if (!item.isUnique() || item.CampNo != campno)
+			{
+				continue;
+			}
+			UserCardInfo charaData = item.getCharaData();
+			CardInfo[] cardInfo = tohorategy._cardInfo;
+			foreach (CardInfo cardInfo2 in cardInfo)
+			{
+				if (cardInfo2.TYPE == eSUMMON.SPECIFIC)
+				{
+					continue;
+				}
+				DevelopInfo developInfo = CampNoData(campno - 1).DevelopList[Array.IndexOf(cardInfo, cardInfo2)];
+				int num = tohorategy.CharaDataIndex(cardInfo2.orgID);
+				if (charaData.SMON == cardInfo2.TYPE && !developInfo.Developed && num >= 0)
+				{
+					DevelopInfo developInfo2 = CampNoData(campno - 1).DevelopList[num];
+					if (developInfo2.Developed && arrayList.IndexOf(cardInfo2) < 0)
+					{
+						arrayList.Add(cardInfo2.ID);
+					}
+				}
+			}
+		}
+		return arrayList;
+	}
+
+	public ArrayList CollectUpgrade(ButaiInfo bu)
+	{
+		ArrayList arrayList = new ArrayList();
+		UserCardInfo userCardInfo = CardData(bu.CampNo, bu.UID);
+		CardInfo[] cardInfo = tohorategy._cardInfo;
+		foreach (CardInfo cardInfo2 in cardInfo)
+		{
+			if (cardInfo2.TYPE != eSUMMON.SPECIFIC)
+			{
+				DevelopInfo developInfo = CampNoData(bu.CampNo - 1).DevelopList[Array.IndexOf(cardInfo, cardInfo2)];
+				if (developInfo.Developed && cardInfo2.orgID == userCardInfo.ID)
+				{
+					arrayList.Add(cardInfo2.ID);
+				}
+			}
+		}
+		return arrayList;
+	}
+
+	public void DevelopChara(ButaiInfo b, string cid)
+	{
+		b.Dest = "@" + cid;
+		b.STAT |= eSTAT.PRAYING | eSTAT.DOING;
+		bRaised = false;
+		b.Checked = false;
+		b.DoingRate = 0;
+		ConsumeDevelop(b.CampNo, cid);
+		if (b.CampNo == GI().PlayerID)
+		{
+			string text = getLang(cid) + getLang(eLID.Txt, 180);
+			OutputLog(text);
+		}
+	}
+
+	public void UpgradeChara(ButaiInfo b, string cid)
+	{
+		ButaiInfo butaiInfo = entryProductiveButai(b.CampNo, cid);
+		butaiInfo.X = b.X;
+		butaiInfo.Y = b.Y;
+		butaiInfo.Z = b.Z;
+		butaiInfo.sp1stat = b.sp1stat;
+		butaiInfo.sp2stat = b.sp2stat;
+		butaiInfo.sp3stat = b.sp3stat;
+		butaiInfo.STAT = eSTAT.NORMAL;
+		ConsumeDevelop(b.CampNo, cid);
+		base.gameMgr.deleteSprite(getSpr(b.ID));
+		base.gameMgr.deleteSprite(getSpr(b.ID + "s"));
+		if (b.Hpbar != null)
+		{
+			base.gameMgr.deleteSprite(b.Hpbar);
+		}
+		if (b.Mpbar != null)
+		{
+			base.gameMgr.deleteSprite(b.Mpbar);
+		}
+		int count = GI().butai.Count;
+		GI().butai.Remove(b);
+		if (b.CampNo == GI().PlayerID)
+		{
+			string text = getLang(cid) + getLang(eLID.Txt, 185);
+			OutputLog(text);
+		}
+	}
+
+	public void ImproveSkill(ButaiInfo b, eCommandBtn skill)
+	{
+		b.cntResearch = 0;
+		b.Dest = skill.ToString();
+		b.STAT |= eSTAT.PRAYING | eSTAT.DOING;
+		bRaised = false;
+		b.Checked = false;
+		b.DoingRate = 0;
+		CampInfo campInfo = (CampInfo)tohorategy.gi.camp[b.CampNo - 1];
+		if (skill == eCommandBtn.ImprConst)
+		{
+			campInfo.ConsumeResearch(0);
+		}
+		else
+		{
+			campInfo.ConsumeResearch((int)(skill - 14) + 1);
+		}
+		if (b.CampNo == tohorategy.gi.PlayerID)
+		{
+			int num = (int)(skill - 9);
+			string text = getLang(eLID.Txt, 67 + num * 2 - 1) + getLang(eLID.Txt, 182);
+			OutputLog(text);
+		}
+	}
+
+	public ParticleInfo[] partInfo(int idx)
+	{
+		return (ParticleInfo[])tohorategy.partList[idx - 1];
+	}
+
+	public void CreateParticle(int no, int x, int y, stParticleEvent pe, Sprite s)
+	{
+		pSys.SetParent(getSpr("Map"));
+		pSys.setNow();
+		ParticleInfo[] array = partInfo(no);
+		foreach (ParticleInfo pi in array)
+		{
+			pSys.SetOrigin(pi, x, y);
+			pSys.Generate(pi, pe, s);
+		}
+	}
+
+	public void CreateParticle(int no, int x, int y, stParticleEvent pe)
+	{
+		pSys.SetParent(getSpr("Map"));
+		ParticleInfo[] array = partInfo(no);
+		foreach (ParticleInfo pi in array)
+		{
+			pSys.SetOrigin(pi, x, y);
+			pSys.Generate(pi, pe);
+		}
+	}
+
+	public void CreateStandParticle(int no, int x, int y)
+	{
+		pSys.SetParent(getSpr("Map"));
+		ParticleInfo[] array = partInfo(no);
+		foreach (ParticleInfo pi in array)
+		{
+			stParticleEvent stParticleEvent = new stParticleEvent();
+			if (x < 512)
+			{
+				if (bLSPC)
+				{
+					return;
+				}
+				bLSPC = true;
+			}
+			else
+			{
+				if (bRSPC)
+				{
+					return;
+				}
+				bRSPC = true;
+			}
+			if (x < 512)
+			{
+				stParticleEvent.setOnNotify(OnLSPCEnd);
+			}
+			else
+			{
+				stParticleEvent.setOnNotify(OnRSPCEnd);
+			}
+			pSys.SetAbsOrigin(pi, x, y);
+			pSys.Generate(pi, stParticleEvent);
+		}
+	}
+
+	public void OnLSPCEnd(object obj)
+	{
+		bLSPC = false;
+	}
+
+	public void OnRSPCEnd(object obj)
+	{
+		bRSPC = false;
+	}
+
+	public Vector2 chgMAPXY2XY(int x, int y)
+	{
+		int num = 0;
+		if (y % 2 == 0)
+		{
+			num = cellW / 2;
+		}
+		int num2 = (int)home.x / cellW;
+		int num3 = (int)home.y / cellH;
+		int num4 = (int)home.x % cellW;
+		int num5 = (int)home.y % cellH;
+		int num6 = x + num2;
+		int num7 = y + num3;
+		int x2 = (num6 - 2) * cellW + num + num4;
+		int y2 = (num7 - 1) * cellH + num5;
+		return new Vector2(x2, y2);
+	}
+
+	private void DebugWinFunc(int windowID)
+	{
+		GUI.Label(new Rect(25f, 25f, 340f, 20f), "Seed");
+		tohorategy.DbgSeed = GUI.HorizontalSlider(new Rect(50f, 25f, 200f, 20f), tohorategy.DbgSeed, 0f, 60000f);
+		tohorategy.DbgSight = GUI.Toggle(new Rect(25f, 175f, 40f, 20f), tohorategy.DbgSight, "Sight");
+		tohorategy.sysInfo.Reveal = ((!tohorategy.DbgSight) ? ((byte)0) : ((byte)1));
+	}
+
+	public override void OnGUI()
+	{
+		if (!bDebugWin)
+		{
+			return;
+		}
+		GUI.Window(0, new Rect(0f, 0f, 400f, 300f), DebugWinFunc, "Map Para");
+		Rect position = new Rect(300f, 25f, 40f, 20f);
+		int num = (int)tohorategy.DbgSeed;
+		GUI.Label(position, num.ToString());
+		if (GUI.Button(new Rect(150f, 50f, 20f, 20f), "<"))
+		{
+			tohorategy.DbgSeed -= 1f;
+		}
+		if (GUI.Button(new Rect(175f, 50f, 20f, 20f), ">"))
+		{
+			tohorategy.DbgSeed += 1f;
+		}
+		if (GUI.Button(new Rect(200f, 50f, 80f, 20f), "Rnd Chg") || Input.GetKeyDown(KeyCode.R))
+		{
+			bDebugWin = false;
+			MAP.RandomSeed = UnityEngine.Random.Range(1, 999999999);
+			tohorategy.DbgSeed = MAP.RandomSeed;
+			DebugLog("MAP.RandomSeed = " + MAP.RandomSeed);
+			foreach (ButaiInfo item in GI().butai)
+			{
+				Sprite spr = getSpr(item.ID);
+				Sprite spr2 = getSpr(item.ID + "s");
+				base.gameMgr.deleteSprite(spr);
+				base.gameMgr.deleteSprite(spr2);
+				if (item.Hpbar != null)
+				{
+					base.gameMgr.deleteSprite(item.Hpbar);
+				}
+				if (item.Mpbar != null)
+				{
+					base.gameMgr.deleteSprite(item.Mpbar);
+				}
+			}
+			GI().camp.Clear();
+			GI().butai.Clear();
+			GI().devInfo.Clear();
+			CreateMap(0);
+		}
+		if (GUI.Button(new Rect(25f, 50f, 80f, 20f), "Change"))
+		{
+			MAP.RandomSeed = (int)tohorategy.DbgSeed;
+			foreach (ButaiInfo item2 in GI().butai)
+			{
+				Sprite spr3 = getSpr(item2.ID);
+				Sprite spr4 = getSpr(item2.ID + "s");
+				base.gameMgr.deleteSprite(spr3);
+				base.gameMgr.deleteSprite(spr4);
+				if (item2.Hpbar != null)
+				{
+					base.gameMgr.deleteSprite(item2.Hpbar);
+				}
+				if (item2.Mpbar != null)
+				{
+					base.gameMgr.deleteSprite(item2.Mpbar);
+				}
+			}
+			GI().camp.Clear();
+			GI().butai.Clear();
+			GI().devInfo.Clear();
+			CreateMap(0);
+		}
+		if (GUI.Button(new Rect(25f, 75f, 80f, 20f), "C1 NoRes"))
+		{
+			((CampInfo)GI().camp[0]).TUE = 0;
+			((CampInfo)GI().camp[0]).THI = 0;
+			((CampInfo)GI().camp[0]).WED = 0;
+			((CampInfo)GI().camp[0]).SAT = 0;
+			((CampInfo)GI().camp[0]).FRI = 0;
+		}
+		if (GUI.Button(new Rect(25f, 100f, 80f, 20f), "MP回復"))
+		{
+			((ButaiInfo)GI().butai[0]).MP = ((ButaiInfo)GI().butai[0]).getMaxMP();
+		}
+		if (GUI.Button(new Rect(25f, 125f, 80f, 20f), "C1 AddRes"))
+		{
+			((CampInfo)GI().camp[0]).TUE += 10000;
+			((CampInfo)GI().camp[0]).THI += 10000;
+			((CampInfo)GI().camp[0]).WED += 10000;
+			((CampInfo)GI().camp[0]).SAT += 10000;
+			((CampInfo)GI().camp[0]).FRI += 10000;
+		}
+		if (GUI.Button(new Rect(25f, 150f, 80f, 20f), "WIN"))
+		{
+			stat = eGameStatus.AdvWin;
+		}
+	}
+
+	public void deployChara(int x, int y, ArrayList al)
+	{
+		for (int i = 0; i < deven.Length; i++)
+		{
+			int num = x + ((y % 2 != 0) ? ((int)dodd[i].x) : ((int)deven[i].x));
+			int num2 = y + ((y % 2 != 0) ? ((int)dodd[i].y) : ((int)deven[i].y));
+			if (0 <= num && num < MAP.MapWidth && 0 <= num2 && num2 < MAP.MapHeight)
+			{
+				CellInfo cellInfo = tohorategy.gi.map[num + num2 * MAP.MapWidth];
+				if (cellInfo.isEnableToEnter() && !isExistButai(num, num2))
+				{
+					((ButaiInfo)al[0]).Appear(num, num2);
+					if (0 < cellInfo.Obj && cellInfo.Obj < 100)
+					{
+						((ButaiInfo)al[0]).Z = 1;
+					}
+					al.RemoveAt(0);
+					if (al.Count == 0)
+					{
+						break;
+					}
+				}
+			}
+		}
+	}
+
+	private void checkGameOver()
+	{
+		int[] array = new int[4];
+		foreach (ButaiInfo item in GI().butai)
+		{
+			if (item.STAT != eSTAT.DEAD)
+			{
+				array[item.CampNo - 1]++;
+			}
+		}
+		for (int j = 0; j < GI().camp.Count; j++)
+		{
+			if (array[j] == 0 && ((CampInfo)GI().camp[j]).alive)
+			{
+				((CampInfo)GI().camp[j]).alive = false;
+				string langTxt = getLang(eLID.Txt, 151);
+				OutputLog(string.Format(langTxt, getLang(eLID.Cmp, ((CampInfo)GI().camp[j]).nID)));
+			}
+		}
+	}
+
+	public void LoadScn()
+	{
+		string scrNum = "story" + Common.Right("000" + tohorategy.map[GI().mapNo].ID, 3);
+		base.gameMgr.scrCtrl.loadScenario(scrNum);
+	}
+
+	public void setFlags(eTrigger trig)
+	{
+		if (isStory())
+		{
+			int num = GI().TimeCount / 1000;
+			int num2 = num % 30;
+			int num3 = num / 30 % 12;
+			base.gameMgr.scrCtrl.setValue("Day", num2.ToString());
+			base.gameMgr.scrCtrl.setValue("Month", num3.ToString());
+			base.gameMgr.scrCtrl.setValue("trig", trig.ToString());
+			base.gameMgr.scrCtrl.setValue("Rand100", UnityEngine.Random.Range(0, 100).ToString());
+		}
+	}
+
+	public void InstallAltar(int cno, int no, int n, int x, int y)
+	{
+		System.Random random = new System.Random((MAP.RandomSeed + no) / (cno + 1));
+		int num = 1;
+		while (n > 0)
+		{
+			if (num >= deven.Length)
+			{
+				break;
+			}
+			int num2 = x + ((y % 2 != 0) ? ((int)dodd[num].x) : ((int)deven[num].x));
+			int num3 = y + ((y % 2 != 0) ? ((int)dodd[num].y) : ((int)deven[num].y));
+			if (0 <= num2 && num2 < MAP.MapWidth && 0 <= num3 && num3 < MAP.MapHeight)
+			{
+				CellInfo cellInfo = tohorategy.gi.map[num2 + num3 * MAP.MapWidth];
+				if (cellInfo.Obj < 106 && !isExistButai(num2, num3) && random.Next(6) == 0)
+				{
+					cellInfo.Ocp = (byte)cno;
+					cellInfo.Ter = (byte)(random.Next(3) + 6);
+					cellInfo.Obj = (byte)no;
+					BuildInfo buildInfo = BuildData(cellInfo.Obj + 13);
+					cellInfo.HP = buildInfo.HP;
+					RevealByBuild(cellInfo);
+					n--;
+					if (n == 0)
+					{
+						break;
+					}
+				}
+			}
+			num++;
+		}
+	}
+
+	public CellInfo SearchEnableToEnter(int x, int y)
+	{
+		int num = 0;
+		int num2 = 1;
+		CellInfo result = new CellInfo();
+		while (num2 > 0)
+		{
+			if (num >= deven.Length)
+			{
+				break;
+			}
+			int num3 = x + ((y % 2 != 0) ? ((int)dodd[num].x) : ((int)deven[num].x));
+			int num4 = y + ((y % 2 != 0) ? ((int)dodd[num].y) : ((int)deven[num].y));
+			if (0 <= num3 && num3 < MAP.MapWidth && 0 <= num4 && num4 < MAP.MapHeight)
+			{
+				result = tohorategy.gi.map[num3 + num4 * MAP.MapWidth];
+				if (result.Obj < 106 && !isExistButai(num3, num4))
+				{
+					DebugLog("from x,y= " + x + "," + y + " find= " + num3 + "," + num4);
+					num2--;
+					if (num2 == 0)
+					{
+						break;
+					}
+				}
+			}
+			num++;
+		}
+		return result;
+	}
+}

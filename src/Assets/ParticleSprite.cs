@@ -1,0 +1,10 @@
+public class ParticleSprite : Sprite
+{
+	public ParticleSprite()
+	{
+	}
+
+	public ParticleInfo partInfo;
+
+	public bool bSuicide;
+}

@@ -1,0 +1,7 @@
+using System.Collections;
+
+public class PlayerSaveData
+{
+    public string sCardList;             
+    public ArrayList sPlayerInfo = new ArrayList();    // プレイヤー情報
+}

@@ -1,0 +1,310 @@
+using System;
+using System.IO;
+using System.Xml.Serialization;
+using Ionic.Zip;
+using UnityEngine;
+
+public class GM_SAVELOAD : GameModeEx
+{
+	private int Page;
+	private bool bSave;
+	public GameInfo gameInfo;
+	private eSaveStat stat;
+	public GameMode.trig onPreLoad;
+	public string[] comment = new string[32];
+	private int selslot = -1;
+
+	public GM_SAVELOAD()
+	{
+		UID = 3f;
+	}
+
+	public override void OnStart()
+	{
+		base.OnStart();
+		Page = 0;
+		string[] files = Directory.GetFiles(Application.persistentDataPath + "/GYDNSave/");
+		DateTime t = DateTime.MinValue;
+		for (int i = 0; i < files.Length; i++)
+		{
+			if (files[i].IndexOf("/Save") == files[i].Length - 7)
+			{
+				DateTime lastWriteTime = File.GetLastWriteTime(files[i]);
+				if (t < lastWriteTime)
+				{
+					t = lastWriteTime;
+					int num2 = int.Parse(files[i].Substring(files[i].Length - 2, 2));
+					if (0 <= num2 && num2 < 32)
+					{
+						Page = num2 / 8;
+					}
+				}
+			}
+		}
+		getSpr("Page" + (Page + 1)).Info.Toggled = true;
+		getSpr("Page" + (Page + 1)).Info.ButtonStat = eButtonState.DOWN;
+	}
+
+	public override void OnUpdate()
+	{
+		if (Input.GetKey(KeyCode.Escape) && getSpr("Back").Info.Visible)
+		{
+			gameMgr.PlaySe("se099");
+			RemoveMode();
+		}
+	}
+
+	public override void OnModeReturned(object obj)
+	{
+		base.OnModeReturned(obj);
+		if (gameMgr.returnValue.From == eGAMEMODE.GM_YSENODLG && gameMgr.returnValue.Value == 0)
+		{
+			switch (stat)
+			{
+			case eSaveStat.OVERWRITE:
+				SaveData(selslot + Page * 8);
+				RemoveMode();
+				break;
+			case eSaveStat.SAVE:
+				SaveData(selslot + Page * 8);
+				RemoveMode();
+				break;
+			case eSaveStat.LOAD:
+				if (onPreLoad != null)
+				{
+					onPreLoad(null);
+				}
+				LoadData(selslot + Page * 8, true);
+				RemoveMode(selslot + 100);
+				break;
+			}
+		}
+	}
+
+	private void SaveLoadDone()
+	{
+		if (bSave)
+		{
+			if (isExistsSaveData(selslot + Page * 8))
+			{
+				OverlapMode(eGAMEMODE.GM_YSENODLG, true);
+				((GM_YSENODLG)gameMgr.CurrentMode).setText("上書きしますか？");
+				stat = eSaveStat.OVERWRITE;
+			}
+			else
+			{
+				OverlapMode(eGAMEMODE.GM_YSENODLG, true);
+				((GM_YSENODLG)gameMgr.CurrentMode).setText("保存しますか？");
+				stat = eSaveStat.SAVE;
+			}
+		}
+		else
+		{
+			OverlapMode(eGAMEMODE.GM_YSENODLG, true);
+			((GM_YSENODLG)gameMgr.CurrentMode).setText("ロードしますか？");
+			stat = eSaveStat.LOAD;
+		}
+	}
+
+	public override void OnLClick(object obj)
+	{
+		Sprite sprite = (Sprite)obj;
+		if (sprite.Info.getName().IndexOf("Slot") == 0)
+		{
+			gameMgr.PlaySe("se099");
+			if (sprite.Info.Toggled)
+			{
+				SaveLoadDone();
+			}
+			else
+			{
+				int num = int.Parse(sprite.Info.getName().Substring(4));
+				selslot = num - 1;
+				if (selslot < 0)
+				{
+					return;
+				}
+				for (int i = 0; i < 8; i++)
+				{
+					getSpr("Slot" + (i + 1)).Info.Toggled = false;
+					getSpr("Slot" + (i + 1)).Info.ButtonStat = eButtonState.NORMAL;
+				}
+				sprite.Info.Toggled = true;
+				getSpr("Done").setEnabled(true);
+			}
+		}
+		if (sprite.Info.getName().IndexOf("Page") == 0)
+		{
+			gameMgr.PlaySe("se099");
+			int num = int.Parse(sprite.Info.getName().Substring(4));
+			Page = num - 1;
+			UpdatePage();
+			getSpr("Done").setEnabled(false);
+			for (int j = 0; j < 4; j++)
+			{
+				getSpr("Page" + (j + 1)).Info.Toggled = false;
+				getSpr("Page" + (j + 1)).Info.ButtonStat = eButtonState.NORMAL;
+			}
+			sprite.Info.Toggled = true;
+		}
+		if (sprite.Info.getName() == "Done")
+		{
+			gameMgr.PlaySe("se099");
+			if (selslot < 0)
+			{
+				return;
+			}
+			SaveLoadDone();
+		}
+		if (sprite.Info.getName() == "Back")
+		{
+			gameMgr.PlaySe("se099");
+			RemoveMode();
+		}
+		sprite.updateChildPosition();
+	}
+
+	public bool isExistsSaveData(int n)
+	{
+		int num = 0;
+		if (n < 0)
+		{
+			for (int i = 0; i < 32; i++)
+			{
+				string path = Application.persistentDataPath + "/GYDNSave/Save" + i.ToString("D2");
+				if (new FileInfo(path).Exists)
+				{
+					num++;
+				}
+			}
+		}
+		else
+		{
+			string path2 = Application.persistentDataPath + "/GYDNSave/Save" + n.ToString("D2");
+			if (new FileInfo(path2).Exists)
+			{
+				num++;
+			}
+		}
+		if (num == 0)
+		{
+			return false;
+		}
+		return true;
+	}
+
+	public bool isExistsSaveData()
+	{
+		return isExistsSaveData(-1);
+	}
+
+	public void LoadData(int saveNum, bool tf)
+	{
+		string path = Application.persistentDataPath + "/GYDNSave/Save" + saveNum.ToString("D2");
+		XmlSerializer xmlSerializer = new XmlSerializer(typeof(GameInfo));
+		FileStream fileStream = new FileStream(path, FileMode.Open);
+		if (tf)
+		{
+			((TOHORATEGY)gameMgr).gi = (GameInfo)xmlSerializer.Deserialize(fileStream);
+		}
+		else
+		{
+			gameInfo = (GameInfo)xmlSerializer.Deserialize(fileStream);
+		}
+		fileStream.Close();
+		if (tf)
+		{
+			gameMgr.ArrayListToHashTable(((TOHORATEGY)gameMgr).gi.valueTableKey, ((TOHORATEGY)gameMgr).gi.valueTableValue, ref ((TOHORATEGY)gameMgr).valueTable);
+			gameMgr.ArrayListToStack(((TOHORATEGY)gameMgr).gi.SubStack, ref ((TOHORATEGY)gameMgr).SubStack);
+			gameMgr.ArrayListToStack(((TOHORATEGY)gameMgr).gi.SwitchStack, ref ((TOHORATEGY)gameMgr).SwitchStack);
+		}
+	}
+
+	public void SaveData(int saveNum)
+	{
+		gameMgr.HashTableToArrayList(((TOHORATEGY)gameMgr).valueTable, ref ((TOHORATEGY)gameMgr).gi.valueTableKey, ref ((TOHORATEGY)gameMgr).gi.valueTableValue);
+		gameMgr.StackToArrayList(((TOHORATEGY)gameMgr).SubStack, ref ((TOHORATEGY)gameMgr).gi.SubStack);
+		gameMgr.StackToArrayList(((TOHORATEGY)gameMgr).SwitchStack, ref ((TOHORATEGY)gameMgr).gi.SwitchStack);
+		gameMgr.HashTableToArrayList(((TOHORATEGY)gameMgr).valueTable, ref ((TOHORATEGY)gameMgr).gi.valueTableKey, ref ((TOHORATEGY)gameMgr).gi.valueTableValue);
+		DateTime now = DateTime.Now;
+		((TOHORATEGY)gameMgr).gi.SaveComment = string.Concat(new object[]
+		{
+			now.Year,
+			"/",
+			now.Month,
+			"/",
+			now.Day,
+			" ",
+			now.Hour.ToString("D2"),
+			":",
+			now.Minute.ToString("D2")
+		});
+		string path = Application.persistentDataPath + "/GYDNSave/Save" + saveNum.ToString("D2");
+		XmlSerializer xmlSerializer = new XmlSerializer(typeof(GameInfo));
+		FileStream fileStream = new FileStream(path, FileMode.Create);
+		xmlSerializer.Serialize(fileStream, ((TOHORATEGY)gameMgr).gi);
+		fileStream.Close();
+		string path2 = Application.persistentDataPath;
+		File.Copy(path2 + "/GYDNSave/temp.", Application.persistentDataPath + "/GYDNSave/Thumb" + saveNum.ToString("D2") + ".", true);
+	}
+
+	public void UpdatePage()
+	{
+		for (int i = 0; i < 8; i++)
+		{
+			UpdateSlot(i, Page * 8 + i);
+		}
+		Resources.UnloadUnusedAssets();
+	}
+
+	public void UpdateSlot(int slotNum, int saveNum)
+	{
+		Debug.Log("UpdateSlot Slot" + (slotNum + 1));
+		Sprite spr = getSpr("Slot" + (slotNum + 1));
+		getSpr("Caption" + (slotNum + 1)).Info.Text = tohorategy.getLang(eLID.Txt, 40);
+		if (!bSave)
+		{
+			spr.setEnabled(false);
+		}
+		string text = Application.persistentDataPath + "/GYDNSave/Thumb" + saveNum.ToString("D2") + ".";
+		if (File.Exists(text))
+		{
+			LoadData(saveNum, false);
+			getSpr("Caption" + (slotNum + 1)).Info.Text = gameInfo.SaveComment;
+			gameMgr.ChangeTextureEx(getSpr("Thumb" + (slotNum + 1)), text, spr.Info.Width, spr.Info.Height);
+			getSpr("Slot" + (slotNum + 1)).setEnabled(true);
+		}
+		else
+		{
+			Sprite spr2 = getSpr("Thumb" + (slotNum + 1));
+			gameMgr.ChangeTexture(getSpr("Thumb" + (slotNum + 1)), "NoData");
+			spr2.Info.UW = spr2.Texture.width;
+			spr2.Info.VH = spr2.Texture.height;
+			spr2.Info.scaleU = (float)spr2.Info.Width / (float)spr2.Info.UW;
+			spr2.Info.scaleV = (float)spr2.Info.Height / (float)spr2.Info.VH;
+		}
+	}
+
+	public void setSaveLoadMode(bool bSaveLoad)
+	{
+		bSave = bSaveLoad;
+		if (bSave)
+		{
+			getSpr("Done").Info.U = 584;
+			if (Application.platform == RuntimePlatform.OSXPlayer)
+			{
+				getSpr("Done").Info.U = 448;
+			}
+		}
+		else
+		{
+			getSpr("Done").Info.U = 730;
+			if (Application.platform == RuntimePlatform.OSXPlayer)
+			{
+				getSpr("Done").Info.U = 560;
+			}
+		}
+		UpdatePage();
+		getSpr("Done").setEnabled(false);
+	}
+}
