@@ -268,7 +268,7 @@ public class GM_MAP : GameModeEx
 
 	private bool isStory()
 	{
-		return GI().gameMode == eGameMode.STORY;
+		return GI().gameMode == 1;
 	}
 
 	public override void OnStart()
@@ -2563,7 +2563,7 @@ public class GM_MAP : GameModeEx
 		spr = getSpr("StatMPNum");
 		spr.Info.Text = getLang(eLangTxt.MP) + b.MP;
 		spr = getSpr("StatAttr");
-		spr.Info.Text = getLang(eLangTxt.種族) + getLang(eLangRce.人 + (int)userCardInfo.ATTR);
+		spr.Info.Text = getLang(eLangTxt.種族) + getLang(eLangRce.人間 + (int)userCardInfo.ATTR);
 		spr = getSpr("StatHeight");
 		if (b.Z == 0)
 		{
@@ -4733,7 +4733,7 @@ public class GM_MAP : GameModeEx
 		{
 			if (tohorategy.playerInfo[i] != null)
 			{
-				PlayerSaveData psd = default(PlayerSaveData);
+				PlayerSaveData psd = new PlayerSaveData();
 				tohorategy.playerInfo[i].save(ref psd, tohorategy.COMMON_KEY);
 				tohorategy.deck[i].save(ref psd, tohorategy.COMMON_KEY);
 				tohorategy.gi.psd.Add(psd);

@@ -158,7 +158,7 @@ public class GameMode
 		this.gameMgr.RemoveMode();
 	}
 
-	public void OverlapMode(eGAMEMODE gm, bool bModal)
+	public void OverlapMode(eGAMEMODE gm, bool bModal = true)
 	{
 		this.gameMgr.OverlapMode(gm, bModal);
 	}

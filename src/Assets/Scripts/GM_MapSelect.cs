@@ -14,7 +14,7 @@ public class GM_MAPSELECT:GameModeEx
 
 	public GM_MAPSELECT()
 	{
-		UID = eGAMEMODE.GM_MAPSELECT;
+		UID = (float)eGAMEMODE.GM_MAPSELECT;
 	}
 
 	public override void OnStart()

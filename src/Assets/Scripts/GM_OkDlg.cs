@@ -7,7 +7,7 @@ public class GM_OKDLG:GameMode
 
 	public GM_OKDLG()
 	{
-		UID = eGAMEMODE.GM_OKDLG;
+		UID = (float)eGAMEMODE.GM_OKDLG;
 	}
 
 	public override void OnStart()
@@ -45,7 +45,7 @@ public class GM_ResultInfoDLG:GameModeEx
 
 	public GM_ResultInfoDLG()
 	{
-		UID = eGAMEMODE.GM_RESULT;
+		UID = (float)eGAMEMODE.GM_ResultInfoDLG;
 	}
 
 	private GameInfo GI { get{ return tohorategy.gi; } }

@@ -31,7 +31,7 @@ public class GameInfo
 	[XmlArrayItem(typeof(DevelopInfo))]
 	public ArrayList devInfo = new ArrayList();
 
-    public eGameStatus stat = eGameStatus.START;
+    public eGameStatus stat = eGameStatus.Initializing;
 
     public ArrayList valueTableKey;
 

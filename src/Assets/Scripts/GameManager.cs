@@ -979,7 +979,7 @@ public class GameManager : MonoBehaviour
 	/// <summary>
 	/// SEを再生する
 	/// </summary>
-	public AudioSource PlaySe( string fname, bool loop ) {
+	public AudioSource PlaySe( string fname, bool loop = false ) {
 		AudioClip ac = Resources.Load("Sound/" +  fname, typeof(AudioClip)) as AudioClip;
 		if( ac == null ) {
 			return null;

@@ -121,22 +121,22 @@ public class TOHORATEGY : GameManager
     #region GameManager Utility Function
     protected override void ManagerOnStart()
     {
-        RegistMode(eGAMEMODE.GM_LOGO, (ModeController)(new GM_LOGO()), "Text/sprLogo");
-        RegistMode(eGAMEMODE.GM_TITLEMENU, (ModeController)(new GM_TITLEMENU()), "Text/sprTitleMenu");
-        RegistMode(eGAMEMODE.GM_SAVELOAD, (ModeController)(new GM_SAVELOAD()), "Text/sprSaveLoad");
-        RegistMode(eGAMEMODE.GM_CONFIG, (ModeController)(new GM_CONFIG()), "Text/sprConfig");
-        RegistMode(eGAMEMODE.GM_TUTORIAL, (ModeController)(new GM_TUTORIAL()), "Text/sprTutorial");
-        RegistMode(eGAMEMODE.GM_MAP, (ModeController)(new GM_MAP()), "Text/sprMap");
-        RegistMode(eGAMEMODE.GM_BUTAILIST, (ModeController)(new GM_BUTAILIST()), "Text/sprButaiList");
-        RegistMode(eGAMEMODE.GM_MAPSELECT, (ModeController)(new GM_MAPSELECT()), "Text/sprMapSelect");
-        RegistMode(eGAMEMODE.GM_ADV, (ModeController)(new GM_ADV()), "Text/sprAdv");
-        RegistMode(eGAMEMODE.GM_HISTORY, (ModeController)(new GM_HISTORY()), "Text/sprHistory");
-        RegistMode(eGAMEMODE.GM_OKDLG, (ModeController)(new GM_OKDLG()), "Text/sprOkDlg");
-        RegistMode(eGAMEMODE.GM_SYSDLG, (ModeController)(new GM_SYSDLG()), "Text/sprSysDlg");
-        RegistMode(eGAMEMODE.GM_YSENODLG, (ModeController)(new GM_YSENODLG()), "Text/sprYesNoDlg");
-        RegistMode(eGAMEMODE.GM_CampInfoDLG, (ModeController)(new GM_CampInfoDLG()), "Text/sprCampInfoDLG");
-        RegistMode(eGAMEMODE.GM_ResultInfoDLG, (ModeController)(new GM_ResultInfoDLG()), "Text/sprResultInfoDLG");
-        RegistMode(eGAMEMODE.GM_LABEL, (ModeController)(new GM_LABEL()), "Text/sprLabel");
+        RegistMode(eGAMEMODE.GM_LOGO, (new GM_LOGO()), "Text/sprLogo");
+        RegistMode(eGAMEMODE.GM_TITLEMENU, (new GM_TITLEMENU()), "Text/sprTitleMenu");
+        RegistMode(eGAMEMODE.GM_SAVELOAD, (new GM_SAVELOAD()), "Text/sprSaveLoad");
+        RegistMode(eGAMEMODE.GM_CONFIG, (new GM_CONFIG()), "Text/sprConfig");
+        RegistMode(eGAMEMODE.GM_TUTORIAL, (new GM_TUTORIAL()), "Text/sprTutorial");
+        RegistMode(eGAMEMODE.GM_MAP, (new GM_MAP()), "Text/sprMap");
+        RegistMode(eGAMEMODE.GM_BUTAILIST, (new GM_BUTAILIST()), "Text/sprButaiList");
+        RegistMode(eGAMEMODE.GM_MAPSELECT, (new GM_MAPSELECT()), "Text/sprMapSelect");
+        RegistMode(eGAMEMODE.GM_ADV, (new GM_ADV()), "Text/sprAdv");
+        RegistMode(eGAMEMODE.GM_HISTORY, (new GM_HISTORY()), "Text/sprHistory");
+        RegistMode(eGAMEMODE.GM_OKDLG, (new GM_OKDLG()), "Text/sprOkDlg");
+        RegistMode(eGAMEMODE.GM_SYSDLG, (new GM_SYSDLG()), "Text/sprSysDlg");
+        RegistMode(eGAMEMODE.GM_YSENODLG, (new GM_YSENODLG()), "Text/sprYesNoDlg");
+        RegistMode(eGAMEMODE.GM_CampInfoDLG, (new GM_CampInfoDLG()), "Text/sprCampInfoDLG");
+        RegistMode(eGAMEMODE.GM_ResultInfoDLG, (new GM_ResultInfoDLG()), "Text/sprResultInfoDLG");
+        RegistMode(eGAMEMODE.GM_LABEL, (new GM_LABEL()), "Text/sprLabel");
 
         if(!Directory.Exists(Application.persistentDataPath+ "/FENSABEXSave/")) 
             Directory.CreateDirectory(Application.persistentDataPath+ "/FENSABEXSave/");

@@ -712,7 +712,7 @@ bool SummonChara(ButaiInfo bi){
 	int attot = 0;
 	foreach(ButaiInfo buta in tohorategy.gi.butai){
 		if(buta.CampNo == campNo){
-			atcount[(int)buta.getCharaData().ATTRIB]++;
+			atcount[(int)buta.getCharaData().ATTR]++;
 			attot++;
 		}
 	}
@@ -721,7 +721,7 @@ bool SummonChara(ButaiInfo bi){
 	}
 	ArrayList	dt = new ArrayList();//補正した召喚可能リスト
 	foreach( CommandInfo cif in ct){
-		for(int j=0;j<atcount[(int)cif.bu.getCharaData().ATTRIB];j++){
+		for(int j=0;j<atcount[(int)cif.bu.getCharaData().ATTR];j++){
 			dt.Add(cif);
 		}
 	}

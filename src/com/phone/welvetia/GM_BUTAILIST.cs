@@ -507,23 +507,23 @@ public class GM_BUTAILIST : GameModeEx
 		case eCommandBtn.Summon:
 			MakeSummonSubMenu(com.bu);
 			break;
-		case eCommandBtn.Improve:
+		case eCommandBtn.ImprConst:
 			subjectBu = com.bu;
 			processImprove(value);
 			break;
-		case eCommandBtn.Advance:
+		case eCommandBtn.UpgChara:
 			MakeUpgCharaSubMenu(com.bu);
 			break;
-		case eCommandBtn.ImproveAtk:
+		case eCommandBtn.ImprSkillAtk:
 			MakeSkillSubMenuAtk(com.bu);
 			break;
-		case eCommandBtn.ImproveDef:
+		case eCommandBtn.ImprSkillDef:
 			MakeSkillSubMenuDef(com.bu);
 			break;
-		case eCommandBtn.ImproveSpd:
+		case eCommandBtn.ImprSkillSpd:
 			MakeSkillSubMenuSpd(com.bu);
 			break;
-		case eCommandBtn.AdvanceSelf:
+		case eCommandBtn.UpgSelf:
 			MakeUpgSelfCharaSubMenu(com.bu);
 			break;
 		default:
@@ -662,9 +662,9 @@ public class GM_BUTAILIST : GameModeEx
 				}
 				getSpr("blFukiTxt2").Info.Text = s;
 
-				if((com_no == (int)eCommandBtn.Improve)
-				|| (((int)eCommandBtn.ImproveAtk1 <= com_no)
-				 && (com_no <= (int)eCommandBtn.ImproveSpd4))) {
+				if((com_no == (int)eCommandBtn.ImprConst)
+				|| (((int)eCommandBtn.ImprAtkHu <= com_no)
+				 && (com_no <= (int)eCommandBtn.ImprSpdGd))) {
 					CampInfo camp = (CampInfo)tohorategy.gi.camp[bu.CampNo-1];
 					int		lv = camp.getResarchLevel(com_no);
 
@@ -786,7 +786,7 @@ public class GM_BUTAILIST : GameModeEx
 		ArrayList	al = new ArrayList();
 		subjectBu = bu;
 		for(int i = 0; i < 4; i++) {
-			al.Add(new CommandInfo((eCommandBtn)((int)(eCommandBtn.ImproveAtk1+i)), bu, map.isEnableImproveAtk(bu.CampNo, i)));
+			al.Add(new CommandInfo((eCommandBtn)((int)(eCommandBtn.ImprAtkHu+i)), bu, map.isEnableImproveAtk(bu.CampNo, i)));
 		}
 
 		changeStat(eBUTAILIST_STAT.ImproveSub, al);
@@ -799,7 +799,7 @@ public class GM_BUTAILIST : GameModeEx
 		ArrayList	al = new ArrayList();
 		subjectBu = bu;
 		for(int i = 0; i < 4; i++) {
-			al.Add(new CommandInfo((eCommandBtn)((int)(eCommandBtn.ImproveDef1+i)), bu, map.isEnableImproveDef(bu.CampNo, i)));
+			al.Add(new CommandInfo((eCommandBtn)((int)(eCommandBtn.ImprDefHu+i)), bu, map.isEnableImproveDef(bu.CampNo, i)));
 		}
 
 		changeStat(eBUTAILIST_STAT.ImproveSub, al);
@@ -812,7 +812,7 @@ public class GM_BUTAILIST : GameModeEx
 		ArrayList	al = new ArrayList();
 		subjectBu = bu;
 		for(int i = 0; i < 4; i++) {
-			al.Add(new CommandInfo((eCommandBtn)((int)(eCommandBtn.ImproveSpd1+i)), bu, map.isEnableImproveSpd(bu.CampNo, i)));
+			al.Add(new CommandInfo((eCommandBtn)((int)(eCommandBtn.ImprSpdHu+i)), bu, map.isEnableImproveSpd(bu.CampNo, i)));
 		}
 
 		changeStat(eBUTAILIST_STAT.ImproveSub, al);

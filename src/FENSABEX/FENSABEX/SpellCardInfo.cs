@@ -1,0 +1,8 @@
+using System;
+
+// スペルカードのデータ（Text/SpellCard）
+[Serializable]
+public class SpellCardInfo
+{
+    public string ID;
+}
