@@ -666,6 +666,7 @@ public static class Extensions
 
     public static object DeepClone(this object target, Type t)
     {
+        if (t.IsArray) return ((Array)target).Clone();
         object clone = System.Activator.CreateInstance(t);
         FieldInfo[] fi = t.GetFields(BindingFlags.Public |
                                      BindingFlags.Instance |
