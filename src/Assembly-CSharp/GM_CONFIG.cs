@@ -67,7 +67,7 @@ public class GM_CONFIG : GameModeEx {
 	// Update is called once per frame
 	public override void OnUpdate(){
 		float nowTime =Time.time;
-		if(Input.GetKey(KeyCode.Escape) && getSpr("Btn_CFGOK").Info.Visible){
+		if(Input.GetKey(KeyCode.Escape) && getSpr("Btn_OK").Info.Visible){
 			tohorategy.SysSaveData();
 			gameMgr.PlaySe("se099");
 			RemoveMode();

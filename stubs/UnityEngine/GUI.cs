@@ -74,7 +74,14 @@ namespace UnityEngine {
 		public static void Box(Rect position, string text) => Record("box", position, null, text);
 		public static string TextField(Rect position, string text, GUIStyle style) { Record("textfield", position, null, text); return text; }
 		public static bool Toggle(Rect position, bool value, string text) { Record("toggle", position, null, text); return value; }
-		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue) { Record("slider", position, null, value.ToString()); return value; }
+		// While the left button is held (or let go) over its visible part, the value follows the mouse's x.
+		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue) {
+			Rect r = Place(position).Item1, v = Record("slider", position, null, value.ToString());
+			float x = Input.mousePosition.x, y = Screen.height - Input.mousePosition.y;
+			if ((Input.GetMouseButton(0) || Input.GetMouseButtonUp(0)) && v.x <= x && x < v.x + v.width && v.y <= y && y < v.y + v.height)
+				value = leftValue + (rightValue - leftValue) * (x - r.x) / r.width;
+			return value;
+		}
 		public static float VerticalSlider(Rect position, float value, float topValue, float bottomValue) { Record("slider", position, null, value.ToString()); return value; }
 
 		// True on the frame the left button is released over the button's visible part.

@@ -38,7 +38,7 @@ public class GM_MAPSELECT:GameModeEx
 	public override void OnUpdate()
 	{
 		if((Input.GetKey(KeyCode.Space) == true) && (getSpr("Btn_BACK").Info.Visible == true)){
-			RemoveMode();
+			BackOnClick(null);
 		}
 		if(Input.GetKeyUp(KeyCode.Escape) == true && gameMgr.isDebugMode() == true){
 			bDebugWin = !bDebugWin;
