@@ -119,7 +119,7 @@ public class GM_ADV : GameModeEx {
 			if(Application.platform == RuntimePlatform.Android) {
 				path = string.Empty;
 			}
-			Application.CaptureScreenshot(path + "/TohoSave/temp.", 1);
+			Application.CaptureScreenshot(path + "/GYDNSave/temp.", 1);
 			gameMgr.Wait(1);
 			this.bTrigSysCfg = 1;
 			break;
@@ -320,8 +320,8 @@ public class GM_ADV : GameModeEx {
 			return;
 		}
 		StandSpr.Info.Red = ((float)r)/255;
-		StandSpr.Info.Blue = ((float)g)/255;
-		StandSpr.Info.Green = ((float)b)/255;
+		StandSpr.Info.Green = ((float)g)/255;
+		StandSpr.Info.Blue = ((float)b)/255;
 	}
     //  ------------------------
     //  画面上のスプライトを消す
@@ -476,7 +476,7 @@ public class GM_ADV : GameModeEx {
     public bool csfWait(string argv) {
 		this.actMode = eAdvMode.WAITTIME;
 		this.reactTime = Time.time + float.Parse(argv);
-		return false;
+		return true;
 	}
     public bool csfWaitClick(string argv) {
 		this.actMode = eAdvMode.WAITUSER;

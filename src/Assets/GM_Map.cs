@@ -579,6 +579,10 @@ public class GM_MAP : GameModeEx
 				((GM_ADV)base.gameMgr.CurrentMode).JumpLabel(eTrigger.TRIG_Win.ToString());
 			}
 			tohorategy.gi.stat = eGameStatus.WinningLabel;
+			if (!isStory())
+			{
+				processAdv(0);
+			}
 			break;
 		}
 	}
@@ -5221,7 +5225,7 @@ public class GM_MAP : GameModeEx
 			int num3 = num / 30 % 12;
 			base.gameMgr.scrCtrl.setValue("Day", num2.ToString());
 			base.gameMgr.scrCtrl.setValue("Month", num3.ToString());
-			base.gameMgr.scrCtrl.setValue("trig", trig.ToString());
+			base.gameMgr.scrCtrl.setValue("trig", ((int)trig).ToString());
 			base.gameMgr.scrCtrl.setValue("Rand100", UnityEngine.Random.Range(0, 100).ToString());
 		}
 	}

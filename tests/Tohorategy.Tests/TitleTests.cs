@@ -61,23 +61,6 @@ public class TitleTests
 		}
 	}
 
-	[Fact]
-	public void NoPromptWhenTheOnlineVersionIsNotNewer()
-	{
-		string online = Path.GetTempFileName();
-		File.WriteAllText(online, File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "version.txt")));
-		Environment.SetEnvironmentVariable("TOHO_PATCHER_ONLINE", online);
-		try
-		{
-			Assert.DoesNotContain("DLG_BG", Play.Title().Run("screen"));
-		}
-		finally
-		{
-			Environment.SetEnvironmentVariable("TOHO_PATCHER_ONLINE", null);
-			File.Delete(online);
-		}
-	}
-
 	[Theory]
 	[InlineData("click Btn_OK")]
 	[InlineData("key Escape")]

@@ -140,6 +140,8 @@ public class TOHORATEGY : GameManager
 
         if(!Directory.Exists(Application.persistentDataPath+ "/FENSABEXSave/")) 
             Directory.CreateDirectory(Application.persistentDataPath+ "/FENSABEXSave/");
+        if(!Directory.Exists(Application.persistentDataPath+ "/GYDNSave/")) 
+            Directory.CreateDirectory(Application.persistentDataPath+ "/GYDNSave/");
     }
 
     #endregion
