@@ -34,7 +34,7 @@ public class Player {
 		return string.Concat(lines.Select(Execute));
 	}
 
-	// Runs one command (wait N, click NAME, click X Y, rclick X Y, drag X1 Y1 X2 Y2, key KEYCODE [N], wheel D, screen, quit);
+	// Runs one command (wait N, click NAME, click X Y, rclick X Y, drag X1 Y1 X2 Y2 [KEYCODE held], key KEYCODE [N], wheel D, screen, quit);
 	// returns what it printed, with anything printed since the last call (e.g. errors while starting).
 	public string Execute(string line) {
 		string[] a = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
@@ -47,8 +47,10 @@ public class Player {
 				case "rclick": Click(N(a[1]), N(a[2]), 1); break;
 				case "drag":
 					Mouse(N(a[1]), N(a[2]), 0, 1);
+					if (a.Length > 5) Input.key.Add(Enum.Parse<KeyCode>(a[5], true));
 					for (int i = 1; i < 4; i++) Mouse(N(a[1]) + (N(a[3]) - N(a[1])) * i / 4, N(a[2]) + (N(a[4]) - N(a[2])) * i / 4, 0, 0);
 					Mouse(N(a[3]), N(a[4]), 0, -1);
+					if (a.Length > 5) Input.key.Remove(Enum.Parse<KeyCode>(a[5], true));
 					break;
 				case "key":
 					KeyCode k = Enum.Parse<KeyCode>(a[1], true);

@@ -94,6 +94,18 @@ public class MapTests
 	}
 
 	[Fact]
+	public void ShiftDragSelectsTheUnitsInTheRectangle()
+	{
+		Player p = Story();
+		ButaiInfo reimu = Unit(p, 1);
+		Send(p, 6, 4);
+		p.Run("click ToolIcon3", "wait 300", "click AnimClock", "wait 5");
+		Assert.Empty(Map(p).collect);
+		p.Run("drag 100 100 1000 400 LeftShift", "wait 5");
+		Assert.Equal(new object[] { reimu }, Map(p).collect.ToArray());
+	}
+
+	[Fact]
 	public void UpgradingAnAltarFromTheCommandPanelPaysItsMana()
 	{
 		Player p = Story();
