@@ -106,6 +106,7 @@ public class GM_TITLEMENU : GameModeEx
 			break;
 		case "Tutorial":
 			gameMgr.PlaySe("se099");
+			gameMgr.StopBgm();
 			ChangeMode(eGAMEMODE.GM_TUTORIAL);
 			break;
 		case "Exit":

@@ -70,7 +70,7 @@ public class TitleTests
 		Player p = Play.Title(dir);
 		string cfg = p.Run("click Config", "wait 2", "drag 461 154 700 154", "drag 461 210 100 210", "screen");
 		Assert.Contains("sprite Slider_BGM at 596,138", cfg);
-		Assert.Contains("sound TOHO_BGM000 volume 0.67", cfg);
+		Assert.Contains("sound TOHO_BGM000 volume 1\n", cfg);
 		Assert.DoesNotContain("sprite CfgBG", p.Run(close, "wait 2", "screen"));
 		p = Play.Title(dir);
 		Assert.Equal((10, 0), (p.Game.sysInfo.BGM_Volume, p.Game.sysInfo.SE_Volume));
@@ -99,7 +99,9 @@ public class TitleTests
 		Assert.Contains("texture TUTO001 sprite TUTO_BG", p.Run("click Tutorial", "wait 2", "screen"));
 		Assert.Contains("texture TUTO007 sprite TUTO_BG", p.Run("click TAB007", "wait 1", "screen"));
 		Assert.Contains("sprite NewGame", p.Run("click Btn_BACK", "wait 2", "screen"));
-		Assert.Contains("sprite NewGame", p.Run("click Tutorial", "wait 2", "key Escape", "wait 2", "screen"));
+		string title = p.Run("click Tutorial", "wait 2", "key Escape", "wait 2", "screen");
+		Assert.Contains("sprite NewGame", title);
+		Assert.Single(title.Split('\n'), l => l.StartsWith("sound TOHO_BGM000"));
 	}
 
 	[Fact]

@@ -971,7 +971,7 @@ public class GameManager : MonoBehaviour
 	public void SetBGMVolume( int v ) {
 		foreach( AudioSource src in bgmObj ) {
 			if( src != null ) {
-				src.volume = sysInfo.BGM_Volume/15f;
+				src.volume = sysInfo.BGM_Volume/10f;
 			}
 		}
 	}
