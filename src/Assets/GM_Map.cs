@@ -1006,6 +1006,7 @@ public class GM_MAP : GameModeEx
 					CampNoData(ocp - 1).FRI += buildInfo2.FRI;
 					CampNoData(ocp - 1).SAT += buildInfo2.SAT;
 					break;
+				case eBuild.WALL:
 				case eBuild.ALTAR:
 					if (item4.UnderC < item4.UnderCMax && item4.Constructor.X == item4.X && item4.Constructor.Y == item4.Y)
 					{
@@ -4485,6 +4486,10 @@ public class GM_MAP : GameModeEx
 			tohorategy.gi.stat = eGameStatus.AskReturnTitle;
 			OverlapMode(eGAMEMODE.GM_YSENODLG);
 			((GM_YSENODLG)base.gameMgr.CurrentMode).setText(getLang(eLID.Wrn, 1));
+			break;
+		case 6:
+			OverlapMode(eGAMEMODE.GM_HISTORY);
+			((GM_HISTORY)base.gameMgr.CurrentMode).setHistory(tohorategy.his);
 			break;
 		}
 	}

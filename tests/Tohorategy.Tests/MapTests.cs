@@ -123,6 +123,22 @@ public class MapTests
 	}
 
 	[Fact]
+	public void AWallIsBuiltToTheEndAndFreesItsBuilder()
+	{
+		Player p = Story();
+		ButaiInfo reimu = Unit(p, 1);
+		Send(p, 6, 4);
+		p.Run("click ToolIcon3", "wait 300", "click AnimClock", "wait 2", Cell(p, 6, 4), "wait 5", Cell(p, 6, 4), "wait 20");
+		int n = Map(p).collectOccasionalIconList(reimu).Cast<CommandInfo>().ToList().FindIndex(c => c.com == eCommandBtn.BuildWall);
+		p.Run($"click cmd_{n:D4}", "wait 2", Cell(p, 7, 4), "wait 2", "click ToolIcon3", "wait 100");
+		CellInfo wall = p.Game.gi.map[7 + 4 * Map(p).MAP.MapWidth];
+		Assert.Equal((159, reimu), (wall.Obj, wall.Constructor));
+		p.Run("wait 1500");
+		Assert.Equal((wall.UnderCMax, 300, null), (wall.UnderC, wall.HP, wall.Constructor));
+		Assert.Equal(0, (int)(reimu.STAT & eSTAT.DOING));
+	}
+
+	[Fact]
 	public void ComputerCampSendsItsUnitsOutOnItsOwn()
 	{
 		Player p = Story();
@@ -168,6 +184,18 @@ public class MapTests
 		p.Run("click Btn_OK", "wait 5", "click ToolIcon1", "wait 5", "click Btn_BACK", "wait 5");
 		Assert.Contains("ゲームを中断しますか", p.Run("click ToolIcon1", "wait 5", "click Btn_TITLE", "wait 5", "screen"));
 		Assert.Contains("sprite NewGame", p.Run("click Btn_YES", "wait 30", "screen"));
+	}
+
+	[Fact]
+	public void LogInTheSystemMenuShowsTheBacklogAndReturnsToTheMap()
+	{
+		Player p = Story();
+		string s = p.Run("click ToolIcon1", "wait 5", "click Btn_LOG", "wait 5", "screen");
+		Assert.Contains("sprite HisBG", s);
+		Assert.Contains("はいはい、妖精退治も巫女の仕事よ。", s);
+		s = p.Run("click Btn_BACK", "wait 5", "screen");
+		Assert.DoesNotContain("HisBG", s);
+		Assert.IsType<GM_MAP>(p.Game.CurrentMode);
 	}
 
 	[Fact]
