@@ -101,6 +101,26 @@ public class MapSelectTests
 		Assert.Equal(1, p.Game.gi.PlayerID);
 	}
 
+	[Fact]
+	public void AFourthTeamAfterAnEmptyThirdStartsWithTheCampsChosen()
+	{
+		Player p = MapSelect();
+		string s = p.Run("click BTN_RND", "wait 2", "click cbTeam4", "click 548 172", "click btn_Rand2", "wait 30");
+		Assert.Equal(new[] { 1, 2, 9 }, p.Game.gi.camp.Cast<CampInfo>().Select(c => c.nID));
+		Assert.DoesNotContain("error", s);
+	}
+
+	[Fact]
+	public void AStoryMapAfterARandomMapIsTheMapThatMapXmlDescribes()
+	{
+		Player p = MapSelect();
+		p.Run("click BTN_RND", "wait 2", "click cbMapsize", "click 260 222", "click cbTeam2", "click 348 196", "click btn_Rand2", "wait 30");
+		Assert.Equal(75 * 75, p.Game.gi.map.Length);
+		p.Run("click ToolIcon1", "wait 5", "click Btn_TITLE", "wait 5", "click Btn_YES", "wait 30", "click NewGame", "wait 5", "click BTN_MAP1", "wait 5");
+		Assert.Equal(50 * 50, p.Game.gi.map.Length);
+		Assert.Equal(new[] { 1, 9 }, p.Game.gi.camp.Cast<CampInfo>().Select(c => c.nID));
+	}
+
 	[Theory]
 	[InlineData(174, 25)]
 	[InlineData(198, 50)]

@@ -24,6 +24,9 @@ public class GM_MAPSELECT:GameModeEx
 		bCBtn = new bool[tohorategy.campaign.Length];
 
 		PrepareCBtn();
+		tohorategy.DbgSeed = tohorategy.DbgSize = -1f;
+		tohorategy.DbgDiff = 1f;
+		tohorategy.DbgCamp1 = tohorategy.DbgCamp2 = tohorategy.DbgCamp3 = tohorategy.DbgCamp4 = 999999f;
 
 		gameMgr.bgmInfo.bgmname = "TOHO_BGM199";
 		gameMgr.bgmInfo.inTime = 0;
@@ -375,11 +378,15 @@ public class GM_MAPSELECT:GameModeEx
 	public bool btn_Rand2OnClick(object obj)
 	{
 		gameMgr.PlaySe("SE099");
-		int[] tCampNo = new int[5]{ 1, 2, 24, 5, 10000};
+		int[] tCampNo = new int[5]{ 1, 2, 9, 5, 10000};
 		tohorategy.DbgCamp1 = tCampNo[(int)getSpr("cbTeam1").Info.Value] * -1;
 		tohorategy.DbgCamp2 = tCampNo[(int)getSpr("cbTeam2").Info.Value];
 		tohorategy.DbgCamp3 = tCampNo[(int)getSpr("cbTeam3").Info.Value];
 		tohorategy.DbgCamp4 = tCampNo[(int)getSpr("cbTeam4").Info.Value];
+		if(tohorategy.DbgCamp3 == 10000){
+			tohorategy.DbgCamp3 = tohorategy.DbgCamp4;
+			tohorategy.DbgCamp4 = 10000;
+		}
 		tohorategy.DbgSize = getSpr("cbMapsize").Info.Value + 1;
 		tohorategy.DbgDiff = getSpr("cbDifficult").Info.Value;
 		byte[] data = System.Convert.FromBase64String(getSpr("MAPNO").Info.Text);
