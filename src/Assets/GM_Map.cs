@@ -535,6 +535,10 @@ public class GM_MAP : GameModeEx
 			processAdv(base.gameMgr.returnValue.Value);
 			break;
 		case eGAMEMODE.GM_LABEL:
+			OverlapMode(eGAMEMODE.GM_ResultInfoDLG);
+			((GM_ResultInfoDLG)base.gameMgr.CurrentMode).setMap(this);
+			break;
+		case eGAMEMODE.GM_ResultInfoDLG:
 			processLabel(base.gameMgr.returnValue.Value);
 			break;
 		case eGAMEMODE.GM_SAVELOAD:

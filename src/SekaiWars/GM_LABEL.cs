@@ -7,6 +7,7 @@ public class GM_LABEL : GameMode{
 	int		c0;
 	bool	bse=true;
 	string	seFile;
+	int		nLabel;
 
 	public GM_LABEL(){
 		UID=16.0f;
@@ -39,12 +40,13 @@ public class GM_LABEL : GameMode{
 			DispSpr.Info.Alpha=(1.5f-nowTime+sTime)/0.5f;
 			DispSpr.Info.X=(int)(cx*DispSpr.Info.Alpha);
 		}else{
-			RemoveMode();
+			RemoveMode(nLabel);
 		}
 	}
 
 	public void setLabel(int n){
 		bse=true;
+		nLabel=n;
 		if(n==0){
 			DispSpr=getSpr("WinLbl");
 			c0=DispSpr.Info.X;

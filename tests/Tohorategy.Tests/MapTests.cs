@@ -172,8 +172,43 @@ public class MapTests
 		Assert.IsType<GM_ADV>(p.Game.CurrentMode);
 		Skip(p);
 		Assert.Contains("sound se097", p.Run("screen"));
-		Assert.Contains("sprite BTN_MAP1", p.Run("wait 100", "screen"));
+		Assert.Contains("sprite BTN_MAP1", p.Run("wait 100", "click Btn_OK", "wait 5", "screen"));
 		Assert.True(p.Game.UserPlayerInfo.getMapClear(1));
+	}
+
+	static void Defeat(Player p, int camp)
+	{
+		foreach (ButaiInfo b in p.Game.gi.butai.Cast<ButaiInfo>().Where(b => b.CampNo == camp))
+		{
+			b.STAT = eSTAT.DYING;
+			b.DeadCount = 0.2f;
+		}
+	}
+
+	[Fact]
+	public void LosingAStoryMapLeavesTheNextMapLocked()
+	{
+		Player p = Story();
+		Defeat(p, 1);
+		string s = p.Run("click ToolIcon3", "wait 130", "click Btn_OK", "wait 5", "click BTN_CMPN1", "wait 5", "screen");
+		Assert.Contains("sprite BTN_MAP2", s);
+		Assert.DoesNotContain("error", s);
+		Assert.False(p.Game.UserPlayerInfo.getMapClear(1));
+		Assert.False(p.Game.CurrentMode.getSpr("BTN_MAP2").Info.Enabled);
+	}
+
+	[Fact]
+	public void TheResultDialogAfterTheLabelShowsEachCampAndSpaceGoesOnToMapSelect()
+	{
+		Player p = Random();
+		Defeat(p, 2);
+		string s = p.Run("click ToolIcon3", "wait 150", "screen");
+		CampInfo player = (CampInfo)p.Game.gi.camp[0];
+		Assert.Contains("\"博麗神社\" at 280,62", s);
+		Assert.Contains("\"紅魔館\" at 430,62", s);
+		Assert.Contains($"\"{player.TUE}\" at 280,98", s);
+		p.Run("key Space", "wait 5");
+		Assert.IsType<GM_MAPSELECT>(p.Game.CurrentMode);
 	}
 
 	[Fact]

@@ -131,6 +131,6 @@ public class RuleTests
 		string s = p.Run("wait 8", "screen", "wait 20", "screen");
 		Assert.Contains("sprite " + label, s);
 		Assert.Contains("sound " + sound, s);
-		Assert.Contains("sprite BTN_RND", p.Run("wait 100", "screen"));
+		Assert.Contains("sprite BTN_RND", p.Run("wait 100", "click Btn_OK", "wait 5", "screen"));
 	}
 }

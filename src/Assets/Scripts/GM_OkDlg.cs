@@ -88,7 +88,7 @@ public class GM_ResultInfoDLG:GameModeEx
 		CampInfo camp;
 		int[] nButai = new int[4];
 		foreach(ButaiInfo butai in this.GI.butai){
-			nButai[butai.CampNo]++;
+			nButai[butai.CampNo-1]++;
 		}
 
 		int[] nStatus1 = new int[4];
