@@ -146,8 +146,10 @@ public class GM_ADV : GameModeEx {
 			case 1: /* SAVE */
 				OverlapMode(eGAMEMODE.GM_SAVELOAD, true);
 				((GM_SAVELOAD)(gameMgr.CurrentMode)).setSaveLoadMode(false);
+				((GM_SAVELOAD)(gameMgr.CurrentMode)).onPreLoad = ((GM_MAP)gameMgr.GetMode(eGAMEMODE.GM_MAP)).PreLoad;
 				break;
 			case 2: /* LOAD */
+				((GM_MAP)gameMgr.GetMode(eGAMEMODE.GM_MAP)).prepareSave();
 				OverlapMode(eGAMEMODE.GM_SAVELOAD, true);
 				((GM_SAVELOAD)(gameMgr.CurrentMode)).setSaveLoadMode(true);
 				break;

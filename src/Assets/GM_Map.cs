@@ -532,6 +532,11 @@ public class GM_MAP : GameModeEx
 			processYesNoDlg(base.gameMgr.returnValue.Value);
 			break;
 		case eGAMEMODE.GM_ADV:
+			if (base.gameMgr.returnValue.Value > 99)
+			{
+				processSaveLoadDlg(base.gameMgr.returnValue.Value);
+				break;
+			}
 			processAdv(base.gameMgr.returnValue.Value);
 			break;
 		case eGAMEMODE.GM_LABEL:
@@ -1548,7 +1553,7 @@ public class GM_MAP : GameModeEx
 		MapInfo info = new MapInfo();
 		if (no < tohorategy.map.Length)
 		{
-			info = tohorategy.map[no];
+			info = tohorategy.map[no].DeepClone();
 		}
 		MAP.Info = info;
 		if (tohorategy.DbgSize > 0f)
@@ -4739,7 +4744,7 @@ public class GM_MAP : GameModeEx
 		GI().devInfo.Clear();
 	}
 
-	private void prepareSave()
+	public void prepareSave()
 	{
 		tohorategy.gi.psd = new ArrayList();
 		for (int i = 0; i < 4; i++)
@@ -4756,7 +4761,9 @@ public class GM_MAP : GameModeEx
 
 	private void afterLoad()
 	{
-		MAP.Info = tohorategy.map[GI().mapNo];
+		MAP.Info = tohorategy.map[GI().mapNo].DeepClone();
+		MAP.Info.WIDTH = (short)(GI().map[GI().map.Length - 1].X + 1);
+		MAP.Info.HEIGHT = (short)(GI().map[GI().map.Length - 1].Y + 1);
 		OptMap = new int[MAP.MapWidth, MAP.MapHeight];
 		for (int i = 0; i < tohorategy.gi.psd.Count; i++)
 		{

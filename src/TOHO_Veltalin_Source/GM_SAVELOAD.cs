@@ -22,6 +22,7 @@ public class GM_SAVELOAD : GameModeEx
 	public override void OnStart()
 	{
 		base.OnStart();
+		onPreLoad = null;
 		Page = 0;
 		string[] files = Directory.GetFiles(Application.persistentDataPath + "/GYDNSave/");
 		DateTime t = DateTime.MinValue;

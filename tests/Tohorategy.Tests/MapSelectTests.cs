@@ -113,12 +113,13 @@ public class MapSelectTests
 	[Fact]
 	public void AStoryMapAfterARandomMapIsTheMapThatMapXmlDescribes()
 	{
-		Player p = MapSelect();
+		Player p = MapSelect(clear1: 1);
 		p.Run("click BTN_RND", "wait 2", "click cbMapsize", "click 260 222", "click cbTeam2", "click 348 196", "click btn_Rand2", "wait 30");
 		Assert.Equal(75 * 75, p.Game.gi.map.Length);
-		p.Run("click ToolIcon1", "wait 5", "click Btn_TITLE", "wait 5", "click Btn_YES", "wait 30", "click NewGame", "wait 5", "click BTN_MAP1", "wait 5");
+		MapTests.Defeat(p, 2);
+		p.Run("click ToolIcon3", "wait 150", "click Btn_OK", "wait 5", "click BTN_CMPN1", "wait 5", "click BTN_MAP2", "wait 5");
 		Assert.Equal(50 * 50, p.Game.gi.map.Length);
-		Assert.Equal(new[] { 1, 9 }, p.Game.gi.camp.Cast<CampInfo>().Select(c => c.nID));
+		Assert.Equal(new[] { 1, 2 }, p.Game.gi.camp.Cast<CampInfo>().Select(c => c.nID));
 	}
 
 	[Theory]

@@ -176,7 +176,7 @@ public class MapTests
 		Assert.True(p.Game.UserPlayerInfo.getMapClear(1));
 	}
 
-	static void Defeat(Player p, int camp)
+	internal static void Defeat(Player p, int camp)
 	{
 		foreach (ButaiInfo b in p.Game.gi.butai.Cast<ButaiInfo>().Where(b => b.CampNo == camp))
 		{

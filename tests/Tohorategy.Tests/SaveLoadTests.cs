@@ -74,6 +74,86 @@ public class SaveLoadTests
 		Assert.Equal(saved, Board(p.Game));
 	}
 
+	// Opens the load screen by the given commands and loads slot 1.
+	static string Load(Player p, params string[] open) =>
+		p.Run(open.Concat(new[] { "wait 10", "click Slot1", "click Done", "wait 5", "click Btn_YES", "wait 30", "screen" }).ToArray());
+
+	// Time runs on the loaded board.
+	static string RunTime(Player p)
+	{
+		int t = p.Game.gi.TimeCount;
+		string s = p.Run("click ToolIcon3", "wait 100", "screen");
+		Assert.True(p.Game.gi.TimeCount > t);
+		return s;
+	}
+
+	// The opening scene of story map 1, on a new game.
+	static Player Scene(string dir)
+	{
+		Player p = Play.Title(dir);
+		p.Run("click NewGame", "wait 30", "click BTN_MAP1", "wait 30");
+		Assert.IsType<GM_ADV>(p.Game.CurrentMode);
+		return p;
+	}
+
+	[Fact]
+	public void ARandomMapsSaveLoadsAtItsOwnSizeAfterARestart()
+	{
+		string dir = Directory.CreateTempSubdirectory("toho").FullName;
+		Player p = MapTests.Random(dir);
+		SaveTo(p, 1);
+		p.Run("click Btn_YES", "wait 5");
+		string saved = Board(p.Game);
+		p = Play.Title(dir);
+		string s = Load(p, "click LoadGame");
+		Assert.Equal(saved, Board(p.Game));
+		Assert.Equal(25, MapTests.Map(p).MAP.MapWidth);
+		Assert.DoesNotContain("error", s + RunTime(p));
+	}
+
+	[Fact]
+	public void LoadFromTheTitleAfterALoadFromTheMapsMenuLoadsTheBoard()
+	{
+		Player p = StoryMap(null);
+		SaveTo(p, 1);
+		p.Run("click Btn_YES", "wait 5");
+		string saved = Board(p.Game);
+		Load(p, "click ToolIcon1", "wait 10", "click Btn_LOAD");
+		p.Run("click ToolIcon1", "wait 5", "click Btn_TITLE", "wait 5", "click Btn_YES", "wait 30");
+		string s = Load(p, "click LoadGame");
+		Assert.Equal(saved, Board(p.Game));
+		Assert.DoesNotContain("error", s + RunTime(p));
+	}
+
+	[Fact]
+	public void ASaveFromASceneHoldsTheDecksAndLoadsAfterARestart()
+	{
+		string dir = Directory.CreateTempSubdirectory("toho").FullName;
+		Player p = Scene(dir);
+		p.Run("click SysBtn", "wait 5", "click Btn_SAVE", "wait 10", "click Slot1", "click Done", "wait 5", "click Btn_YES", "wait 5");
+		string saved = Board(p.Game);
+		p = Play.Title(dir);
+		string s = Load(p, "click LoadGame");
+		Assert.Equal(saved, Board(p.Game));
+		Assert.NotEmpty(p.Game.gi.butai);
+		Assert.DoesNotContain("error", s + RunTime(p));
+	}
+
+	[Fact]
+	public void ALoadFromASceneEndsItAndGivesTheLoadedBoard()
+	{
+		string dir = Directory.CreateTempSubdirectory("toho").FullName;
+		Player p = StoryMap(dir);
+		SaveTo(p, 1);
+		p.Run("click Btn_YES", "wait 5");
+		string saved = Board(p.Game);
+		p = Scene(dir);
+		string s = Load(p, "click SysBtn", "wait 5", "click Btn_LOAD");
+		Assert.IsType<GM_MAP>(p.Game.CurrentMode);
+		Assert.Equal(saved, Board(p.Game));
+		Assert.DoesNotContain("error", s + RunTime(p));
+	}
+
 	[Fact]
 	public void OpenedMapsAndCardsStayAfterARestart()
 	{
