@@ -240,4 +240,26 @@ public class SaveLoadTests
 		Assert.NotEqual("4", flag1);
 		Assert.Equal("4", Encrypt.DecryptString(flag1, p.Game.COMMON_KEY));
 	}
+
+	[Fact]
+	public void TheManagersSlotIsKeptInItsFolderUnderTheSaveFolder()
+	{
+		string dir = Directory.CreateTempSubdirectory("toho").FullName;
+		SaveLoadManager m = Play.Start(dir).Game.saveloadMgr;
+		m.gameInfo = new GameInfo { SaveComment = "slot 1" };
+		m.SaveData(1);
+		Assert.True(File.Exists(dir + "/TOHOPOLY_Sys/GYDNSave1.dat"));
+		Assert.True(m.isExistsSaveData(1) && !m.isExistsSaveData(2));
+		m.gameInfo = null;
+		m.LoadData(1);
+		Assert.Equal("slot 1", m.gameInfo.SaveComment);
+	}
+
+	[Theory]
+	[InlineData("System.Int32[]", typeof(int[]))]
+	[InlineData("System.Collections.Generic.List`1[[System.Int32, mscorlib, Version=4.0.0.0]][]", typeof(System.Collections.Generic.List<int>[]))]
+	public void TheBinderReadsArrayTypes(string name, Type type)
+	{
+		Assert.Equal(type, new IgnoreVersionBinder().BindToType("mscorlib", name));
+	}
 }

@@ -83,6 +83,7 @@ public class IgnoreVersionBinder : SerializationBinder
             i = typeName.IndexOf('[', i))
         {
             i = typeName.IndexOf(',', i);
+            if (i < 0) break;
             int j = typeName.IndexOf(']', i);
             typeName = typeName.Remove(i, j - i);
         }

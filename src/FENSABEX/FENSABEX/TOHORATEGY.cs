@@ -626,7 +626,7 @@ public class TOHORATEGY : GameManager
         }
         
         XmlSerializer serializer = new XmlSerializer(typeof(PlayerSaveData));
-        FileStream fs = new FileStream(path, FileMode.Open);
+        using FileStream fs = new FileStream(path, FileMode.Open);
         data = (PlayerSaveData)serializer.Deserialize(fs);
         fs.Close();
 
@@ -647,7 +647,7 @@ public class TOHORATEGY : GameManager
 
         string path = Application.persistentDataPath + "/FENSABEXSave/User";
         XmlSerializer serializer = new XmlSerializer(typeof(PlayerSaveData));
-        FileStream fs = new FileStream(path, FileMode.Create);
+        using FileStream fs = new FileStream(path, FileMode.Create);
         serializer.Serialize(fs, data);
         fs.Close();
     }

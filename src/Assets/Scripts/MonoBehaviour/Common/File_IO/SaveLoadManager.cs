@@ -26,10 +26,10 @@ public class SaveLoadManager
 	/// <param name="n">スロット番号</param>
 	public void LoadData(int n)
 	{
-		string filePath = Application.dataPath + SaveDataPreFix + n + SaveDataPostFix;
+		string filePath = Application.persistentDataPath + "/" + DataFolder + "/" + SaveDataPreFix + n + SaveDataPostFix;
 		
 		XmlSerializer serializer = new XmlSerializer(typeof(GameInfo));
-		FileStream fs = new FileStream(filePath, FileMode.Open);
+		using FileStream fs = new FileStream(filePath, FileMode.Open);
 		gameInfo = (GameInfo)serializer.Deserialize(fs);
 		fs.Close();
 	}
@@ -40,10 +40,11 @@ public class SaveLoadManager
 	public void SaveData(int n)
 	{
 		
-		string filePath = Application.dataPath + SaveDataPreFix + n + SaveDataPostFix;
+		string filePath = Application.persistentDataPath + "/" + DataFolder + "/" + SaveDataPreFix + n + SaveDataPostFix;
 		
+		Directory.CreateDirectory(Path.GetDirectoryName(filePath));
 		XmlSerializer serializer = new XmlSerializer(typeof(GameInfo));
-		FileStream fs = new FileStream(filePath, FileMode.Create);
+		using FileStream fs = new FileStream(filePath, FileMode.Create);
 		serializer.Serialize(fs, gameInfo);
 		fs.Close();
 	}
@@ -61,7 +62,7 @@ public class SaveLoadManager
 		{
 			for(int i = 0; i < MaxSaveSlot; i++)
 			{
-				string filePath = Application.dataPath + SaveDataPreFix + i + SaveDataPostFix;
+				string filePath = Application.persistentDataPath + "/" + DataFolder + "/" + SaveDataPreFix + i + SaveDataPostFix;
 				//ファイル情報からファイルの存在チェック
 				var fi = new FileInfo(filePath);
 				if(fi.Exists)
@@ -72,7 +73,7 @@ public class SaveLoadManager
 		}
 		else
 		{
-			string filePath = Application.dataPath + SaveDataPreFix + n + SaveDataPostFix;
+			string filePath = Application.persistentDataPath + "/" + DataFolder + "/" + SaveDataPreFix + n + SaveDataPostFix;
 			//ファイル情報からファイルの存在チェック
 			var fi = new FileInfo(filePath);
 			if(fi.Exists)
