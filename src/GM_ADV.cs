@@ -299,11 +299,11 @@ public class GM_ADV : GameModeEx {
 			StandSpr.Info.Visible = false;
 		} else {
 			gameMgr.ReloadTexture(sname,fname);
+			StandSpr.Texture = (Texture2D)gameMgr.SM.texCtrl.texlist[sname];
 			StandSpr.Info.UW = StandSpr.Texture.width;
 			StandSpr.Info.VH = StandSpr.Texture.height;
 			StandSpr.Info.scaleU = (float)StandSpr.Info.Width/(float)StandSpr.Info.UW;
 			StandSpr.Info.scaleV = (float)StandSpr.Info.Height/(float)StandSpr.Info.VH;
-			StandSpr.Texture = (Texture2D)gameMgr.SM.texCtrl.texlist[sname];
 			StandSpr.Info.Visible = true;
 			StandSpr.Info.Red = (float)alpha/100;
 			StandSpr.Info.Blue = (float)alpha/100;

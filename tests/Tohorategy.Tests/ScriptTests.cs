@@ -67,4 +67,37 @@ public class ScriptTests
 		Assert.Equal(r, s.getValue("r"));
 		Assert.Equal("1", s.getValue("e"));
 	}
+
+	[Fact]
+	public void GotoOrGosubToAMissingLabelEndsTheScript()
+	{
+		Assert.Equal("", Run("set a = 1", "goto nowhere", "set e = 1").getValue("e"));
+		Assert.Equal("", Run("set a = 1", "gosub nowhere", "set e = 1").getValue("e"));
+	}
+
+	[Fact]
+	public void DialogueLinesRunInFileOrder()
+	{
+		ScriptCtrl s = new ScriptCtrl { gameMgr = p.Game };
+		s.Init();
+		s.Clear();
+		string said = "";
+		s.addFunc("[a]", argv => { said += argv.Trim() + s.getValue("v") + " "; return false; });
+		foreach (string l in new[] { "set v = 1", "[a] x", "[a] y", "set v = 2", "[a] z", "set v = 3" }) s.Add(l);
+		s.Jump("main");
+		s.execute();
+		Assert.Equal("x1 y1 z2 ", said);
+	}
+
+	[Fact]
+	public void ALoadedScenarioStartsAtMain()
+	{
+		ScriptCtrl s = new ScriptCtrl { gameMgr = p.Game };
+		s.Init();
+		s.Clear();
+		s.loadScenario("story001");
+		s.execute();
+		Assert.Equal("1", s.getValue("visit"));
+	}
 }
+

@@ -35,6 +35,15 @@ public class StoryTests
 		Assert.Single(p.Game.gi.map.Cast<CellInfo>(), c => c.Obj == 113);
 	}
 
+	[Fact]
+	public void APortraitIsScaledByItsOwnSize()
+	{
+		Player p = Map1(out _);
+		((GM_ADV)p.Game.CurrentMode).DrawStand("TUTO001", 0, 100);
+		SpriteInfo std = p.Game.CurrentMode.getSpr("STD0").Info;
+		Assert.Equal((1024, 576, 0.25f), (std.UW, std.VH, std.scaleU));
+	}
+
 	[Theory]
 	[InlineData(false, 2)]
 	[InlineData(true, 0)]

@@ -105,11 +105,8 @@ public class ScriptCtrl
         string ID = nowLabel + "|" + localLine.ToString("D6") + addLabel;
         scrData[ID] = (s + " "); // add space at end of line to avoid error.
 
-        // count up if line is not start with "[".
-        if (addLabel == string.Empty)
-        {
-            localLine++;
-        }
+        // count up every line, so that lines keep the order of the file.
+        localLine++;
     }
 
     /// <summary>
@@ -165,25 +162,25 @@ public class ScriptCtrl
 			switch (equ) {
 			case eEquMode.EQ:
 				l = getValue(l);
-				if ((l.Length > 0) && (int.Parse(l) == int.Parse(r))) {
+				if ((l.Length > 0) && (double.Parse(l) == double.Parse(r))) {
 					result = true;
 				}
 				break;
 			case eEquMode.NOT_EQ:
 				l = getValue(l);
-				if ((l.Length > 0) && (int.Parse(l) != int.Parse(r))) {
+				if ((l.Length > 0) && (double.Parse(l) != double.Parse(r))) {
 					result = true;
 				}
 				break;
 			case eEquMode.EQ_LARGE:
 				l = getValue(l);
-				if ((l.Length > 0) && (int.Parse(l) >= int.Parse(r))) {
+				if ((l.Length > 0) && (double.Parse(l) >= double.Parse(r))) {
 					result = true;
 				}
 				break;
 			case eEquMode.EQ_SMALL:
 				l = getValue(l);
-				if ((l.Length > 0) && (int.Parse(l) <= int.Parse(r))) {
+				if ((l.Length > 0) && (double.Parse(l) <= double.Parse(r))) {
 					result = true;
 				}
 				break;
@@ -195,13 +192,13 @@ public class ScriptCtrl
 				break;
 			case eEquMode.SMALL:
 				l = getValue(l);
-				if ((l.Length > 0) && (int.Parse(l) < int.Parse(r))) {
+				if ((l.Length > 0) && (double.Parse(l) < double.Parse(r))) {
 					result = true;
 				}
 				break;
 			case eEquMode.LARGE:
 				l = getValue(l);
-				if ((l.Length > 0) && (int.Parse(l) > int.Parse(r))) {
+				if ((l.Length > 0) && (double.Parse(l) > double.Parse(r))) {
 					result = true;
 				}
 				break;
@@ -385,6 +382,8 @@ public class ScriptCtrl
         {
             this.Add(line);
         }
+        // start from label "main".
+        Jump("main");
     }
 
     /// <summary>
@@ -423,6 +422,7 @@ public class ScriptCtrl
     {
         string label = argv.Trim() + "|000000";
         globalLine = scrData.IndexOfKey(label.ToLower());
+        if (globalLine < 0) globalLine = scrData.Count; // no such label: go the last line.
         return false;
     }
 
@@ -432,6 +432,7 @@ public class ScriptCtrl
 
         string label = argv.Trim() + "|000000";
         globalLine = scrData.IndexOfKey(label.ToLower());
+        if (globalLine < 0) globalLine = scrData.Count; // no such label: go the last line.
         return false;
     }
 
@@ -495,7 +496,7 @@ public class ScriptCtrl
             string line = (string)scrData.GetByIndex(globalLine);
             globalLine++;
             // 先頭の半角空白は削除。
-            line = line.TrimStart();
+            line = line.TrimStart().ToLower();
 
             // endif / switch（else?）になったら終了。
             if (line.IndexOf(word) == 0)
