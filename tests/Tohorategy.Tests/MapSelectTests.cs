@@ -90,15 +90,22 @@ public class MapSelectTests
 		Assert.Equal(25 * 25, p.Game.gi.map.Length);
 	}
 
+	// Tried until a four-team map comes (each try has a chance of one in three).
 	[Fact]
-	public void RandomTeamsButtonStartsAMapWithThePlayerAndOneOrTwoOthers()
+	public void RandomTeamsButtonStartsAMapWithThePlayerAndOneToThreeOthers()
 	{
-		Player p = MapSelect();
-		p.Run("click BTN_RND", "wait 2", "click btn_Rand1", "wait 5");
-		Assert.Equal(0, p.Game.gi.gameMode);
-		Assert.InRange(p.Game.gi.camp.Count, 2, 3);
-		Assert.Contains(((CampInfo)p.Game.gi.camp[0]).nID, new[] { 1, 2, 9, 5 });
-		Assert.Equal(1, p.Game.gi.PlayerID);
+		int most = 0;
+		for (int i = 0; i < 30 && most < 4; i++)
+		{
+			Player p = MapSelect();
+			p.Run("click BTN_RND", "wait 2", "click btn_Rand1", "wait 5");
+			Assert.Equal(0, p.Game.gi.gameMode);
+			Assert.InRange(p.Game.gi.camp.Count, 2, 4);
+			Assert.Contains(((CampInfo)p.Game.gi.camp[0]).nID, new[] { 1, 2, 9, 5 });
+			Assert.Equal(1, p.Game.gi.PlayerID);
+			most = Math.Max(most, p.Game.gi.camp.Count);
+		}
+		Assert.Equal(4, most);
 	}
 
 	[Fact]

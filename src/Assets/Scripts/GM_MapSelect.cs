@@ -349,11 +349,11 @@ public class GM_MAPSELECT:GameModeEx
 			Common.Swap(ref rnd[i], ref rnd[UnityEngine.Random.Range(0, 4)]);
 		}
 
-		int ntm = UnityEngine.Random.Range(2,4);
+		int ntm = UnityEngine.Random.Range(2,5);
 
 		tohorategy.DbgCamp1 = tCampNo[rnd[0]] * -1;
 		tohorategy.DbgCamp2 = tCampNo[rnd[1]];
-		if(2 < ntm && ntm <= 3){
+		if(2 < ntm && ntm <= 4){
 			tohorategy.DbgCamp3 = tCampNo[rnd[2]];
 		}
 		if(ntm == 4){

@@ -300,7 +300,7 @@ public class RandomTerrain
             {
                 for( int k=-j; k<=j; ++k )
                 {
-                    for( int l=-j; l< j; ++l )
+                    for( int l=-j; l<=j; ++l )
                     {
                         if ( 0 <= max_x+l && max_x+l < dv && 0 <= max_y+k && max_y+k < dv )
                         {
