@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Xunit;
 
 // Playing a map (issue 9): a random map (BTN_RND, btn_Rand2) or story map 1 (fixed layout) after its opening scene.
@@ -147,6 +148,33 @@ public class MapTests
 		p.Run("click ToolIcon3", "wait 600");
 		Assert.Equal(0, (int)(cirno.STAT & eSTAT.RESIDENT));
 		Assert.NotEqual(home, (cirno.X, cirno.Y));
+	}
+
+	static object Think(Player p, string name, params object[] a) =>
+		typeof(CampThink).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance, a.Select(o => o.GetType()).ToArray()).Invoke(Map(p).think[1], a);
+
+	[Fact]
+	public void ComputerUnitReturningToAnAltarThePlayerHoldsHeadsForItsCapital()
+	{
+		Player p = Story();
+		ButaiInfo reimu = Unit(p, 1), cirno = Unit(p, 2);
+		CellInfo altar = (CellInfo)Think(p, "searchNearestAltar", cirno.X, cirno.Y, 2);
+		(reimu.X, reimu.Y, reimu.DX, reimu.DY) = (altar.X, altar.Y, altar.X, altar.Y);
+		cirno.Dest = "#RETURNBASE";
+		Map(p).think[1].IndvisualThink(cirno);
+		POS capital = ((CampInfo)p.Game.gi.camp[1]).Capital;
+		Assert.Equal((capital.x, capital.y), (cirno.DX, cirno.DY));
+		Assert.Equal((altar.X, altar.Y), (reimu.DX, reimu.DY));
+	}
+
+	// Cells of the unit's 10x10 block (20..29) that its camp has not seen: it heads for the one farthest from it.
+	[Fact]
+	public void ComputerUnitExploresTheFarthestUnseenCellOfItsBlock()
+	{
+		Player p = Story();
+		System.Array.Clear(((CampInfo)p.Game.gi.camp[1]).sight);
+		CellInfo c = (CellInfo)Think(p, "searchNearestUnexplored", 21, 21, 2);
+		Assert.True(c.X >= 25 && c.Y >= 25, $"{c.X},{c.Y}");
 	}
 
 	[Fact]

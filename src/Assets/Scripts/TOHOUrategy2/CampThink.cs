@@ -455,7 +455,7 @@ public void IndvisualThink(ButaiInfo bi){
 					//敵祭壇上なので首都に戻る
 					CampInfo ci = (CampInfo)tohorategy.gi.camp[campNo-1];
 					CellInfo ct = tohorategy.gi.map[ci.Capital.x+ci.Capital.y*gmMAP.MAP.MapWidth];
-					bti.gotoCell(ct);
+					bi.gotoCell(ct);
 				}
 			}
 			else if( bt.isValid()){
@@ -486,7 +486,7 @@ public void IndvisualThink(ButaiInfo bi){
 }
 bool BuildThink(ButaiInfo bi){
 //与えられたユニット情報を使って祭壇の建築を実行する。
-	bool res = true;
+	bool res = false;
 	CellInfo bt = tohorategy.gi.map[bi.X+bi.Y*gmMAP.MAP.MapWidth];	//指定セル
 	
 
@@ -717,11 +717,12 @@ bool SummonChara(ButaiInfo bi){
 		}
 	}
 	for(int j=0;j<4;j++){
-		atcount[j] = ( atcount[j] == 0 ? 0 : attot /atcount[j]);
+		atcount[j] = ( atcount[j] == 0 ? attot+1 : attot /atcount[j]);
 	}
 	ArrayList	dt = new ArrayList();//補正した召喚可能リスト
 	foreach( CommandInfo cif in ct){
-		for(int j=0;j<atcount[(int)cif.bu.getCharaData().ATTR];j++){
+		eATTRIB at = ( cif.CID.IndexOf("_") == 0 ? tohorategy.deck[bi.CampNo-1][uo.getAppend(int.Parse(cif.CID.Substring(1)))].ATTR : tohorategy.CharaData(cif.CID).ATTR );//候補の属性
+		for(int j=0;j<atcount[(int)at];j++){
 			dt.Add(cif);
 		}
 	}
@@ -979,7 +980,7 @@ CellInfo searchNearestUnexplored(int x, int y, int campno){
 				unexplMap[ext.x,ext.y]++;
 			}
 			if( ((CampInfo)tohorategy.gi.camp[campno-1]).sight[ext.x*mpWidth+j1+(ext.y*mpHeight+i)*gmMAP.MAP.MapWidth] == 0){
-				int lcl_dst = gmMAP.getHexRange(x,y,ext.x+j1,ext.y+i);
+				int lcl_dst = gmMAP.getHexRange(x,y,ext.x*mpWidth+j1,ext.y*mpHeight+i);
 				if( tohorategy.gi.map[ext.x*mpWidth+j1+(ext.y*mpHeight+i)*gmMAP.MAP.MapWidth].Obj != 0 ) continue;
 				if( ext.x*mpWidth+j1 == 0 ) continue;
 				if( ext.x*mpWidth+j1 == gmMAP.MAP.MapWidth - 1 ) continue;
@@ -1020,7 +1021,7 @@ CellInfo searchNearestUnexplored(int x, int y, int campno){
 	}
 	if(dst < int.MaxValue){
 		//未探索クロックより、
-		return gmMAP.SearchEnableToEnter(lx*mpWidth+stWidth/2,ly*mpHeight+stHeight/2);
+		return gmMAP.SearchEnableToEnter(lx*mpWidth+mpWidth/2,ly*mpHeight+mpHeight/2);
 	}
 	return searchNearestAltar(x, y, campno);
 
