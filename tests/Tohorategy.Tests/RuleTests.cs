@@ -117,6 +117,24 @@ public class RuleTests
 		Assert.Equal(TOHORATEGY.research[n].TUE * 2, t);
 	}
 
+	// Reimu's deck card holds M001 in summon slot 1 of 4 and S001 in spell slot 1 of 2; the card after the last free slot stays off.
+	[Theory]
+	[InlineData("M001", 4)]
+	[InlineData("S001", 2)]
+	public void ACardForAFreeSlotStaysUnequippedWhenAllSlotsAreFull(string id, int slots)
+	{
+		Player p = Play.Title();
+		Deck deck = p.Game.UserDeck;
+		int last = 0;
+		for (int i = 0; i < slots; i++)
+		{
+			last = deck.AddNew(p.Game.CharaData(id));
+			deck.Append(0, last, -1);
+		}
+		Assert.Equal(-1, deck[last].EquipedBy);
+		Assert.Equal(last - 1, slots == 4 ? deck[0].getAppend(4) : deck[0].getSPC(2));
+	}
+
 	[Theory]
 	[InlineData(2, "WinLbl", "se097")]
 	[InlineData(1, "LoseLbl", "se096")]

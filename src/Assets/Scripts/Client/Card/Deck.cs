@@ -49,6 +49,11 @@ public class Deck {
                 {
                     index = 4;
                 }
+                else
+                {
+                    // 空きがなければ付けない
+                    return;
+                }
             }
 
             int equip = h.getAppend( index );
@@ -75,6 +80,10 @@ public class Deck {
                 else if ( h.getSPC( 2 ) == 0 )
                 {
                     index = 2;
+                }
+                else
+                {
+                    return;
                 }
             }
 
