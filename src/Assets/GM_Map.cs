@@ -4632,7 +4632,11 @@ public class GM_MAP : GameModeEx
 						num3 = j + 1 + 1;
 					}
 					tohorategy.UserPlayerInfo.setCampaignOpen(j + 1);
-					CampaignInfo campaignInfo3 = tohorategy.campaign[num3 - 1];
+					if (j + 1 >= tohorategy.campaign.Length)
+					{
+						continue;
+					}
+					CampaignInfo campaignInfo3 = tohorategy.campaign[j + 1];
 					tohorategy.UserPlayerInfo.setMapOpen(campaignInfo3.MAP0 - 1);
 				}
 			}

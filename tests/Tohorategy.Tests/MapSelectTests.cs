@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Xunit;
 
 public class MapSelectTests
@@ -52,6 +53,20 @@ public class MapSelectTests
 		Assert.Equal(open, Spr(p, "BTN_CMPN2").Info.Enabled);
 		p.Run("click BTN_CMPN2", "wait 2");
 		Assert.Equal(map1X, Spr(p, "BTN_MAP1").Info.X);
+	}
+
+	// Winning map 2, the last of campaign 1, whose next-mask names campaigns 2 (map 3), 3 (map 5, added here) and 4 (not in the list).
+	[Fact]
+	public void WinningACampaignsLastMapOpensEachNextCampaignAndItsFirstMap()
+	{
+		Player p = MapTests.Story();
+		p.Game.campaign = p.Game.campaign.Append(new CampaignInfo { ID = "3", MAP0 = 5 }).ToArray();
+		p.Game.campaign[0].NEXT0 = 7;
+		p.Game.gi.mapNo = 1;
+		object next = typeof(GM_MAP).GetMethod("setWonFlag", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(MapTests.Map(p), null);
+		Assert.Equal(2, next);
+		Assert.Equal(7, p.Game.UserPlayerInfo.CLEARFLAG0);
+		Assert.Equal(2 | 8, p.Game.UserPlayerInfo.CLEARFLAG1);
 	}
 
 	[Fact]
