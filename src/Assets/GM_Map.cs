@@ -503,7 +503,7 @@ public class GM_MAP : GameModeEx
 				if (item.DeadCount > 0f && item.DeadCount < 1f)
 				{
 					item.DeadCount += 0.2f;
-					if (spr.Info.Alpha < 0f)
+					if (spr.Info.Alpha > 0f)
 					{
 						spr.Info.Alpha = 1f - item.DeadCount;
 					}
@@ -2086,7 +2086,7 @@ public class GM_MAP : GameModeEx
 		UserCardInfo userCardInfo = tohorategy.deck[bi.CampNo - 1][bi.UID];
 		int num = userCardInfo.MOVE;
 		num += ItemData(bi.ITEM).MOVE;
-		return num + ItemData(bi.ITEM).MOVE;
+		return num;
 	}
 
 	public int getParryRate(int x, int y)
@@ -2364,7 +2364,7 @@ public class GM_MAP : GameModeEx
 				flag = false;
 				foreach (CardInfo item2 in tohorategy.CharaData(userCardInfo.ID).upgrade)
 				{
-					flag |= isEnableUpgradeSelf(b.CampNo, tohorategy.CharaData(userCardInfo.ID));
+					flag |= isEnableUpgradeSelf(b.CampNo, item2);
 				}
 				arrayList.Add(new CommandInfo(eCommandBtn.UpgSelf, b, flag));
 				DebugLog("openComPanel eCommandBtn.UpgSelf");
@@ -4891,7 +4891,7 @@ public class GM_MAP : GameModeEx
 				if (charaData.SMON == cardInfo2.TYPE && !developInfo.Developed && num >= 0)
 				{
 					DevelopInfo developInfo2 = CampNoData(campno - 1).DevelopList[num];
-					if (developInfo2.Developed && arrayList.IndexOf(cardInfo2) < 0)
+					if (developInfo2.Developed && arrayList.IndexOf(cardInfo2.ID) < 0)
 					{
 						arrayList.Add(cardInfo2.ID);
 					}
