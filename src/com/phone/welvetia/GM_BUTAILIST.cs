@@ -279,7 +279,9 @@ public class GM_BUTAILIST : GameModeEx
 		Sprite	btnL = getSpr("btnL");
 		Sprite	btnR = getSpr("btnR");
 
-		MaxPage = list.Count / 8 + 1;
+		MaxPage = (list.Count - 1) / 8 + 1;
+		btnL.Info.Visible = false;
+		btnR.Info.Visible = false;
 
 		if(Page > 0)
 		{
@@ -344,7 +346,7 @@ public class GM_BUTAILIST : GameModeEx
 		btnL.OnLClick	= PageDown;
 		btnR.OnLClick	= PageUp;
 
-		MaxPage = al.Count / 8 + 1;
+		MaxPage = (al.Count - 1) / 8 + 1;
 
 		if(Page > 0)
 		{
