@@ -31,6 +31,7 @@ public class TextDraw
 
         Parse(str);
 
+        GUILayout.BeginHorizontal();
         foreach (MessageText msg in msgs)
         {
             if ((msg.attr & 0x1) == 0x1)
@@ -50,10 +51,11 @@ public class TextDraw
                 {
                     st.alignment = TextAnchor.UpperRight;
                 }
-                st.font = font[(int)sz];
+                st.font = font[si];
                 GUILayout.Label(msg.letter, st);
             }
         }
+        GUILayout.EndHorizontal();
     }
 
     private char[] ML_DELIMITER = new char[] { '<' };
@@ -89,7 +91,7 @@ public class TextDraw
                 string[] sc = spp[0].Split(' ');
                 foreach (string command in sc)
                 {
-                    switch (command.ToUpper())
+                    switch (command.Split('=')[0].ToUpper())
                     {
                         case "BR":
                             cmd = eMLCommand.MLCMD_LF;
@@ -99,13 +101,13 @@ public class TextDraw
                             break;
                         case "COLOR":
                             int idx = command.IndexOf('#');
-                            float rr = (float)System.Convert.ToInt32(command.Substring(idx, 2)) / 255f;
-                            float gg = (float)System.Convert.ToInt32(command.Substring(idx + 2, 2)) / 255f;
-                            float bb = (float)System.Convert.ToInt32(command.Substring(idx + 4, 2)) / 255f;
+                            float rr = (float)System.Convert.ToInt32(command.Substring(idx + 1, 2), 16) / 255f;
+                            float gg = (float)System.Convert.ToInt32(command.Substring(idx + 3, 2), 16) / 255f;
+                            float bb = (float)System.Convert.ToInt32(command.Substring(idx + 5, 2), 16) / 255f;
                             col = new Color(rr, gg, bb, 1.0f);
                             break;
                         case "SIZE":
-                            size = int.Parse(command.Substring(command.IndexOf('\"'), 1));
+                            size = int.Parse(command.Substring(command.IndexOf('\"') + 1, 1));
                             break;
                         case "B":
                             cmd = eMLCommand.MLCMD_BOLD;
@@ -199,7 +201,8 @@ public class GUISpriteManager
     public Sprite DuplicateSprite(Sprite si, string newName)
     {
         Sprite s = new Sprite();
-        s = si;
+        s.Info = si.Info.DeepClone();
+        s.Texture = si.Texture;
         s.Info.Name = newName;
 
         CreateSprite(s);
@@ -453,7 +456,7 @@ public class GUISpriteManager
         a.Clear();
         foreach (Sprite s in sprOrder.Values)
         {
-            if (s.Info.Affiliation == id)
+            if (s.Info.Affiliation == id && s.nodelete == false)
             {
                 a.Add(MakeSprOrderName(s));
             }
@@ -607,7 +610,7 @@ public static class GZipStorage
                     break;
                 }
             }
-            if (tr.size != 0)
+            if (tr.size != 0 && tr.fname.ToLower() == fname.ToLower())
             {
                 packfs.Position = tr.offset;
                 ansBuf = new byte[tr.size];
@@ -664,10 +667,13 @@ public static class Extensions
         return (T)DeepClone(target, t);
     }
 
-    public static object DeepClone(this object target, Type t)
+    public static object DeepClone(this object target, Type t, Dictionary<object, object> done = null)
     {
         if (t.IsArray) return ((Array)target).Clone();
+        done = done ?? new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
+        if (done.TryGetValue(target, out object cloned)) return cloned;
         object clone = System.Activator.CreateInstance(t);
+        done[target] = clone;
         FieldInfo[] fi = t.GetFields(BindingFlags.Public |
                                      BindingFlags.Instance |
                                      BindingFlags.NonPublic);
@@ -679,10 +685,10 @@ public static class Extensions
                 object val = f.GetValue(target);
                 f.SetValue(clone, val);
             }
-            else if (ft.IsClass)
+            else if (ft.IsClass || ft.IsInterface)
             {
                 object val = f.GetValue(target);
-                object obj = DeepClone(val, ft);
+                object obj = val == null ? null : DeepClone(val, val.GetType(), done);
                 f.SetValue(clone, obj);
             }
             else
