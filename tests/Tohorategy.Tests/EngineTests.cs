@@ -44,6 +44,44 @@ public class EngineTests
 	}
 
 	[Fact]
+	public void ADefinitionFileMakesEachOfItsSprites()
+	{
+		Player p = Play.Title();
+		p.Game.makeSprite(new TextAsset { text = "#NAME = A\n#FILE = title_btn\n#X = 10\n#WIDTH = 50\n#NAME = B\n#FILE = title_bg\n#X = 20\n#WIDTH = 60\n" });
+		Sprite a = p.Game.getSpr("A"), b = p.Game.getSpr("B");
+		Assert.Equal((10, 50, "TITLE_BTN"), (a.Info.X, a.Info.Width, a.Info.File));
+		Assert.Equal((20, 60, "TITLE_BG"), (b.Info.X, b.Info.Width, b.Info.File));
+	}
+
+	[Fact]
+	public void StackToArrayListKeepsTheStackAndArrayListToStackRebuildsIt()
+	{
+		Player p = Play.Start();
+		Stack st = new Stack(new[] { 1, 2, 3 });
+		ArrayList l = null;
+		Stack back = null;
+		p.Game.StackToArrayList(st, ref l);
+		p.Game.ArrayListToStack(l, ref back);
+		Assert.Equal(new object[] { 3, 2, 1 }, st.ToArray());
+		Assert.Equal(st.ToArray(), back.ToArray());
+	}
+
+	[Fact]
+	public void AFailedFormRequestCallsItsErrorHandler()
+	{
+		Player p = Play.Start();
+		string answer = null;
+		p.Game.OnFormNG = o => answer = (string)o;
+		p.Game.SendForm("http://127.0.0.1:1/", new Hashtable());
+		for (int i = 0; i < 200 && answer == null; i++)
+		{
+			Thread.Sleep(10);
+			p.Run("wait 1");
+		}
+		Assert.Equal("", answer);
+	}
+
+	[Fact]
 	public void UnPackOfANameNotInTheArchiveGivesNoFile()
 	{
 		string dir = Directory.CreateTempSubdirectory("toho").FullName;

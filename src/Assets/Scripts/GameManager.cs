@@ -146,7 +146,7 @@ public class GameManager : MonoBehaviour
 		hVal  = new ArrayList();
 		
 		for( int i = st.Count, j = 0; j < i; j ++ ) {
-			hVal.Add(st.Pop());
+			hVal.Insert(0, st.Pop());
 		}
 		
 		for( int i = 0 ; i < hVal.Count; i ++ ) {
@@ -603,7 +603,10 @@ public class GameManager : MonoBehaviour
 			switch(s2[0].ToUpper()) {
 			case "#NAME":
 				if (first) {
+					s.Info = i;
 					createNewSprite(s);
+					i = new SpriteInfo();
+					s = new Sprite();
 				}
 				i.Name = s2[2].ToUpper();
 				first= true;
@@ -1077,8 +1080,8 @@ public class GameManager : MonoBehaviour
 		yield return www;
 		UnityEngine.Debug.Log("res = "+ www.text );
 		
-		string res = www.text.Substring(0,2);
-		string resText = www.text.Substring(2);				
+		string res = www.text.Length < 2 ? "E:" : www.text.Substring(0,2);
+		string resText = www.text.Substring(Math.Min(2, www.text.Length));				
 		
 		switch( res ) {
 		case "G:":
