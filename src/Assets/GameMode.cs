@@ -46,8 +46,8 @@ public class GameMode
 			if (num >= 1f)
 			{
 				this.ModeInf.Alpha = this.toAlpha;
-				this.OnFade();
 				this.bFading = false;
+				this.OnFade();
 			}
 			else
 			{
@@ -60,7 +60,7 @@ public class GameMode
 	private void TriggerEvent()
 	{
 		ArrayList arrayList = new ArrayList();
-		foreach (object obj in this.trigTable.Keys)
+		foreach (object obj in new ArrayList(this.trigTable.Keys))
 		{
 			float num = (float)obj;
 			if (num < Time.time - this.startTime)

@@ -14,6 +14,17 @@ public class EngineTests
 	static Sprite Spr(Player p, string name) => p.Game.SM.spr.Values.Cast<Sprite>().First(s => s.Info.getName() == name);
 
 	[Fact]
+	public void ATriggerMaySetAnother()
+	{
+		Player p = Play.Title();
+		GameMode m = p.Game.CurrentMode;
+		int fired = 0;
+		m.addTrigList(0f, o => { fired++; m.addTrigList(0.1f, o2 => fired += 10); });
+		Assert.DoesNotContain("error", p.Run("wait 5"));
+		Assert.Equal(11, fired);
+	}
+
+	[Fact]
 	public void AFontTagColoursItsText()
 	{
 		Player p = Play.Title();
