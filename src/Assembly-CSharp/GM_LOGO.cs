@@ -50,7 +50,7 @@ public class GM_LOGO : GameMode {
 		switch(step){
 //初のLOGOムービー再生が終了したか？
 		case eLOGO_STEP.lsDISP_LOGO:
-			if(!movTexture.isPlaying){
+			if(movTexture==null || !movTexture.isPlaying){
 				step=eLOGO_STEP.lsDISP_WARNING;
 				gameMgr.ReloadTexture("LOGO", "WARNING");
 				getSpr("LOGO").Texture=(Texture2D)gameMgr.SM.texCtrl.texlist["LOGO"];
@@ -63,6 +63,10 @@ public class GM_LOGO : GameMode {
 //毎度のOPムービー再生開始
 		case eLOGO_STEP.lsPLAY_MOVIE:
 			movTexture=(MovieTexture)Resources.Load("Movie/opmv");
+			if(movTexture==null){
+				step=eLOGO_STEP.lsCHECKING;
+				break;
+			}
 			gameMgr.setMovieTexture(movTexture);
 			movTexture.Play ();
 			gameMgr.audio.Play();

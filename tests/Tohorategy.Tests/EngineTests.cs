@@ -13,6 +13,19 @@ public class EngineTests
 {
 	static Sprite Spr(Player p, string name) => p.Game.SM.spr.Values.Cast<Sprite>().First(s => s.Info.getName() == name);
 
+	[Theory]
+	[InlineData("movie/sw_logo")]
+	[InlineData("movie/opmv")]
+	public void AMissingLogoMovieIsPassedOver(string movie)
+	{
+		Player p = Play.Start();
+		((Dictionary<string, string>)typeof(Resources).GetField("files", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Remove(movie);
+		p.Game.ChangeMode(eGAMEMODE.GM_LOGO);
+		string s = p.Run("wait 300", "screen");
+		Assert.Contains("sprite NewGame", s);
+		Assert.DoesNotContain("error", s);
+	}
+
 	[Fact]
 	public void ATriggerMaySetAnother()
 	{
