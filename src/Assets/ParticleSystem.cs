@@ -333,7 +333,11 @@ public class ParticleSystem
 					{
 						Vector3 vector2 = new Vector3((float)particleSprite.partInfo.ox, (float)particleSprite.partInfo.oy);
 						vector2 += particleSprite.partInfo.diff;
-						if (particleSprite.Info.X < particleSprite.partInfo.ox)
+						if (!particleSprite.partInfo.Abs)
+						{
+							vector2 += new Vector3(((GM_MAP)this.gm).home.x, ((GM_MAP)this.gm).home.y);
+						}
+						if (vector.x < vector2.x)
 						{
 							particleSprite.Info.degree = Vector2.Angle(Vector2.up, new Vector2(vector.x - vector2.x, vector.y - vector2.y)) + 180f;
 						}

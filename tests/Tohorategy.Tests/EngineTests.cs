@@ -134,4 +134,22 @@ public class EngineTests
 		Assert.NotSame(r.List, k.List);
 		Assert.Equal(r.List, k.List);
 	}
+
+	[Fact]
+	public void ARotatingParticleOnAScrolledMapPointsTheWayItFlies()
+	{
+		Player p = MapTests.Random();
+		GM_MAP m = MapTests.Map(p);
+		m.home = new Vector2(-200, -100);
+		ParticleSystem ps = new ParticleSystem(m);
+		ps.SetParent(m.getSpr("Map"));
+		ps.setNow();
+		ParticleInfo pi = new ParticleInfo { File = "eff_shot", Num = 1, InitVR = 8, InitVD = 270, Rotate = 720, Alpha = 1, StartAlpha = 1, EndAplha = 1, SpanAplha = 1, StartScale = 1, EndScale = 1, SpanScale = 1 };
+		ps.SetOrigin(pi, 500, 300);
+		ps.Generate(pi, null);
+		ps.calc();
+		ParticleSprite s = (ParticleSprite)ps.parts[0];
+		Assert.True(s.partInfo.V.x > 0);
+		Assert.Equal(90f, s.Info.degree, 1);
+	}
 }
