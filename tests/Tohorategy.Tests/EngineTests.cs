@@ -19,9 +19,11 @@ public class EngineTests
 	public void AMissingLogoMovieIsPassedOver(string movie)
 	{
 		Player p = Play.Start();
-		((Dictionary<string, string>)typeof(Resources).GetField("files", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Remove(movie);
+		var files = (Dictionary<string, string>)typeof(Resources).GetField("files", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+		files.Remove(movie, out string file);
 		p.Game.ChangeMode(eGAMEMODE.GM_LOGO);
 		string s = p.Run("wait 300", "screen");
+		files[movie] = file;
 		Assert.Contains("sprite NewGame", s);
 		Assert.DoesNotContain("error", s);
 	}
@@ -38,10 +40,10 @@ public class EngineTests
 	}
 
 	[Fact]
-	public void AFontTagColoursItsText()
+	public void AFontTagColoursAndSizesItsText()
 	{
 		Player p = Play.Title();
-		Spr(p, "Version").Info.Text = "<font color=#FF8000>Ver";
+		Spr(p, "Version").Info.Text = "<font color=#FF8000 size=0>Ver";
 		Assert.Contains("label \"Ver\" at 8,548 300x24 color 1,0.5,0 alpha 1", p.Run("wait 1", "screen"));
 	}
 

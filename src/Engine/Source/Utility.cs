@@ -107,7 +107,7 @@ public class TextDraw
                             col = new Color(rr, gg, bb, 1.0f);
                             break;
                         case "SIZE":
-                            size = int.Parse(command.Substring(command.IndexOf('\"') + 1, 1));
+                            size = int.Parse(command.Substring(command.IndexOf('=') + 1).Trim('\"'));
                             break;
                         case "B":
                             cmd = eMLCommand.MLCMD_BOLD;
