@@ -11,7 +11,7 @@ public class GM_SAVELOAD : GameModeEx
 	public GameInfo gameInfo;
 	private eSaveStat stat;
 	public GameMode.trig onPreLoad;
-	public string[] comment = new string[32];
+	public string[] comment = new string[(int)eSaveConst.MaxSlot];
 	private int selslot = -1;
 
 	public GM_SAVELOAD()
@@ -34,10 +34,10 @@ public class GM_SAVELOAD : GameModeEx
 				if (t < lastWriteTime)
 				{
 					t = lastWriteTime;
-					int num2 = int.Parse(files[i].Substring(files[i].Length - 2, 2));
-					if (0 <= num2 && num2 < 32)
+					int saveNum = int.Parse(files[i].Substring(files[i].Length - 2, 2));
+					if (0 <= saveNum && saveNum < (int)eSaveConst.MaxSlot)
 					{
-						Page = num2 / 8;
+						Page = saveNum / (int)eSaveConst.SlotInPage;
 					}
 				}
 			}
@@ -63,11 +63,11 @@ public class GM_SAVELOAD : GameModeEx
 			switch (stat)
 			{
 			case eSaveStat.OVERWRITE:
-				SaveData(selslot + Page * 8);
+				SaveData(selslot + Page * (int)eSaveConst.SlotInPage);
 				RemoveMode();
 				break;
 			case eSaveStat.SAVE:
-				SaveData(selslot + Page * 8);
+				SaveData(selslot + Page * (int)eSaveConst.SlotInPage);
 				RemoveMode();
 				break;
 			case eSaveStat.LOAD:
@@ -75,7 +75,7 @@ public class GM_SAVELOAD : GameModeEx
 				{
 					onPreLoad(null);
 				}
-				LoadData(selslot + Page * 8, true);
+				LoadData(selslot + Page * (int)eSaveConst.SlotInPage, true);
 				RemoveMode(selslot + 100);
 				break;
 			}
@@ -86,7 +86,7 @@ public class GM_SAVELOAD : GameModeEx
 	{
 		if (bSave)
 		{
-			if (isExistsSaveData(selslot + Page * 8))
+			if (isExistsSaveData(selslot + Page * (int)eSaveConst.SlotInPage))
 			{
 				OverlapMode(eGAMEMODE.GM_YSENODLG, true);
 				((GM_YSENODLG)gameMgr.CurrentMode).setText("上書きしますか？");
@@ -119,13 +119,12 @@ public class GM_SAVELOAD : GameModeEx
 			}
 			else
 			{
-				int num = int.Parse(sprite.Info.getName().Substring(4));
-				selslot = num - 1;
+				selslot = int.Parse(sprite.Info.getName().Substring(4)) - 1;
 				if (selslot < 0)
 				{
 					return;
 				}
-				for (int i = 0; i < 8; i++)
+				for (int i = 0; i < (int)eSaveConst.SlotInPage; i++)
 				{
 					getSpr("Slot" + (i + 1)).Info.Toggled = false;
 					getSpr("Slot" + (i + 1)).Info.ButtonStat = eButtonState.NORMAL;
@@ -137,11 +136,10 @@ public class GM_SAVELOAD : GameModeEx
 		if (sprite.Info.getName().IndexOf("Page") == 0)
 		{
 			gameMgr.PlaySe("se099");
-			int num = int.Parse(sprite.Info.getName().Substring(4));
-			Page = num - 1;
+			Page = int.Parse(sprite.Info.getName().Substring(4)) - 1;
 			UpdatePage();
 			getSpr("Done").setEnabled(false);
-			for (int j = 0; j < 4; j++)
+			for (int j = 0; j < (int)eSaveConst.MaxPage; j++)
 			{
 				getSpr("Page" + (j + 1)).Info.Toggled = false;
 				getSpr("Page" + (j + 1)).Info.ButtonStat = eButtonState.NORMAL;
@@ -167,27 +165,27 @@ public class GM_SAVELOAD : GameModeEx
 
 	public bool isExistsSaveData(int n)
 	{
-		int num = 0;
+		int cnt = 0;
 		if (n < 0)
 		{
-			for (int i = 0; i < 32; i++)
+			for (int i = 0; i < (int)eSaveConst.MaxSlot; i++)
 			{
 				string path = Application.persistentDataPath + "/GYDNSave/Save" + i.ToString("D2");
 				if (new FileInfo(path).Exists)
 				{
-					num++;
+					cnt++;
 				}
 			}
 		}
 		else
 		{
-			string path2 = Application.persistentDataPath + "/GYDNSave/Save" + n.ToString("D2");
-			if (new FileInfo(path2).Exists)
+			string path = Application.persistentDataPath + "/GYDNSave/Save" + n.ToString("D2");
+			if (new FileInfo(path).Exists)
 			{
-				num++;
+				cnt++;
 			}
 		}
-		if (num == 0)
+		if (cnt == 0)
 		{
 			return false;
 		}
@@ -245,15 +243,14 @@ public class GM_SAVELOAD : GameModeEx
 		FileStream fileStream = new FileStream(path, FileMode.Create);
 		xmlSerializer.Serialize(fileStream, ((TOHORATEGY)gameMgr).gi);
 		fileStream.Close();
-		string path2 = Application.persistentDataPath;
-		File.Copy(path2 + "/GYDNSave/temp.", Application.persistentDataPath + "/GYDNSave/Thumb" + saveNum.ToString("D2") + ".", true);
+		File.Copy(Application.persistentDataPath + "/GYDNSave/temp.", Application.persistentDataPath + "/GYDNSave/Thumb" + saveNum.ToString("D2") + ".", true);
 	}
 
 	public void UpdatePage()
 	{
-		for (int i = 0; i < 8; i++)
+		for (int i = 0; i < (int)eSaveConst.SlotInPage; i++)
 		{
-			UpdateSlot(i, Page * 8 + i);
+			UpdateSlot(i, Page * (int)eSaveConst.SlotInPage + i);
 		}
 		Resources.UnloadUnusedAssets();
 	}
@@ -267,22 +264,22 @@ public class GM_SAVELOAD : GameModeEx
 		{
 			spr.setEnabled(false);
 		}
-		string text = Application.persistentDataPath + "/GYDNSave/Thumb" + saveNum.ToString("D2") + ".";
-		if (File.Exists(text))
+		string thumbPath = Application.persistentDataPath + "/GYDNSave/Thumb" + saveNum.ToString("D2") + ".";
+		if (File.Exists(thumbPath))
 		{
 			LoadData(saveNum, false);
 			getSpr("Caption" + (slotNum + 1)).Info.Text = gameInfo.SaveComment;
-			gameMgr.ChangeTextureEx(getSpr("Thumb" + (slotNum + 1)), text, spr.Info.Width, spr.Info.Height);
+			gameMgr.ChangeTextureEx(getSpr("Thumb" + (slotNum + 1)), thumbPath, spr.Info.Width, spr.Info.Height);
 			getSpr("Slot" + (slotNum + 1)).setEnabled(true);
 		}
 		else
 		{
-			Sprite spr2 = getSpr("Thumb" + (slotNum + 1));
+			Sprite thumb = getSpr("Thumb" + (slotNum + 1));
 			gameMgr.ChangeTexture(getSpr("Thumb" + (slotNum + 1)), "NoData");
-			spr2.Info.UW = spr2.Texture.width;
-			spr2.Info.VH = spr2.Texture.height;
-			spr2.Info.scaleU = (float)spr2.Info.Width / (float)spr2.Info.UW;
-			spr2.Info.scaleV = (float)spr2.Info.Height / (float)spr2.Info.VH;
+			thumb.Info.UW = thumb.Texture.width;
+			thumb.Info.VH = thumb.Texture.height;
+			thumb.Info.scaleU = (float)thumb.Info.Width / thumb.Info.UW;
+			thumb.Info.scaleV = (float)thumb.Info.Height / thumb.Info.VH;
 		}
 	}
 
