@@ -29,7 +29,7 @@ public class Deck {
         UserCardInfo card   = this[append];
 
 
-        if ( 10000 < (int)card.TYPE && (int)card.TYPE < 10017 )
+        if ( eSUMMON.SPECIFIC < card.TYPE && card.TYPE < eSUMMON.SPELLCARD )
         {
             if ( index == -1 )
             {

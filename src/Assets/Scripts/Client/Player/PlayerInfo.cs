@@ -105,7 +105,6 @@ public class PlayerInfo {
 			return true;
 		}
 
-		int temp = CLEARFLAG1;
 		if ( ( CLEARFLAG1 & ( 1 << (n-1) ) ) != 0 )
 		{
 			return true;
@@ -136,7 +135,6 @@ public class PlayerInfo {
 			return true;
 		}
 
-		int temp = CLEARFLAG2;
 		if ( ( CLEARFLAG2 & ( 1 << (n-1) ) ) != 0 )
 		{
 			return true;
