@@ -1,6 +1,6 @@
 using System.Collections;
 
-public class SortByZoder : IComparer
+public class SortByZorder : IComparer
 {
 	private static SpriteInfo si1;
 
