@@ -47,12 +47,12 @@ public class TextureCtrl
 			{
 				FileStream fileStream = new FileStream(filename, FileMode.Open, FileAccess.Read);
 				int count = (int)fileStream.Length;
-				byte[] array = new byte[count];
-				fileStream.Read(array, 0, count);
+				byte[] data = new byte[count];
+				fileStream.Read(data, 0, count);
 				fileStream.Close();
-				Texture2D texture2D = new Texture2D(w, h);
-				texture2D.LoadImage(array);
-				texlist[texname] = texture2D;
+				Texture2D tex = new Texture2D(w, h);
+				tex.LoadImage(data);
+				texlist[texname] = tex;
 			}
 			else
 			{
@@ -71,28 +71,28 @@ public class TextureCtrl
 		{
 			return null;
 		}
-		Texture2D texture2D;
+		Texture2D tex;
 		if (texlist.ContainsKey(name))
 		{
-			texture2D = (Texture2D)texlist[name];
+			tex = (Texture2D)texlist[name];
 		}
 		else if (name.IndexOf("#") == 0)
 		{
 			string filename = Application.dataPath + "/" + name.Substring(1, name.LastIndexOf("#") - 1) + ".nzs";
 			string aname = name.Substring(name.LastIndexOf("#") + 1);
-			texture2D = new Texture2D(100, 100);
-			texture2D.LoadImage(GZipStorage.UnPack(filename, aname));
-			texlist.Add(name, texture2D);
+			tex = new Texture2D(100, 100);
+			tex.LoadImage(GZipStorage.UnPack(filename, aname));
+			texlist.Add(name, tex);
 		}
 		else
 		{
-			texture2D = (Resources.Load("Graph/" + name, typeof(Texture2D)) as Texture2D);
-			if (texture2D == null)
+			tex = (Resources.Load("Graph/" + name, typeof(Texture2D)) as Texture2D);
+			if (tex == null)
 			{
 				Debug.Log("tex is null (" + name + ")");
 			}
-			texlist.Add(name, texture2D);
+			texlist.Add(name, tex);
 		}
-		return texture2D;
+		return tex;
 	}
 }
