@@ -42,8 +42,8 @@ public class GameMode
 		this.TriggerEvent();
 		if (this.bFading)
 		{
-			float num = (Time.time - this.AlphaStartTime) / this.AlphaSpan;
-			if (num >= 1f)
+			float progress = (Time.time - this.AlphaStartTime) / this.AlphaSpan;
+			if (progress >= 1f)
 			{
 				this.ModeInf.Alpha = this.toAlpha;
 				this.bFading = false;
@@ -51,7 +51,7 @@ public class GameMode
 			}
 			else
 			{
-				this.ModeInf.Alpha = (this.toAlpha - this.fromAlpha) * num + this.fromAlpha;
+				this.ModeInf.Alpha = (this.toAlpha - this.fromAlpha) * progress + this.fromAlpha;
 			}
 			this.gameMgr.setAlpha(this.ModeInf.Alpha);
 		}
@@ -59,23 +59,22 @@ public class GameMode
 
 	private void TriggerEvent()
 	{
-		ArrayList arrayList = new ArrayList();
-		foreach (object obj in new ArrayList(this.trigTable.Keys))
+		ArrayList firedTimes = new ArrayList();
+		foreach (float time in new ArrayList(this.trigTable.Keys))
 		{
-			float num = (float)obj;
-			if (num < Time.time - this.startTime)
+			if (time < Time.time - this.startTime)
 			{
-				foreach (object obj2 in (this.trigTable[num] as ArrayList))
+				foreach (GameMode.trig func in (this.trigTable[time] as ArrayList))
 				{
-					((GameMode.trig)obj2)((int)num);
+					func((int)time);
 				}
-				if (num >= 0f)
+				if (time >= 0f)
 				{
-					arrayList.Add(num);
+					firedTimes.Add(time);
 				}
 			}
 		}
-		foreach (object key in arrayList)
+		foreach (object key in firedTimes)
 		{
 			this.trigTable.Remove(key);
 		}
@@ -84,7 +83,7 @@ public class GameMode
 	public void Fade(int toA, float time)
 	{
 		this.bFading = true;
-		this.toAlpha = (float)toA / 255f;
+		this.toAlpha = toA / 255f;
 		this.fromAlpha = this.ModeInf.Alpha;
 		this.AlphaStartTime = Time.time;
 		this.AlphaSpan = time;
@@ -100,17 +99,17 @@ public class GameMode
 		{
 			this.trigTable.Add(time, new ArrayList());
 		}
-		ArrayList arrayList = this.trigTable[time] as ArrayList;
-		arrayList.Add(func);
+		ArrayList funcs = this.trigTable[time] as ArrayList;
+		funcs.Add(func);
 	}
 
 	public bool isTrigExist(GameMode.trig func)
 	{
-		foreach (object obj in this.trigTable.Values)
+		foreach (object funcs in this.trigTable.Values)
 		{
-			foreach (object obj2 in (obj as ArrayList))
+			foreach (GameMode.trig registered in (funcs as ArrayList))
 			{
-				if ((GameMode.trig)obj2 == func)
+				if (registered == func)
 				{
 					return true;
 				}
@@ -177,27 +176,24 @@ public class GameMode
 
 	public void setAlphaAll(float a)
 	{
-		foreach (object obj in this.OwnerList)
+		foreach (Sprite sprite in this.OwnerList)
 		{
-			Sprite sprite = (Sprite)obj;
 			sprite.Info.Alpha = a;
 		}
 	}
 
 	public void setVisibleAll(bool b)
 	{
-		foreach (object obj in this.OwnerList)
+		foreach (Sprite sprite in this.OwnerList)
 		{
-			Sprite sprite = (Sprite)obj;
 			sprite.Info.Visible = b;
 		}
 	}
 
 	public void UpdateOffset()
 	{
-		foreach (object obj in this.OwnerList)
+		foreach (Sprite sprite in this.OwnerList)
 		{
-			Sprite sprite = (Sprite)obj;
 			if (sprite.Info.Parent == string.Empty)
 			{
 				sprite.Info.rx = this.ModeInf.X;
@@ -234,51 +230,45 @@ public class GameMode
 
 	public virtual void OnFade()
 	{
-		foreach (object obj in this.CtrlList)
+		foreach (Ctrl ctrl in this.CtrlList)
 		{
-			Ctrl ctrl = (Ctrl)obj;
 			if (ctrl.isActive())
 			{
 				ctrl.OnFade();
 			}
 		}
-		foreach (object obj2 in this.ChildList)
+		foreach (GameMode gameMode in this.ChildList)
 		{
-			GameMode gameMode = (GameMode)obj2;
 			gameMode.OnFade();
 		}
 	}
 
 	public virtual void OnStart()
 	{
-		foreach (object obj in this.CtrlList)
+		foreach (Ctrl ctrl in this.CtrlList)
 		{
-			Ctrl ctrl = (Ctrl)obj;
 			if (ctrl.isActive())
 			{
 				ctrl.OnStart();
 			}
 		}
-		foreach (object obj2 in this.ChildList)
+		foreach (GameMode gameMode in this.ChildList)
 		{
-			GameMode gameMode = (GameMode)obj2;
 			gameMode.OnStart();
 		}
 	}
 
 	public virtual void OnUpdate()
 	{
-		foreach (object obj in this.CtrlList)
+		foreach (Ctrl ctrl in this.CtrlList)
 		{
-			Ctrl ctrl = (Ctrl)obj;
 			if (ctrl.isActive())
 			{
 				ctrl.OnUpdate();
 			}
 		}
-		foreach (object obj2 in this.ChildList)
+		foreach (GameMode gameMode in this.ChildList)
 		{
-			GameMode gameMode = (GameMode)obj2;
 			gameMode.OnUpdate();
 		}
 	}
@@ -342,9 +332,8 @@ public class GameMode
 
 	public virtual void OnMouseMove(object obj)
 	{
-		foreach (object obj2 in this.OwnerList)
+		foreach (Sprite sprite in this.OwnerList)
 		{
-			Sprite sprite = (Sprite)obj2;
 			if (sprite.isActive() && sprite.OnMouseMove != null)
 			{
 				sprite.OnMouseMove(obj);
@@ -362,9 +351,8 @@ public class GameMode
 
 	public virtual void OnWheelUp(object obj)
 	{
-		foreach (object obj2 in this.CtrlList)
+		foreach (Ctrl ctrl in this.CtrlList)
 		{
-			Ctrl ctrl = (Ctrl)obj2;
 			if (ctrl.isActive())
 			{
 				ctrl.OnWheelUp(obj);
@@ -374,9 +362,8 @@ public class GameMode
 
 	public virtual void OnWheelDown(object obj)
 	{
-		foreach (object obj2 in this.CtrlList)
+		foreach (Ctrl ctrl in this.CtrlList)
 		{
-			Ctrl ctrl = (Ctrl)obj2;
 			if (ctrl.isActive())
 			{
 				ctrl.OnWheelDown(obj);
@@ -386,9 +373,8 @@ public class GameMode
 
 	public virtual void OnTouch(object obj)
 	{
-		foreach (object obj2 in this.CtrlList)
+		foreach (Ctrl ctrl in this.CtrlList)
 		{
-			Ctrl ctrl = (Ctrl)obj2;
 			if (ctrl.isActive())
 			{
 				ctrl.OnTouch(obj);
