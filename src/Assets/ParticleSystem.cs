@@ -118,10 +118,10 @@ public class ParticleSystem
 		}
 		if (particleSprite.partInfo.Num < 0f)
 		{
-			particleSprite.partInfo.Num = (float)UnityEngine.Random.Range(0, (int)(-(int)particleSprite.partInfo.Num));
+			particleSprite.partInfo.Num = UnityEngine.Random.Range(0, -(int)particleSprite.partInfo.Num);
 		}
 		particleSprite.partInfo.diff = Quaternion.AngleAxis(particleSprite.partInfo.CreatePosD, Vector3.forward) * (Vector3.up * particleSprite.partInfo.CreatePosR);
-		particleSprite.partInfo.Num += (float)d;
+		particleSprite.partInfo.Num += d;
 		particleSprite.partInfo.time = Time.time;
 		particleSprite.partInfo.scale = particleSprite.partInfo.StartScale;
 		Sprite destSpr = particleSprite.partInfo.getDestSpr();
@@ -131,13 +131,13 @@ public class ParticleSystem
 		}
 		else
 		{
-			Vector3 a = new Vector3((float)particleSprite.partInfo.ox, (float)particleSprite.partInfo.oy);
+			Vector3 origin = new Vector3(particleSprite.partInfo.ox, particleSprite.partInfo.oy);
 			if (!particleSprite.partInfo.Abs)
 			{
-				a += new Vector3(((GM_MAP)this.gm).home.x, ((GM_MAP)this.gm).home.y);
+				origin += new Vector3(((GM_MAP)this.gm).home.x, ((GM_MAP)this.gm).home.y);
 			}
-			Vector3 normalized = new Vector3((float)(destSpr.Info.X + destSpr.Info.Width / 2) - a.x, (float)(destSpr.Info.Y + destSpr.Info.Height / 2) - a.y).normalized;
-			particleSprite.partInfo.V = Quaternion.AngleAxis(particleSprite.partInfo.InitVD, Vector3.forward) * (normalized * particleSprite.partInfo.InitVR);
+			Vector3 dir = new Vector3((destSpr.Info.X + destSpr.Info.Width / 2) - origin.x, (destSpr.Info.Y + destSpr.Info.Height / 2) - origin.y).normalized;
+			particleSprite.partInfo.V = Quaternion.AngleAxis(particleSprite.partInfo.InitVD, Vector3.forward) * (dir * particleSprite.partInfo.InitVR);
 		}
 		particleSprite.partInfo.G = new Vector3(particleSprite.partInfo.GravityX, particleSprite.partInfo.GravityY, 0f);
 		particleSprite.partInfo.Offset = Vector3.zero;
@@ -148,8 +148,8 @@ public class ParticleSystem
 		particleSprite.Info.Height = sprite.Texture.height;
 		spriteInfo.X = particleSprite.partInfo.ox + (int)particleSprite.partInfo.diff.x - particleSprite.Info.Width / 2 + ((!particleSprite.partInfo.Abs) ? ((int)((GM_MAP)this.gm).home.x) : 0);
 		spriteInfo.Y = particleSprite.partInfo.oy + (int)particleSprite.partInfo.diff.y - particleSprite.Info.Height / 2 + ((!particleSprite.partInfo.Abs) ? ((int)((GM_MAP)this.gm).home.y) : 0);
-		particleSprite.partInfo.P.x = (float)(particleSprite.partInfo.ox + (int)particleSprite.partInfo.diff.x);
-		particleSprite.partInfo.P.y = (float)(particleSprite.partInfo.oy + (int)particleSprite.partInfo.diff.y);
+		particleSprite.partInfo.P.x = particleSprite.partInfo.ox + (int)particleSprite.partInfo.diff.x;
+		particleSprite.partInfo.P.y = particleSprite.partInfo.oy + (int)particleSprite.partInfo.diff.y;
 		this.DebugLog(string.Concat(new object[]
 		{
 			particleSprite.Info.Name,
@@ -168,14 +168,14 @@ public class ParticleSystem
 		{
 			if (destSpr.Info.X < particleSprite.Info.X)
 			{
-				particleSprite.Info.degree = Vector2.Angle(Vector2.up, new Vector2((float)(destSpr.Info.X + destSpr.Info.Width / 2) - (particleSprite.partInfo.P.x + ((!particleSprite.partInfo.Abs) ? ((int)((GM_MAP)this.gm).home.x) : 0)), (float)(destSpr.Info.Y + destSpr.Info.Height / 2) - (particleSprite.partInfo.P.y + ((!particleSprite.partInfo.Abs) ? ((int)((GM_MAP)this.gm).home.y) : 0)))) + 180f;
+				particleSprite.Info.degree = Vector2.Angle(Vector2.up, new Vector2((destSpr.Info.X + destSpr.Info.Width / 2) - (particleSprite.partInfo.P.x + ((!particleSprite.partInfo.Abs) ? ((int)((GM_MAP)this.gm).home.x) : 0)), (destSpr.Info.Y + destSpr.Info.Height / 2) - (particleSprite.partInfo.P.y + ((!particleSprite.partInfo.Abs) ? ((int)((GM_MAP)this.gm).home.y) : 0)))) + 180f;
 			}
 			else
 			{
-				particleSprite.Info.degree = Vector2.Angle(Vector2.up, new Vector2(particleSprite.partInfo.P.x + ((!particleSprite.partInfo.Abs) ? ((int)((GM_MAP)this.gm).home.x) : 0) - (float)(destSpr.Info.X + destSpr.Info.Width / 2), particleSprite.partInfo.P.y + ((!particleSprite.partInfo.Abs) ? ((int)((GM_MAP)this.gm).home.y) : 0) - (float)(destSpr.Info.Y + destSpr.Info.Height / 2)));
+				particleSprite.Info.degree = Vector2.Angle(Vector2.up, new Vector2(particleSprite.partInfo.P.x + ((!particleSprite.partInfo.Abs) ? ((int)((GM_MAP)this.gm).home.x) : 0) - (destSpr.Info.X + destSpr.Info.Width / 2), particleSprite.partInfo.P.y + ((!particleSprite.partInfo.Abs) ? ((int)((GM_MAP)this.gm).home.y) : 0) - (destSpr.Info.Y + destSpr.Info.Height / 2)));
 			}
 		}
-		if (Common.OverlapRect(new Rect(0f, 0f, (float)this.gm.gameMgr.idWidth, (float)this.gm.gameMgr.idHeight), new Rect((float)particleSprite.Info.X, (float)particleSprite.Info.Y, (float)particleSprite.Info.Width, (float)particleSprite.Info.Height)))
+		if (Common.OverlapRect(new Rect(0f, 0f, this.gm.gameMgr.idWidth, this.gm.gameMgr.idHeight), new Rect(particleSprite.Info.X, particleSprite.Info.Y, particleSprite.Info.Width, particleSprite.Info.Height)))
 		{
 			this.gm.gameMgr.PlaySe(particleSprite.partInfo.SE, false);
 		}
@@ -201,9 +201,9 @@ public class ParticleSystem
 
 	public bool isExists(string name)
 	{
-		foreach (object obj in this.parts)
+		foreach (ParticleSprite particleSprite in this.parts)
 		{
-			if (((ParticleSprite)obj).partInfo.ID == name)
+			if (particleSprite.partInfo.ID == name)
 			{
 				return true;
 			}
@@ -213,20 +213,18 @@ public class ParticleSystem
 
 	public void addOffset(int x, int y)
 	{
-		foreach (object obj in this.parts)
+		foreach (ParticleSprite particleSprite in this.parts)
 		{
-			ParticleSprite particleSprite = (ParticleSprite)obj;
-			particleSprite.partInfo.Offset.x += (float)x;
-			particleSprite.partInfo.Offset.y += (float)y;
+			particleSprite.partInfo.Offset.x += x;
+			particleSprite.partInfo.Offset.y += y;
 		}
 	}
 
 	public void calc()
 	{
-		ArrayList arrayList = new ArrayList();
-		foreach (object obj in this.parts)
+		ArrayList nextInfos = new ArrayList();
+		foreach (ParticleSprite particleSprite in this.parts)
 		{
-			ParticleSprite particleSprite = (ParticleSprite)obj;
 			if (Time.time - this.StartTime >= particleSprite.partInfo.StartTime)
 			{
 				if (!particleSprite.Info.Visible && !particleSprite.partInfo.bVanished)
@@ -234,15 +232,15 @@ public class ParticleSystem
 					particleSprite.partInfo.time = Time.time;
 				}
 				particleSprite.Info.Visible = true;
-				float num = (Time.time - particleSprite.partInfo.time) / particleSprite.partInfo.SpanAplha;
-				float num2 = (Time.time - particleSprite.partInfo.time) / particleSprite.partInfo.SpanScale;
-				float alpha = (particleSprite.partInfo.EndAplha - particleSprite.partInfo.StartAlpha) * num + particleSprite.partInfo.StartAlpha;
-				float num3 = (particleSprite.partInfo.EndScale - particleSprite.partInfo.StartScale) * num2 + particleSprite.partInfo.StartScale;
+				float alphaRate = (Time.time - particleSprite.partInfo.time) / particleSprite.partInfo.SpanAplha;
+				float scaleRate = (Time.time - particleSprite.partInfo.time) / particleSprite.partInfo.SpanScale;
+				float alpha = (particleSprite.partInfo.EndAplha - particleSprite.partInfo.StartAlpha) * alphaRate + particleSprite.partInfo.StartAlpha;
+				float scale = (particleSprite.partInfo.EndScale - particleSprite.partInfo.StartScale) * scaleRate + particleSprite.partInfo.StartScale;
 				particleSprite.Info.Alpha = alpha;
-				particleSprite.Info.Width = (int)(num3 * (float)particleSprite.Info.UW);
-				particleSprite.Info.Height = (int)(num3 * (float)particleSprite.Info.VH);
-				particleSprite.Info.scaleU = (float)particleSprite.Info.Width / (float)particleSprite.Info.UW;
-				particleSprite.Info.scaleV = (float)particleSprite.Info.Height / (float)particleSprite.Info.VH;
+				particleSprite.Info.Width = (int)(scale * particleSprite.Info.UW);
+				particleSprite.Info.Height = (int)(scale * particleSprite.Info.VH);
+				particleSprite.Info.scaleU = (float)particleSprite.Info.Width / particleSprite.Info.UW;
+				particleSprite.Info.scaleV = (float)particleSprite.Info.Height / particleSprite.Info.VH;
 				this.DebugLog(string.Concat(new object[]
 				{
 					particleSprite.Info.Name,
@@ -257,40 +255,40 @@ public class ParticleSystem
 					", y= ",
 					particleSprite.Info.Y
 				}));
-				Vector3 vector = particleSprite.partInfo.P;
+				Vector3 pos = particleSprite.partInfo.P;
 				if (!particleSprite.partInfo.Abs)
 				{
-					vector += new Vector3(((GM_MAP)this.gm).home.x, ((GM_MAP)this.gm).home.y);
+					pos += new Vector3(((GM_MAP)this.gm).home.x, ((GM_MAP)this.gm).home.y);
 				}
 				Sprite destSpr = particleSprite.partInfo.getDestSpr();
 				if (destSpr != null && particleSprite.partInfo.LifeTime != 0f && (particleSprite.partInfo.Type != eBulletType.DelayHoming || Time.time - particleSprite.partInfo.time > particleSprite.partInfo.LifeTime / 2f))
 				{
-					float num4 = (Time.time - particleSprite.partInfo.time) / particleSprite.partInfo.LifeTime;
-					particleSprite.partInfo.G = new Vector3(((float)destSpr.Info.X - vector.x + (float)(destSpr.Info.Width / 2)) * num4 * num4, ((float)destSpr.Info.Y - vector.y + (float)(destSpr.Info.Height / 2)) * num4 * num4);
+					float lifeRate = (Time.time - particleSprite.partInfo.time) / particleSprite.partInfo.LifeTime;
+					particleSprite.partInfo.G = new Vector3((destSpr.Info.X - pos.x + destSpr.Info.Width / 2) * lifeRate * lifeRate, (destSpr.Info.Y - pos.y + destSpr.Info.Height / 2) * lifeRate * lifeRate);
 					particleSprite.partInfo.P += particleSprite.partInfo.V + particleSprite.partInfo.G;
-					vector = particleSprite.partInfo.P;
+					pos = particleSprite.partInfo.P;
 					if (!particleSprite.partInfo.Abs)
 					{
-						vector += new Vector3(((GM_MAP)this.gm).home.x, ((GM_MAP)this.gm).home.y);
+						pos += new Vector3(((GM_MAP)this.gm).home.x, ((GM_MAP)this.gm).home.y);
 					}
 				}
 				else
 				{
 					particleSprite.partInfo.V += particleSprite.partInfo.G;
 					particleSprite.partInfo.P += particleSprite.partInfo.V;
-					vector = particleSprite.partInfo.P;
+					pos = particleSprite.partInfo.P;
 					if (!particleSprite.partInfo.Abs)
 					{
-						vector += new Vector3(((GM_MAP)this.gm).home.x, ((GM_MAP)this.gm).home.y);
+						pos += new Vector3(((GM_MAP)this.gm).home.x, ((GM_MAP)this.gm).home.y);
 					}
 				}
-				particleSprite.Info.X = (int)vector.x - particleSprite.Info.Width / 2;
-				particleSprite.Info.Y = (int)vector.y - particleSprite.Info.Height / 2;
+				particleSprite.Info.X = (int)pos.x - particleSprite.Info.Width / 2;
+				particleSprite.Info.Y = (int)pos.y - particleSprite.Info.Height / 2;
 				if (particleSprite.partInfo.Num > 1f && Time.time - particleSprite.partInfo.time > particleSprite.partInfo.CreateLag && !particleSprite.partInfo.isNext())
 				{
 					ParticleInfo particleInfo = particleSprite.partInfo.orgPartInfo.Copy();
 					particleInfo.Num = particleSprite.partInfo.Num;
-					arrayList.Add(particleInfo);
+					nextInfos.Add(particleInfo);
 					particleSprite.partInfo.setNext(true);
 				}
 				Sprite destSpr2 = particleSprite.partInfo.getDestSpr();
@@ -315,7 +313,7 @@ public class ParticleSystem
 						destSpr2.Info.Y
 					}));
 				}
-				if (this.gm.gameMgr.isOutofScreen(particleSprite.Info.X, particleSprite.Info.Y, particleSprite.Info.Width, particleSprite.Info.Height) || (destSpr2 != null && Common.OverlapRect(new Rect((float)(destSpr2.Info.X + destSpr2.Info.Width / 4), (float)(destSpr2.Info.Y + destSpr2.Info.Height / 4), (float)(destSpr2.Info.Width - destSpr2.Info.Width / 2), (float)(destSpr2.Info.Height - destSpr2.Info.Height / 2)), new Rect((float)particleSprite.Info.X, (float)particleSprite.Info.Y, (float)particleSprite.Info.Width, (float)particleSprite.Info.Height)) && particleSprite.partInfo.Type != eBulletType.Laser) || (particleSprite.partInfo.LifeTime != 0f && Time.time - particleSprite.partInfo.time > particleSprite.partInfo.LifeTime))
+				if (this.gm.gameMgr.isOutofScreen(particleSprite.Info.X, particleSprite.Info.Y, particleSprite.Info.Width, particleSprite.Info.Height) || (destSpr2 != null && Common.OverlapRect(new Rect(destSpr2.Info.X + destSpr2.Info.Width / 4, destSpr2.Info.Y + destSpr2.Info.Height / 4, destSpr2.Info.Width - destSpr2.Info.Width / 2, destSpr2.Info.Height - destSpr2.Info.Height / 2), new Rect(particleSprite.Info.X, particleSprite.Info.Y, particleSprite.Info.Width, particleSprite.Info.Height)) && particleSprite.partInfo.Type != eBulletType.Laser) || (particleSprite.partInfo.LifeTime != 0f && Time.time - particleSprite.partInfo.time > particleSprite.partInfo.LifeTime))
 				{
 					if (particleSprite.partInfo.Num < 2f || particleSprite.partInfo.isNext())
 					{
@@ -331,19 +329,19 @@ public class ParticleSystem
 				{
 					if (particleSprite.partInfo.Rotate > 360f)
 					{
-						Vector3 vector2 = new Vector3((float)particleSprite.partInfo.ox, (float)particleSprite.partInfo.oy);
-						vector2 += particleSprite.partInfo.diff;
+						Vector3 origin = new Vector3(particleSprite.partInfo.ox, particleSprite.partInfo.oy);
+						origin += particleSprite.partInfo.diff;
 						if (!particleSprite.partInfo.Abs)
 						{
-							vector2 += new Vector3(((GM_MAP)this.gm).home.x, ((GM_MAP)this.gm).home.y);
+							origin += new Vector3(((GM_MAP)this.gm).home.x, ((GM_MAP)this.gm).home.y);
 						}
-						if (vector.x < vector2.x)
+						if (pos.x < origin.x)
 						{
-							particleSprite.Info.degree = Vector2.Angle(Vector2.up, new Vector2(vector.x - vector2.x, vector.y - vector2.y)) + 180f;
+							particleSprite.Info.degree = Vector2.Angle(Vector2.up, new Vector2(pos.x - origin.x, pos.y - origin.y)) + 180f;
 						}
 						else
 						{
-							particleSprite.Info.degree = Vector2.Angle(Vector2.up, new Vector2(vector2.x - vector.x, vector2.y - vector.y));
+							particleSprite.Info.degree = Vector2.Angle(Vector2.up, new Vector2(origin.x - pos.x, origin.y - pos.y));
 						}
 					}
 				}
@@ -355,11 +353,11 @@ public class ParticleSystem
 						{
 							if (particleSprite.Info.X < destSpr2.Info.X)
 							{
-								particleSprite.Info.degree = Vector2.Angle(Vector2.up, new Vector2(vector.x - (float)destSpr2.Info.X, vector.y - (float)destSpr2.Info.Y));
+								particleSprite.Info.degree = Vector2.Angle(Vector2.up, new Vector2(pos.x - destSpr2.Info.X, pos.y - destSpr2.Info.Y));
 							}
 							else
 							{
-								particleSprite.Info.degree = Vector2.Angle(Vector2.up, new Vector2((float)destSpr2.Info.X - vector.x, (float)destSpr2.Info.Y - vector.y));
+								particleSprite.Info.degree = Vector2.Angle(Vector2.up, new Vector2(destSpr2.Info.X - pos.x, destSpr2.Info.Y - pos.y));
 							}
 						}
 					}
@@ -370,10 +368,9 @@ public class ParticleSystem
 				}
 			}
 		}
-		foreach (object obj2 in arrayList)
+		foreach (ParticleInfo nextInfo in nextInfos)
 		{
-			ParticleInfo particleInfo2 = (ParticleInfo)obj2;
-			this.Generate(particleInfo2, particleInfo2.pe, -1);
+			this.Generate(nextInfo, nextInfo.pe, -1);
 		}
 		for (int i = this.parts.Count - 1; i >= 0; i--)
 		{
