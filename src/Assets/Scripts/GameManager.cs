@@ -235,8 +235,8 @@ public class GameManager : MonoBehaviour
 		scrWidth  = Screen.width;
 		scrHeight = Screen.height;
 		
-		SM.rateW = (float)scrWidth/(float)idWidth;
-		SM.rateH = (float)scrHeight/(float)idHeight;
+		SM.rateW = (float)scrWidth/idWidth;
+		SM.rateH = (float)scrHeight/idHeight;
 		
 		nowSprite = null;
 		pressedSprite = null;
@@ -323,9 +323,7 @@ public class GameManager : MonoBehaviour
 
 		string modename = classname.Substring(3);
 		Type type = GetTypeFromName( "GM_" +  modename.ToUpper() );
-		System.Object instance = (GameMode)System.Activator.CreateInstance(type);
-		
-		GameMode gm = (GameMode)instance;
+		GameMode gm = (GameMode)System.Activator.CreateInstance(type);
 		
 		gm.sprDefFile = (TextAsset)Resources.Load( sprdef );
 		gm.gameMgr = this;
@@ -492,7 +490,7 @@ public class GameManager : MonoBehaviour
 		// 初期設定
 		this.prevCursor = this.nowCursor;
 		this.nowCursor = Input.mousePosition;
-		this.nowCursor.y = (float)scrHeight-this.nowCursor.y;
+		this.nowCursor.y = scrHeight-this.nowCursor.y;
 		this.nowWheel = Input.GetAxis("Mouse ScrollWheel");
 		
 		this.prevSprite = this.nowSprite;
@@ -795,8 +793,8 @@ public class GameManager : MonoBehaviour
 		if (spr.Info.Col == 0)       spr.Info.Col = 1;
 		if (spr.Info.UW == 0)        spr.Info.UW = spr.Info.Width;
 		if (spr.Info.VH == 0)        spr.Info.VH = spr.Info.Height;
-		spr.Info.scaleU=(float)spr.Info.Width/(float)spr.Info.UW;
-		spr.Info.scaleV=(float)spr.Info.Height/(float)spr.Info.VH;
+		spr.Info.scaleU=(float)spr.Info.Width/spr.Info.UW;
+		spr.Info.scaleV=(float)spr.Info.Height/spr.Info.VH;
 		if(spr.Info.CellWidth==0)    spr.Info.CellWidth = spr.Info.Width;
 		if(spr.Info.CellHeight==0)   spr.Info.CellHeight = spr.Info.Height;
 		
@@ -1039,8 +1037,8 @@ public class GameManager : MonoBehaviour
 		s.Texture = (Texture2D)SM.texCtrl.texlist[ s.Info.File ];
 		s.Info.UW = s.Texture.width;
 		s.Info.VH = s.Texture.height;
-		s.Info.scaleU=(float)s.Info.Width/(float)s.Info.UW;
-		s.Info.scaleV=(float)s.Info.Height/(float)s.Info.VH;
+		s.Info.scaleU=(float)s.Info.Width/s.Info.UW;
+		s.Info.scaleV=(float)s.Info.Height/s.Info.VH;
 	}
 
 	public Coroutine CallCoroutine( IEnumerator routine ) {
@@ -1067,7 +1065,7 @@ public class GameManager : MonoBehaviour
 	 */
 	public void changeZorder( Sprite s ) {
 		// 入ってたオーダーを削除する
-		int n = SM.sprOrder.IndexOfValue( (object)s );
+		int n = SM.sprOrder.IndexOfValue( s );
 		SM.sprOrder.RemoveAt(n); 
 		
 		// スプライト名からoderキーを作る		
