@@ -79,7 +79,7 @@ public class TextDraw
             int anum;
             Color col = new Color(r, g, b, a);
             mes.color = col;
-            int size = (int)1;
+            int size = 1;
             string[] spp = s.Split(ML_ENDDELIMITER);
             if (spp.Length == 1)
             {
@@ -101,9 +101,9 @@ public class TextDraw
                             break;
                         case "COLOR":
                             int idx = command.IndexOf('#');
-                            float rr = (float)System.Convert.ToInt32(command.Substring(idx + 1, 2), 16) / 255f;
-                            float gg = (float)System.Convert.ToInt32(command.Substring(idx + 3, 2), 16) / 255f;
-                            float bb = (float)System.Convert.ToInt32(command.Substring(idx + 5, 2), 16) / 255f;
+                            float rr = System.Convert.ToInt32(command.Substring(idx + 1, 2), 16) / 255f;
+                            float gg = System.Convert.ToInt32(command.Substring(idx + 3, 2), 16) / 255f;
+                            float bb = System.Convert.ToInt32(command.Substring(idx + 5, 2), 16) / 255f;
                             col = new Color(rr, gg, bb, 1.0f);
                             break;
                         case "SIZE":
@@ -267,8 +267,8 @@ public class GUISpriteManager
                     Color col = new Color(s.Info.Red, s.Info.Green, s.Info.Blue, s.Info.Alpha * alpha);
                     GUI.color = col;
 
-                    Vector2 v2 = new Vector2(-(s.Info.U + ((s.Info.Cell + s.Info.AnimPos) % s.Info.Col) * s.Info.CellWidth) * rateW * s.Info.scaleU + ((float)s.Texture.width * rateW * s.Info.scaleU / 2.0f),
-                        -(s.Info.V + ((s.Info.Cell + s.Info.AnimPos) / s.Info.Col) * s.Info.CellHeight) * rateH * s.Info.scaleV + ((float)s.Texture.height * rateH * s.Info.scaleV / 2.0f));
+                    Vector2 v2 = new Vector2(-(s.Info.U + ((s.Info.Cell + s.Info.AnimPos) % s.Info.Col) * s.Info.CellWidth) * rateW * s.Info.scaleU + (s.Texture.width * rateW * s.Info.scaleU / 2.0f),
+                        -(s.Info.V + ((s.Info.Cell + s.Info.AnimPos) / s.Info.Col) * s.Info.CellHeight) * rateH * s.Info.scaleV + (s.Texture.height * rateH * s.Info.scaleV / 2.0f));
                     if (s.Info.degree != 0.0f)
                     {
                         GUIUtility.RotateAroundPivot(s.Info.degree, v2);
@@ -336,14 +336,14 @@ public class GUISpriteManager
                     GUILayout.EndArea();
                     break;
                 case eSpriteType.ST_COMBO:
-                    GUIStyle listStyle = new GUIStyle((GUIStyle)"button");
+                    GUIStyle listStyle = new GUIStyle("button");
                     listStyle.normal.background =
                         listStyle.hover.background =
                         listStyle.onHover.background =
                         listStyle.onFocused.background =
                         listStyle.focused.background =
                         listStyle.onNormal.background = s.Texture;
-                    GUIStyle boxStyle = new GUIStyle((GUIStyle)"box");
+                    GUIStyle boxStyle = new GUIStyle("box");
                     boxStyle.normal.background = s.Texture;
 
                     GUIStyle itemStyle = new GUIStyle();
@@ -696,7 +696,7 @@ public static class Extensions
                 throw new Exception();
             }
         }
-        return (object)clone;
+        return clone;
     }
 }
 [Serializable]
