@@ -43,7 +43,7 @@ public class GameManager : MonoBehaviour
 	private Vector3 pressedCursor;
 	public int 		DynSprNo;
 	
-	public BitArray MouseButtonStat = new BitArray(5);						// マウスボタン状態
+	public BitArray MouseButtonStat = new BitArray((int)eMouseButtonStat.MS_MAX);						// マウスボタン状態
 	
 	public SaveLoadManager saveloadMgr = new SaveLoadManager();				// ロード・セーブ情報(サムネも含む)を取り扱います
 	
@@ -497,9 +497,9 @@ public class GameManager : MonoBehaviour
 		this.nowSprite = SM.GetTopSprite( this.nowCursor );
 		
 		// マウスボタンの状態を記録します
-		this.MouseButtonStat[0] = Input.GetMouseButton(0);
-		this.MouseButtonStat[1] = Input.GetMouseButton(1);
-		this.MouseButtonStat[2] = Input.GetMouseButton(2);
+		this.MouseButtonStat[(int)eMouseButtonStat.MSL] = Input.GetMouseButton(0);
+		this.MouseButtonStat[(int)eMouseButtonStat.MSR] = Input.GetMouseButton(1);
+		this.MouseButtonStat[(int)eMouseButtonStat.MSC] = Input.GetMouseButton(2);
 		
 		// マウス移動
 		if( this.prevCursor != this.nowCursor ) {

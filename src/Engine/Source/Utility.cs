@@ -34,7 +34,7 @@ public class TextDraw
         GUILayout.BeginHorizontal();
         foreach (MessageText msg in msgs)
         {
-            if ((msg.attr & 0x1) == 0x1)
+            if ((msg.attr & (int)eTEXTATTRIBUTE.TAMASK_FEED) == (int)eTEXTATTRIBUTE.TA_LINEFEED)
             {
                 GUILayout.FlexibleSpace();
                 GUILayout.EndHorizontal();
@@ -46,8 +46,8 @@ public class TextDraw
                 GUIStyle st = new GUIStyle(GUI.skin.label);
                 GUI.color = new Color(msg.color.r, msg.color.g, msg.color.b, msg.color.a);
 
-                int si = (msg.attr & 0x38) >> 3;
-                if ((msg.attr & 0x80) != 0)
+                int si = (msg.attr & (int)eTEXTATTRIBUTE.TAMASK_SIZE) >> 3;
+                if ((msg.attr & (int)eTEXTATTRIBUTE.TA_ALIGNRIGHT) != 0)
                 {
                     st.alignment = TextAnchor.UpperRight;
                 }
@@ -123,28 +123,28 @@ public class TextDraw
                 switch (cmd)
                 {
                     case eMLCommand.MLCMD_LF:
-                        anum = ~0x1;
+                        anum = ~(int)eTEXTATTRIBUTE.TAMASK_FEED;
                         mes.attr &= (byte)anum;
-                        mes.attr |= 0x1;
+                        mes.attr |= (byte)eTEXTATTRIBUTE.TA_LINEFEED;
                         break;
                     case eMLCommand.MLCMD_FONT:
                         mes.color = col;
-                        anum = ~0x38;
+                        anum = ~(int)eTEXTATTRIBUTE.TAMASK_SIZE;
                         mes.attr &= (byte)anum;
                         mes.attr |= (byte)(size << 3);
                         break;
                     case eMLCommand.MLCMD_BOLD:
-                        anum = ~0x06;
+                        anum = ~(int)eTEXTATTRIBUTE.TAMASK_STYLE;
                         mes.attr &= (byte)anum;
-                        mes.attr |= 0x02;
+                        mes.attr |= (byte)eTEXTATTRIBUTE.TA_BOLD;
                         break;
                     case eMLCommand.MLCMD_ITALIC:
-                        anum = ~0x06;
+                        anum = ~(int)eTEXTATTRIBUTE.TAMASK_STYLE;
                         mes.attr &= (byte)anum;
-                        mes.attr |= 0x04;
+                        mes.attr |= (byte)eTEXTATTRIBUTE.TA_ITALIC;
                         break;
                     case eMLCommand.MLCMD_ALIGNRIGHT:
-                        mes.attr |= 0x80;
+                        mes.attr |= (byte)eTEXTATTRIBUTE.TA_ALIGNRIGHT;
                         break;
                 }
                 mes.letter = spp[1];
@@ -174,10 +174,10 @@ public class GUISpriteManager
     {
         alpha = 1.0f;
         fontHeight = new int[4];
-        fontHeight[0] = 12;
-        fontHeight[1] = 16;
-        fontHeight[2] = 24;
-        fontHeight[3] = 32;
+        fontHeight[0] = (int)eFONTHEIGHT.SMALL;
+        fontHeight[1] = (int)eFONTHEIGHT.NORMAL;
+        fontHeight[2] = (int)eFONTHEIGHT.LARGE;
+        fontHeight[3] = (int)eFONTHEIGHT.HUGE;
     }
     public string MakeSprOrderName(Sprite s)
     {
