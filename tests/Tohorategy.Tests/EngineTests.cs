@@ -8,7 +8,7 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-// The engine under the modes (issue 23): sprites and text, modes' triggers, the logo, particles, archives, cloning, forms.
+// The engine under the modes: sprites and text, modes' triggers, the logo, particles, archives, cloning, forms.
 public class EngineTests
 {
 	static Sprite Spr(Player p, string name) => p.Game.SM.spr.Values.Cast<Sprite>().First(s => s.Info.getName() == name);

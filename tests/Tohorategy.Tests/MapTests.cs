@@ -3,7 +3,7 @@ using System.Linq;
 using System.Reflection;
 using Xunit;
 
-// Playing a map (issue 9): a random map (BTN_RND, btn_Rand2) or story map 1 (fixed layout) after its opening scene.
+// Playing a map: a random map (BTN_RND, btn_Rand2) or story map 1 (fixed layout) after its opening scene.
 public class MapTests
 {
 	internal static Player Random(string dir = null)
@@ -21,7 +21,7 @@ public class MapTests
 		return p;
 	}
 
-	// Clicks through a scene (GM_ADV, issue 10's) until the map is back.
+	// Clicks through a scene (GM_ADV) until the map is back.
 	internal static void Skip(Player p)
 	{
 		for (int i = 0; i < 5 && p.Game.CurrentMode is GM_ADV; i++)
