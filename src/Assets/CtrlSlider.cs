@@ -61,8 +61,8 @@ public class CtrlSlider : Ctrl
 		Vector3 p = (Vector3)obj;
 		SpriteInfo b = this.bg.Info;
 		SpriteInfo k = this.knob.Info;
-		float num = (this.dir == eSlider.Horizontal) ? ((p.x - b.rx - b.X - k.Width / 2f) / (b.Width - k.Width)) : ((b.ry + b.Y + b.Height - k.Height / 2f - p.y) / (b.Height - k.Height));
-		int v = Math.Min(10, Math.Max(0, (int)Math.Round(num * 10f)));
+		float rate = (this.dir == eSlider.Horizontal) ? ((p.x - b.rx - b.X - k.Width / 2f) / (b.Width - k.Width)) : ((b.ry + b.Y + b.Height - k.Height / 2f - p.y) / (b.Height - k.Height));
+		int v = Math.Min(10, Math.Max(0, (int)Math.Round(rate * 10f)));
 		if (v != this.value)
 		{
 			this.value = v;
