@@ -688,8 +688,8 @@ public static class Extensions
             else if (ft.IsClass || ft.IsInterface)
             {
                 object val = f.GetValue(target);
-                object obj = val == null ? null : DeepClone(val, val.GetType(), done);
-                f.SetValue(clone, obj);
+                object copy = val == null ? null : DeepClone(val, val.GetType(), done);
+                f.SetValue(clone, copy);
             }
             else
             {
