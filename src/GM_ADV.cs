@@ -159,8 +159,8 @@ public class GM_ADV : GameModeEx {
 			case 4: /* RESET */
 				break;
 			case 5: /* EXIT */
-				OverlapMode(eGAMEMODE.GM_YSENODLG, true);
-				((GM_YSENODLG)(gameMgr.CurrentMode)).setText("ゲームを中断しますか？");
+				OverlapMode(eGAMEMODE.GM_YESNODLG, true);
+				((GM_YESNODLG)(gameMgr.CurrentMode)).setText("ゲームを中断しますか？");
 				break;
 			case 6: /* BACKLOG */
 				OverlapMode(eGAMEMODE.GM_HISTORY, true);
@@ -175,7 +175,7 @@ public class GM_ADV : GameModeEx {
 			ResumeMode();
 		}
 		//  ゲーム終了からの戻り
-		if ( gameMgr.returnValue.From == eGAMEMODE.GM_YSENODLG && gameMgr.returnValue.Value == 0 ) {
+		if ( gameMgr.returnValue.From == eGAMEMODE.GM_YESNODLG && gameMgr.returnValue.Value == 0 ) {
 			this.skipMode = false; this.autoMode = -1;
 			ResumeMode(5);
 			((TOHORATEGY)gameMgr).gi.advLine = -1;

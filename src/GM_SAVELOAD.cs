@@ -58,7 +58,7 @@ public class GM_SAVELOAD : GameModeEx
 	public override void OnModeReturned(object obj)
 	{
 		base.OnModeReturned(obj);
-		if (gameMgr.returnValue.From == eGAMEMODE.GM_YSENODLG && gameMgr.returnValue.Value == 0)
+		if (gameMgr.returnValue.From == eGAMEMODE.GM_YESNODLG && gameMgr.returnValue.Value == 0)
 		{
 			switch (stat)
 			{
@@ -88,21 +88,21 @@ public class GM_SAVELOAD : GameModeEx
 		{
 			if (isExistsSaveData(selslot + Page * (int)eSaveConst.SlotInPage))
 			{
-				OverlapMode(eGAMEMODE.GM_YSENODLG, true);
-				((GM_YSENODLG)gameMgr.CurrentMode).setText("上書きしますか？");
+				OverlapMode(eGAMEMODE.GM_YESNODLG, true);
+				((GM_YESNODLG)gameMgr.CurrentMode).setText("上書きしますか？");
 				stat = eSaveStat.OVERWRITE;
 			}
 			else
 			{
-				OverlapMode(eGAMEMODE.GM_YSENODLG, true);
-				((GM_YSENODLG)gameMgr.CurrentMode).setText("保存しますか？");
+				OverlapMode(eGAMEMODE.GM_YESNODLG, true);
+				((GM_YESNODLG)gameMgr.CurrentMode).setText("保存しますか？");
 				stat = eSaveStat.SAVE;
 			}
 		}
 		else
 		{
-			OverlapMode(eGAMEMODE.GM_YSENODLG, true);
-			((GM_YSENODLG)gameMgr.CurrentMode).setText("ロードしますか？");
+			OverlapMode(eGAMEMODE.GM_YESNODLG, true);
+			((GM_YESNODLG)gameMgr.CurrentMode).setText("ロードしますか？");
 			stat = eSaveStat.LOAD;
 		}
 	}

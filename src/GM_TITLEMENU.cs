@@ -30,9 +30,9 @@ public class GM_TITLEMENU : GameModeEx
 		{
 			gameMgr.setAlpha(1f);
 			Debug.Log("最新のバージョンがあります");
-			OverlapMode(eGAMEMODE.GM_YSENODLG, false);
+			OverlapMode(eGAMEMODE.GM_YESNODLG, false);
 			string text = string.Format(tohorategy.getLang(eLID.Wrn, 4), gameMgr.onlineVer);
-			((GM_YSENODLG)gameMgr.CurrentMode).setText(text);
+			((GM_YESNODLG)gameMgr.CurrentMode).setText(text);
 		}
 		getSpr("Version").Info.Text = "Ver " + gameMgr.buildVersion;
 	}
@@ -143,8 +143,8 @@ public class GM_TITLEMENU : GameModeEx
 				gameMgr.PlayBgm();
 			}
 			break;
-		case eGAMEMODE.GM_YSENODLG:
-			Debug.Log("from GM_YSENODLG");
+		case eGAMEMODE.GM_YESNODLG:
+			Debug.Log("from GM_YESNODLG");
 			if (gameMgr.returnValue.Value == 0)
 			{
 				ExecuteUpdate();

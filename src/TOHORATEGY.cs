@@ -133,7 +133,7 @@ public class TOHORATEGY : GameManager
         RegistMode(eGAMEMODE.GM_HISTORY, (new GM_HISTORY()), "Text/sprHistory");
         RegistMode(eGAMEMODE.GM_OKDLG, (new GM_OKDLG()), "Text/sprOkDlg");
         RegistMode(eGAMEMODE.GM_SYSDLG, (new GM_SYSDLG()), "Text/sprSysDlg");
-        RegistMode(eGAMEMODE.GM_YSENODLG, (new GM_YSENODLG()), "Text/sprYesNoDlg");
+        RegistMode(eGAMEMODE.GM_YESNODLG, (new GM_YESNODLG()), "Text/sprYesNoDlg");
         RegistMode(eGAMEMODE.GM_CampInfoDLG, (new GM_CampInfoDLG()), "Text/sprCampInfoDLG");
         RegistMode(eGAMEMODE.GM_ResultInfoDLG, (new GM_ResultInfoDLG()), "Text/sprResultInfoDLG");
         RegistMode(eGAMEMODE.GM_LABEL, (new GM_LABEL()), "Text/sprLabel");

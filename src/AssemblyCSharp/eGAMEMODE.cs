@@ -13,7 +13,7 @@ public enum eGAMEMODE
 	GM_HISTORY,
 	GM_OKDLG,
 	GM_SYSDLG,
-	GM_YSENODLG,
+	GM_YESNODLG,
 	GM_CampInfoDLG,
 	GM_ResultInfoDLG,
 	GM_LABEL,

@@ -528,7 +528,7 @@ public class GM_MAP : GameModeEx
 		case eGAMEMODE.GM_SYSDLG:
 			processSysDlg(base.gameMgr.returnValue.Value);
 			break;
-		case eGAMEMODE.GM_YSENODLG:
+		case eGAMEMODE.GM_YESNODLG:
 			processYesNoDlg(base.gameMgr.returnValue.Value);
 			break;
 		case eGAMEMODE.GM_ADV:
@@ -4493,8 +4493,8 @@ public class GM_MAP : GameModeEx
 			break;
 		case 5:
 			tohorategy.gi.stat = eGameStatus.AskReturnTitle;
-			OverlapMode(eGAMEMODE.GM_YSENODLG);
-			((GM_YSENODLG)base.gameMgr.CurrentMode).setText(getLang(eLID.Wrn, 1));
+			OverlapMode(eGAMEMODE.GM_YESNODLG);
+			((GM_YESNODLG)base.gameMgr.CurrentMode).setText(getLang(eLID.Wrn, 1));
 			break;
 		case 6:
 			OverlapMode(eGAMEMODE.GM_HISTORY);

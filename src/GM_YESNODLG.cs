@@ -1,10 +1,10 @@
 using UnityEngine;
 
-public class GM_YSENODLG : GameMode
+public class GM_YESNODLG : GameMode
 {
 	private int cursor = -1;
 
-	public GM_YSENODLG()
+	public GM_YESNODLG()
 	{
 		UID = 13f;
 	}
