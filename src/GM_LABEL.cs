@@ -10,7 +10,7 @@ public class GM_LABEL : GameMode{
 	int		nLabel;
 
 	public GM_LABEL(){
-		UID=16.0f;
+		UID=(float)eGAMEMODE.GM_LABEL;
 	}
 
 /********************************************/

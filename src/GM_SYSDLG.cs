@@ -5,7 +5,7 @@ public class GM_SYSDLG : GameModeEx
 {
 	public GM_SYSDLG()
 	{
-		UID = 12f;
+		UID = (float)eGAMEMODE.GM_SYSDLG;
 	}
 
 	public override void OnStart()

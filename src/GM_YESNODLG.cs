@@ -6,7 +6,7 @@ public class GM_YESNODLG : GameMode
 
 	public GM_YESNODLG()
 	{
-		UID = 13f;
+		UID = (float)eGAMEMODE.GM_YESNODLG;
 	}
 
 	public override void OnStart()

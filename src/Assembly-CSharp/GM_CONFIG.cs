@@ -13,7 +13,7 @@ public class GM_CONFIG : GameModeEx {
 /********************************************/
 
 	public GM_CONFIG(){
-		UID=4.0f;
+		UID=(float)eGAMEMODE.GM_CONFIG;
 	}
 
 	public override void OnStart(){

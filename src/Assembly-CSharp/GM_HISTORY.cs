@@ -12,7 +12,7 @@ public class GM_HISTORY : GameMode {
 // 初期化
 /***************************************************/
 	public GM_HISTORY(){
-		UID=10.0f;
+		UID=(float)eGAMEMODE.GM_HISTORY;
 	}
 
 	public override void OnStart(){
