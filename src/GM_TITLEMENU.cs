@@ -59,11 +59,11 @@ public class GM_TITLEMENU : GameModeEx
 	{
 		if (Application.isEditor && Input.GetKey(KeyCode.F1))
 		{
-			((TOHORATEGY)gameMgr).sysInfo.BGM_Volume = 3;
-			((TOHORATEGY)gameMgr).sysInfo.SE_Volume = 3;
-			((TOHORATEGY)gameMgr).sysInfo.Language = eLangMsg.Japanese;
-			((TOHORATEGY)gameMgr).sysInfo.floatVar[0] = 0.5f;
-			((TOHORATEGY)gameMgr).sysInfo.intVar[0] = 5;
+			gameMgr.sysInfo.BGM_Volume = 3;
+			gameMgr.sysInfo.SE_Volume = 3;
+			gameMgr.sysInfo.Language = eLangMsg.Japanese;
+			gameMgr.sysInfo.floatVar[0] = 0.5f;
+			gameMgr.sysInfo.intVar[0] = 5;
 			((TOHORATEGY)gameMgr).SysSaveData();
 			Debug.Log("SystemInfo Inited.");
 		}

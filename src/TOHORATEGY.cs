@@ -203,7 +203,7 @@ public class TOHORATEGY : GameManager
             sysInfo.floatVar[i] = PlayerPrefs.GetFloat("floatVar_" + i);
         }
 
-        waitTime = (float)sysInfo.floatVar[0];
+        waitTime = sysInfo.floatVar[0];
 
         // 達成情報の読み込み
         Achieve = new BitArray(sysInfo.Achievement);
@@ -220,19 +220,19 @@ public class TOHORATEGY : GameManager
         PlayerPrefs.SetInt("SPEED", sysInfo.SPEED);
         PlayerPrefs.SetInt("AUTOSPEED", sysInfo.AUTOSPEED);
         PlayerPrefs.SetInt("Language", (int)sysInfo.Language);
-        PlayerPrefs.SetInt("REVEAL", (int)sysInfo.Reveal);
+        PlayerPrefs.SetInt("REVEAL", sysInfo.Reveal);
 
         for (int i = 0; i < 2; i++)
         {
-            PlayerPrefs.SetInt("Achievement_" + i, (int)sysInfo.Achievement[i]);
+            PlayerPrefs.SetInt("Achievement_" + i, sysInfo.Achievement[i]);
         }
         for (int i = 0; i < 256; i++)
         {
-            PlayerPrefs.SetInt("intVar_" + i, (int)sysInfo.intVar[i]);
+            PlayerPrefs.SetInt("intVar_" + i, sysInfo.intVar[i]);
         }
         for (int i = 0; i < 256; i++)
         {
-            PlayerPrefs.SetFloat("floatVar_" + i, (float)sysInfo.floatVar[i]);
+            PlayerPrefs.SetFloat("floatVar_" + i, sysInfo.floatVar[i]);
         }
         PlayerPrefs.Save();
     }
