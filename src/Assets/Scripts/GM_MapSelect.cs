@@ -99,7 +99,7 @@ public class GM_MAPSELECT:GameModeEx
 
 	public bool MapBtnOnClick(object obj)
 	{
-		tohorategy.gi.gameMode = 1;
+		tohorategy.gi.gameMode = (int)eConst.StoryMode;
 
 		gameMgr.PlaySe("SE099");
 		InitilizeMap();
@@ -363,10 +363,10 @@ public class GM_MAPSELECT:GameModeEx
 		tohorategy.DbgSize = UnityEngine.Random.Range(1, 4);
 		tohorategy.DbgDiff = UnityEngine.Random.Range(0, 3);
 
-		tohorategy.DbgSeed = (float)RandomSeed;
+		tohorategy.DbgSeed = RandomSeed;
 		gameMgr.StopBgm();
 
-		tohorategy.gi.gameMode = 0;
+		tohorategy.gi.gameMode = (int)eConst.RandomMode;
 		Debug.Log("Seed = " + getSpr("MAPNO").Info.Text );
 		InitilizeMap();
 
@@ -391,12 +391,12 @@ public class GM_MAPSELECT:GameModeEx
 		tohorategy.DbgDiff = getSpr("cbDifficult").Info.Value;
 		byte[] data = System.Convert.FromBase64String(getSpr("MAPNO").Info.Text);
 		RandomSeed = (uint)(BitConverter.ToInt32(data, 0) & Int32.MaxValue);
-		tohorategy.DbgSeed = (float)RandomSeed;
+		tohorategy.DbgSeed = RandomSeed;
 
 		Debug.Log("Seed = " + getSpr("MAPNO").Info.Text + " num " + RandomSeed );
 		gameMgr.StopBgm();
 
-		tohorategy.gi.gameMode = 0;
+		tohorategy.gi.gameMode = (int)eConst.RandomMode;
 		InitilizeMap();
 
 		ChangeMode(eGAMEMODE.GM_MAP);
@@ -446,6 +446,6 @@ public class GM_MAPSELECT:GameModeEx
 		tohorategy.gi.devInfo.Clear();
 		tohorategy.gi.TimeCount = 1;
 		tohorategy.gi.WaitCount = 0;
-		tohorategy.gi.ButaiCount = new int[4];
+		tohorategy.gi.ButaiCount = new int[(int)eConst.MaxCamp];
 	}
 }
