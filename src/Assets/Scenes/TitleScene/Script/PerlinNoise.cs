@@ -186,10 +186,10 @@ class PerlinNoise
     {
         double nret;
         long    tempX = (x + y * 57);
-        long    temp2 = (long)((tempX << 13 ) ^ tempX);
-        long    temp3 = (long)(temp2 * (temp2 * temp2 * 15731 + 789221) + 1376312589) & (Int32.MaxValue);
+        long    temp2 = ((tempX << 13 ) ^ tempX);
+        long    temp3 = (temp2 * (temp2 * temp2 * 15731 + 789221) + 1376312589) & (Int32.MaxValue);
 
-        nret = ((double)temp3) / 1073741824.0;
+        nret = temp3 / 1073741824.0;
 
         return( 1.0 - nret );
     }
