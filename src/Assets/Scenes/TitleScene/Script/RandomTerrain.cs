@@ -411,12 +411,12 @@ public class RandomTerrain
             yset[randnum] = a;
         }
 
-        for( int ix=0; ix<y; ix++ )
+        for( int iy=0; iy<y; iy++ )
         {
-            for( int iy=0; iy<x; iy++ )
+            for( int ix=0; ix<x; ix++ )
             {
-                int cx = (int)xset[iy];
-                int cy = (int)yset[ix];
+                int cx = (int)xset[ix];
+                int cy = (int)yset[iy];
 
                 if ( 0 < sx+cx && sx+cx < this.width-1 && 0 < sy+cy && sy+cy < this.height -1 )
                 {
@@ -456,15 +456,15 @@ public class RandomTerrain
             }
         }
 
-        int temp = Rnd.Next( (int)( check.Count * 0.05 ) ) + (int)Math.Min(30,check.Count * 0.05) ;
-        while( temp > 0 && check.Count > 0 )
+        int spotsLeft = Rnd.Next( (int)( check.Count * 0.05 ) ) + (int)Math.Min(30,check.Count * 0.05) ;
+        while( spotsLeft > 0 && check.Count > 0 )
         {
             int p = Rnd.Next( check.Count );
 
             Pair pai = (Pair)check[p];
 
             this.map[pai.x,pai.y].obj = (byte)( 101 + Rnd.Next(5) );
-            temp--;
+            spotsLeft--;
             check.RemoveAt( p );
         }
     }
