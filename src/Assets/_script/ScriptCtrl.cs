@@ -81,24 +81,24 @@ public class ScriptCtrl
     public void Add(string s)
     {
         s = s.TrimStart();
-        string[] tree = s.Split(delimit);
+        string[] words = s.Split(delimit);
 
         // search for label.
-        switch (tree[0].ToLower())
+        switch (words[0].ToLower())
         {
             case "include":
                 break;
             case "label":
-                nowLabel = tree[1].ToLower();
+                nowLabel = words[1].ToLower();
                 localLine = 0;
                 break;
         }
 
         // dialogue enterring mode.
         addLabel = string.Empty;
-        if (tree[0].IndexOf('[') == 0)
+        if (words[0].IndexOf('[') == 0)
         {
-            addLabel = getParentheticstring(tree[0], '[', ']');
+            addLabel = getParentheticstring(words[0], '[', ']');
         }
 
         // create script ID from label and line number;
@@ -229,19 +229,19 @@ public class ScriptCtrl
         }
 
 
-        string[] paths = equ.Split(delimit);
+        string[] tokens = equ.Split(delimit);
         string LeftWord = string.Empty;
         string RightWord = string.Empty;
         eEquMode Equ = eEquMode.START;
 
         // Sentence analysis
-        for (int i = 0; i < paths.Length; i++)
+        for (int i = 0; i < tokens.Length; i++)
         {
-            if (paths[i].Length == 0)
+            if (tokens[i].Length == 0)
             {
                 continue;
             }
-            switch (paths[i])
+            switch (tokens[i])
             {
                 case "$00": // (
                     Equ = eEquMode.START;
@@ -274,11 +274,11 @@ public class ScriptCtrl
                 default:
                     if ((int)Equ == 0)
                     {
-                        LeftWord = paths[i];
+                        LeftWord = tokens[i];
                     }
                     else
                     {
-                        RightWord = paths[i];
+                        RightWord = tokens[i];
                     }
                     break;
 
