@@ -272,7 +272,7 @@ public class ScriptCtrl
                     Equ = eEquMode.LARGE;
                     break;
                 default:
-                    if ((int)Equ == 0)
+                    if (Equ == eEquMode.START)
                     {
                         LeftWord = tokens[i];
                     }
