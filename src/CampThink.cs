@@ -76,9 +76,9 @@ private void evalInvade(int campNo){
 		int btype = tohorategy.gi.map[c.X+c.Y*gmMAP.MAP.MapWidth].Obj;
 		int x = c.X/stWidth;
 		int y = c.Y/stHeight;
-		if( 106 <= btype && btype < 160 ){
+		if( (int)eBuild.ALTAR <= btype && btype < (int)eBuild.COLOR ){
 			//建築物は
-			BuildInfo bsec = gmMAP.BuildData( btype+13 );
+			BuildInfo bsec = gmMAP.BuildData( btype+(int)eBuild.MAX_TERRAIN );
 			if( c.Ocp != campNo && c.Ocp > 0){
 				//敵対建築物ならマイナス
 				threatMap[x,y] 	+= bsec.HP/10;
@@ -88,11 +88,11 @@ private void evalInvade(int campNo){
 				buildMap[x,y,chkbit[(int)bsec.bldCap]] ++;
 			}
 		}
-		if( 100 <= btype && btype < 106){
+		if( (int)eBuild.SPOT <= btype && btype < (int)eBuild.ALTAR){
 			//アルトォール可動物は、コスト分プラス
 			threatMap[x,y]	+= 10;
 		}
-		if( 120 <= btype && btype < 146 && c.Ocp != campNo){
+		if( (int)eBuild.BASE <= btype && btype < (int)eBuild.BUILD && c.Ocp != campNo){
 			//敵対祭壇なら、一定距離まで危険マークを付ける
 			for(int i=0;i<thlALTARDIST;i++){
 				for(int j=-i;j<=i;j++){
@@ -311,7 +311,7 @@ bool ThinkIdle(ButaiInfo bi){
 			}
 			else{									//発展途上ではない
 
-				if(buildMap[ax, ay, chkbit[4]] > 0){//召喚場所があれば
+				if(buildMap[ax, ay, chkbit[(int)eBldCap.SUMMON]] > 0){//召喚場所があれば
 					if( ci.getAltar() >= 0){
 						DebugLog("[COMTHINK] 召喚思考 "+bi.CallSign);
 						res = BuildThink(bi);
@@ -322,7 +322,7 @@ bool ThinkIdle(ButaiInfo bi){
 						res = bi.gotoCell( nst );
 					}
 				}
-				else if(buildMap[ax, ay, chkbit[16]] > 0){//祭祀場所があれば
+				else if(buildMap[ax, ay, chkbit[(int)eBldCap.SHRINE]] > 0){//祭祀場所があれば
 					CellInfo nst = searchNearestAltar( bi.X, bi.Y, bi.CampNo, eBldCap.SHRINE);
 					DebugLog("[COMTHINK] 祭祀移動 "+bi.CallSign);
 					res = bi.gotoCell( nst );
@@ -491,7 +491,7 @@ bool BuildThink(ButaiInfo bi){
 	
 
 	//建設祭事思考
-	BuildInfo bo = gmMAP.BuildData(bt.Obj+13);						//建設情報
+	BuildInfo bo = gmMAP.BuildData(bt.Obj+(int)eBuild.MAX_TERRAIN);						//建設情報
 	ArrayList	ct = new ArrayList();								//建設可能リスト
 	if(bo.upgrade.Count > 0) ct.Add("UPG");
 	if((bo.bldCap & eBldCap.SUMMON) != 0) ct.Add("SUMMON");
@@ -553,7 +553,7 @@ bool ResearchShirne(ButaiInfo bi){
 			rnd2 = UnityEngine.Random.Range(0,4);
 			if(gmMAP.isEnableImproveAtk(bi.CampNo, rnd2)){
 				bi.cntResearch = 0;
-				bi.Dest = ((eCommandBtn)(14+rnd2)).ToString();
+				bi.Dest = ((eCommandBtn)((int)eCommandBtn.ImprAtkHu+rnd2)).ToString();
 				bi.STAT |= eSTAT.PRAYING;
 				res = true;
 			}
@@ -563,7 +563,7 @@ bool ResearchShirne(ButaiInfo bi){
 			rnd2 = UnityEngine.Random.Range(0,4);
 			if(gmMAP.isEnableImproveDef(bi.CampNo, rnd2)){
 				bi.cntResearch = 0;
-				bi.Dest = ((eCommandBtn)(18+rnd2)).ToString();
+				bi.Dest = ((eCommandBtn)((int)eCommandBtn.ImprDefHu+rnd2)).ToString();
 				bi.STAT |= eSTAT.PRAYING;
 				res = true;
 			}
@@ -573,7 +573,7 @@ bool ResearchShirne(ButaiInfo bi){
 			rnd2 = UnityEngine.Random.Range(0,4);
 			if(gmMAP.isEnableImproveSpd(bi.CampNo, rnd2)){
 				bi.cntResearch = 0;
-				bi.Dest = ((eCommandBtn)(22+rnd2)).ToString();
+				bi.Dest = ((eCommandBtn)((int)eCommandBtn.ImprSpdHu+rnd2)).ToString();
 				bi.STAT |= eSTAT.PRAYING;
 				res = true;
 			}
@@ -587,7 +587,7 @@ bool UpgradeAltar(ButaiInfo bi){
 	bool res = false;
 	//次の祭壇を決める
 	CellInfo bt = tohorategy.gi.map[bi.X+bi.Y*gmMAP.MAP.MapWidth];//指定セル
-	BuildInfo bo = gmMAP.BuildData(bt.Obj+13);//建設情報
+	BuildInfo bo = gmMAP.BuildData(bt.Obj+(int)eBuild.MAX_TERRAIN);//建設情報
 	ArrayList	ct = new ArrayList();//建設可能リスト
 	foreach(string up in bo.upgrade){
 		ct.Add(gmMAP.getBuildInfo(up));
@@ -875,8 +875,8 @@ CellInfo searchNearestAltar(int x, int y, int campno, eBldCap bltCap){
 	foreach(CellInfo ci in gmMAP.build){
 		if( ci.Ocp == campno && ci.Ocp > 0 ){//自陣の駒を選んで
 			int btype = tohorategy.gi.map[ci.X+ci.Y*gmMAP.MAP.MapWidth].Obj;//建築物の種別を取って
-			BuildInfo bi = gmMAP.BuildData( btype+13 );//データベースから呼び出す
-			if( 106 <= btype && btype < 120 ){//阿楚紀以外除外
+			BuildInfo bi = gmMAP.BuildData( btype+(int)eBuild.MAX_TERRAIN );//データベースから呼び出す
+			if( (int)eBuild.ALTAR <= btype && btype < (int)eBuild.BASE ){//阿楚紀以外除外
 				if( gmMAP.getButaiInfo(ci.X,ci.Y).CampNo == campno ) continue;//駒がいるところは除外
 				if( bltCap != eBldCap.NONE && bi.bldCap != bltCap ) continue;//特定建築物の時はそれ以外除外
 				int lcl_dst = (ci.X-x)*(ci.X-x)+(ci.Y-y)*(ci.Y-y);//距離を計算して
@@ -899,7 +899,7 @@ CellInfo searchNearestAltarExceptHere(int x, int y, int campno){
 		}
 		if( ci.Ocp == campno && ci.Ocp > 0 ){//自陣の駒を選んで
 			int btype = tohorategy.gi.map[ci.X+ci.Y*gmMAP.MAP.MapWidth].Obj;//建築物の種別を取って
-			if( 106 <= btype && btype < 120 ){//阿楚紀以外除外
+			if( (int)eBuild.ALTAR <= btype && btype < (int)eBuild.BASE ){//阿楚紀以外除外
 				int lcl_dst = (ci.X-x)*(ci.X-x)+(ci.Y-y)*(ci.Y-y);//距離を計算して
 				if( lcl_dst < dst ){
 					dst = lcl_dst;
@@ -919,7 +919,7 @@ CellInfo searchNearestEnemyAltar(int x, int y, int campno){
 
 		if( ci.Ocp != campno && ci.Ocp > 0 && ci2.sight[ci.X+ci.Y*gmMAP.MAP.MapWidth] > 0 ){
 			int btype = tohorategy.gi.map[ci.X+ci.Y*gmMAP.MAP.MapWidth].Obj;
-			if( 106 <= btype && btype < 146 ){//城塞・出撃地点以外除外
+			if( (int)eBuild.ALTAR <= btype && btype < (int)eBuild.BUILD ){//城塞・出撃地点以外除外
 				int lcl_dst = (ci.X-x)*(ci.X-x)+(ci.Y-y)*(ci.Y-y);
 				if( lcl_dst < dst ){
 					dst = lcl_dst;
@@ -950,7 +950,7 @@ CellInfo searchNearestEnemyWall(int x, int y, int campno){
 
 		if( ci.Ocp != campno && ci.Ocp > 0 && ci2.sight[ci.X+ci.Y*gmMAP.MAP.MapWidth] > 0 ){
 			int btype = tohorategy.gi.map[ci.X+ci.Y*gmMAP.MAP.MapWidth].Obj;
-			if( btype == 159  ){//城塞以外除外
+			if( btype == (int)eBuild.WALL  ){//城塞以外除外
 				int lcl_dst = (ci.X-x)*(ci.X-x)+(ci.Y-y)*(ci.Y-y);
 				if( lcl_dst < dst ){
 					dst = lcl_dst;
