@@ -974,8 +974,7 @@ CellInfo searchNearestUnexplored(int x, int y, int campno){
 	Pair ext = new Pair(x0,y0);//立ち位置クロック
 	for(int i=0; i<mpHeight;i++){//立ち位置クロックから外周に向けて全探索をかける
 		for(int j1=0; j1<mpWidth;j1++){
-			int campNo = campno - 1;
-			CampInfo ci = (CampInfo)tohorategy.gi.camp[campNo];
+			CampInfo ci = (CampInfo)tohorategy.gi.camp[campno-1];
 			if( ci.sight[ext.x*mpWidth+j1+(ext.y*mpHeight+i)*gmMAP.MAP.MapWidth] > 0 ){
 				unexplMap[ext.x,ext.y]++;
 			}
