@@ -38,8 +38,6 @@ public class CampThink{
 
 	public ArrayList butaiList;
 	public ArrayList posCapital;
-	static Dictionary <string, int> am;
-	static Dictionary <string, int> an;
 
 public CampThink(GM_MAP map, int campno){
 	gmMAP	= map;
