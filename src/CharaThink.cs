@@ -13,8 +13,8 @@ public class CharaThink{
 	public int height;
 
 	//隣接6マス（偶数行・奇数行）RandomTerrainのdeven/dodd[1..6]と同じ順
-	static int[,] dev = { {0,-1},{1,-1},{1,0},{1,1},{0,1},{-1,0} };
-	static int[,] dod = { {-1,-1},{0,-1},{1,0},{0,1},{-1,1},{-1,0} };
+	static int[,] deven = { {0,-1},{1,-1},{1,0},{1,1},{0,1},{-1,0} };
+	static int[,] dodd = { {-1,-1},{0,-1},{1,0},{0,1},{-1,1},{-1,0} };
 
 //(x,y)から(dx,dy)への経路を返す。先頭は現在地、たどり着けないなら空。
 //f(x-6,y-6)が返す周囲12x12の部隊は目的地以外では障害物とする。
@@ -41,8 +41,8 @@ public ArrayList ThinkRoute(int x, int y, int dx, int dy, bool fly, bool water, 
 		int cx = cur.i%width;
 		int cy = cur.i/width;
 		for(int d=0;d<6;d++){
-			int nx = cx + (cy%2 == 0 ? dev[d,0] : dod[d,0]);
-			int ny = cy + (cy%2 == 0 ? dev[d,1] : dod[d,1]);
+			int nx = cx + (cy%2 == 0 ? deven[d,0] : dodd[d,0]);
+			int ny = cy + (cy%2 == 0 ? deven[d,1] : dodd[d,1]);
 			if( nx < 0 || width <= nx || ny < 0 || height <= ny ) continue;
 			if( map[nx,ny] < 0 || (mapw[nx,ny] && !fly && !water) ) continue;		//進入不可・泳げない水域
 			int n = nx+ny*width;
