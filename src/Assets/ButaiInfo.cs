@@ -94,8 +94,8 @@ public class ButaiInfo
 		{
 			return getCharaData().Info;
 		}
-		int num = getCharaData().getSPC(opt);
-		return (num > 0) ? cardList[num].Info : null;
+		int spc = getCharaData().getSPC(opt);
+		return (spc > 0) ? cardList[spc].Info : null;
 	}
 
 	// 攻撃力（負は回復）、optが負なら全攻撃手段の合計
