@@ -213,7 +213,7 @@ public class GM_BUTAILIST : GameModeEx
 			if((((pageno * 8) + i) < list.Count)) {
 				DebugLog("RefreshPage stat : "+stat.ToString());
 
-				if((int)stat < 6) {
+				if(stat < eBUTAILIST_STAT.Command) {
 					ButaiInfo	bu = (ButaiInfo)list[(pageno * 8) + i];
 					Deck		deck = tohorategy.deck[bu.CampNo-1];
 					UserCardInfo	card = deck[bu.UID];
@@ -244,7 +244,7 @@ public class GM_BUTAILIST : GameModeEx
 				}
 				else {
 					CommandInfo com = (CommandInfo)list[(pageno * 8) + i];
-					if((int)com.com < 100) {
+					if(com.com < eCommandBtn.Yokai) {
 						spCmd.Info.Type = eSpriteType.ST_BUTTON;
 						spCmd.Info.Col = 2;
 						string s = ((int)(com.com)).ToString("D3");
@@ -254,7 +254,7 @@ public class GM_BUTAILIST : GameModeEx
 					} else {
 						spCmd.Info.Type = eSpriteType.ST_PLANE;
 						spCmd.Info.Col = 1;
-						if((stat == eBUTAILIST_STAT.AdvanceSub) && (com.bu.nSummon >= 8)) {
+						if((stat == eBUTAILIST_STAT.AdvanceSub) && (com.bu.nSummon >= (int)eConst.MaxSummon)) {
 							com.Enabled = false; // 召喚数最大の種類は進化不能
 						}
 						gameMgr.ReloadTexture(
@@ -364,7 +364,7 @@ public class GM_BUTAILIST : GameModeEx
 		}
 
 		DebugLog(stat.ToString() + " ListSize= " + al.Count);
-		if((int)stat < 6)
+		if(stat < eBUTAILIST_STAT.Command)
 		{
 			for(int i = 0; i < 8; i++)
 			{
@@ -504,7 +504,7 @@ public class GM_BUTAILIST : GameModeEx
 	{
 		gameMgr.PlaySe("SE013", false);
 		CommandInfo	com = ((CommandInfo)list[value]);
-		eCommandBtn	btn = (eCommandBtn)com.com;
+		eCommandBtn	btn = com.com;
 		switch(btn) {
 		case eCommandBtn.Summon:
 			MakeSummonSubMenu(com.bu);
@@ -640,18 +640,18 @@ public class GM_BUTAILIST : GameModeEx
 			return false;
 		}
 		getSpr("blFukiTxt3").Info.Text = System.String.Empty;
-		if((int)stat > 5) {
+		if(stat >= eBUTAILIST_STAT.Command) {
 			CommandInfo	com = ((CommandInfo)list[idx]);
 			int		com_no = (int)com.com;
 			ButaiInfo	bu = com.bu;
 			string		s;
-			if(com_no < 100) {
+			if(com_no < (int)eCommandBtn.Yokai) {
 				s = map.getLang(eLID.Txt, 50+com_no*2-2);
 				getSpr("blFukiTxt1").Info.Text = s;
 				s = map.getLang(eLID.Txt, 50+com_no*2-1);
-				if(com_no == 8) {
-					s = s+"\n"+System.String.Format(map.getLang(eLID.Wrn, 3), 8-bu.nSummon);
-				} else if((2 <= com_no)&&(com_no <= 7)) {
+				if(com_no == (int)eCommandBtn.Summon) {
+					s = s+"\n"+System.String.Format(map.getLang(eLID.Wrn, 3), (int)eConst.MaxSummon-bu.nSummon);
+				} else if(((int)eCommandBtn.Build <= com_no)&&(com_no <= (int)eCommandBtn.BuildAltar)) {
 					BuildInfo	build = map.getUpgradeBuildNo(bu.X, bu.Y, (eCommandBtn)com_no);
 					s = s + "\n"
 						+ System.String.Format(map.getLang(eLID.Txt, 48),
@@ -719,7 +719,7 @@ public class GM_BUTAILIST : GameModeEx
 					||(stat == eBUTAILIST_STAT.AppearingAdvanceSelfSub))) {
 					s += map.getLang(eLID.Txt, 49);							// 召喚獣
 					getSpr("blFukiTxt3").Info.Text 
-									+= System.String.Format(map.getLang(eLID.Wrn, 3), (8-bu.nSummon));
+									+= System.String.Format(map.getLang(eLID.Wrn, 3), ((int)eConst.MaxSummon-bu.nSummon));
 					getSpr("blFukiTxt1").Info.Text = s;
 					s = map.getLang(eLID.Txt, 48);
 					getSpr("blFukiTxt2").Info.Text 
@@ -788,7 +788,7 @@ public class GM_BUTAILIST : GameModeEx
 		ArrayList	al = new ArrayList();
 		subjectBu = bu;
 		for(int i = 0; i < 4; i++) {
-			al.Add(new CommandInfo((eCommandBtn)((int)(eCommandBtn.ImprAtkHu+i)), bu, map.isEnableImproveAtk(bu.CampNo, i)));
+			al.Add(new CommandInfo(eCommandBtn.ImprAtkHu+i, bu, map.isEnableImproveAtk(bu.CampNo, i)));
 		}
 
 		changeStat(eBUTAILIST_STAT.ImproveSub, al);
@@ -801,7 +801,7 @@ public class GM_BUTAILIST : GameModeEx
 		ArrayList	al = new ArrayList();
 		subjectBu = bu;
 		for(int i = 0; i < 4; i++) {
-			al.Add(new CommandInfo((eCommandBtn)((int)(eCommandBtn.ImprDefHu+i)), bu, map.isEnableImproveDef(bu.CampNo, i)));
+			al.Add(new CommandInfo(eCommandBtn.ImprDefHu+i, bu, map.isEnableImproveDef(bu.CampNo, i)));
 		}
 
 		changeStat(eBUTAILIST_STAT.ImproveSub, al);
@@ -814,7 +814,7 @@ public class GM_BUTAILIST : GameModeEx
 		ArrayList	al = new ArrayList();
 		subjectBu = bu;
 		for(int i = 0; i < 4; i++) {
-			al.Add(new CommandInfo((eCommandBtn)((int)(eCommandBtn.ImprSpdHu+i)), bu, map.isEnableImproveSpd(bu.CampNo, i)));
+			al.Add(new CommandInfo(eCommandBtn.ImprSpdHu+i, bu, map.isEnableImproveSpd(bu.CampNo, i)));
 		}
 
 		changeStat(eBUTAILIST_STAT.ImproveSub, al);
@@ -829,8 +829,8 @@ public class GM_BUTAILIST : GameModeEx
 
 		foreach(string s in map.CollectDevelopment(bu.CampNo)) {
 			bool	bEnabled = map.isEnableUpgradeChara(bu.CampNo, s);
-			CommandInfo si = new CommandInfo(s, bu, bEnabled);
-			al.Add(si);
+			CommandInfo cmd = new CommandInfo(s, bu, bEnabled);
+			al.Add(cmd);
 		}
 		// コマンドメニュー
 		changeStat(eBUTAILIST_STAT.AdvanceSub, al);
@@ -845,8 +845,8 @@ public class GM_BUTAILIST : GameModeEx
 
 		foreach(string s in map.CollectUpgrade(bu)) {
 			bool	bEnabled = map.isEnableUpgradeChara(bu.CampNo, s);
-			CommandInfo si = new CommandInfo(s, bu, bEnabled);
-			al.Add(si);
+			CommandInfo cmd = new CommandInfo(s, bu, bEnabled);
+			al.Add(cmd);
 		}
 		// コマンドメニュー
 		changeStat(eBUTAILIST_STAT.AdvanceSelfSub, al);
