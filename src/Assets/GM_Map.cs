@@ -316,7 +316,7 @@ public class GM_MAP : GameModeEx
 			bTrigSysCfg++;
 		}
 		CheckAdvTrigger();
-		bool flag = false;
+		bool redraw = false;
 		if (GI().WaitCount % (base.gameMgr.sysInfo.SPEED + 2) == 0)
 		{
 			calcStatus();
@@ -326,120 +326,120 @@ public class GM_MAP : GameModeEx
 		if (cntAnim > GAME_FPS)
 		{
 			cntAnim = 0f;
-			flag = true;
+			redraw = true;
 		}
-		int num = 32;
+		int scrollStep = 32;
 		if (Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl))
 		{
-			num = 128;
+			scrollStep = 128;
 		}
 		if (Input.GetKey(KeyCode.LeftArrow) || Input.GetKey(KeyCode.A))
 		{
-			home.x += num;
-			if ((float)home.x > (float)cellW)
+			home.x += scrollStep;
+			if (home.x > cellW)
 			{
 				home.x = cellW;
 			}
-			flag = true;
+			redraw = true;
 		}
 		if (Input.GetKey(KeyCode.RightArrow) || Input.GetKey(KeyCode.D))
 		{
-			home.x -= num;
-			if ((float)((cols - MAP.MapWidth - 1) * cellW - cellW / 2 + 6) > (float)home.x)
+			home.x -= scrollStep;
+			if ((cols - MAP.MapWidth - 1) * cellW - cellW / 2 + 6 > home.x)
 			{
 				home.x = (cols - MAP.MapWidth - 1) * cellW - cellW / 2 + 6;
 			}
-			flag = true;
+			redraw = true;
 		}
 		if (Input.GetKey(KeyCode.UpArrow) || Input.GetKey(KeyCode.W))
 		{
-			home.y += num;
-			if ((float)home.y > (float)(cellH * 2))
+			home.y += scrollStep;
+			if (home.y > cellH * 2)
 			{
 				home.y = cellH * 2;
 			}
-			flag = true;
+			redraw = true;
 		}
 		if (Input.GetKey(KeyCode.DownArrow) || Input.GetKey(KeyCode.X))
 		{
-			home.y -= num;
-			if ((float)((rows - MAP.MapHeight - 1) * cellH) > (float)home.y)
+			home.y -= scrollStep;
+			if ((rows - MAP.MapHeight - 1) * cellH > home.y)
 			{
 				home.y = (rows - MAP.MapHeight - 1) * cellH;
 			}
-			flag = true;
+			redraw = true;
 		}
 		if (Input.GetMouseButtonDown(2))
 		{
 			OnTimeClick(null);
 		}
-		Vector2 vector = default(Vector2);
-		int num2 = (int)((float)base.gameMgr.nowCursor.x / base.gameMgr.rateW) - (int)home.x + cellW * 2;
-		int num3 = (int)((float)base.gameMgr.nowCursor.y / base.gameMgr.rateH) - (int)home.y + cellH;
-		vector.y = (float)(num3 / cellH);
-		int num4 = 0;
-		if (vector.y % 2f == 0f)
+		Vector2 cursorCell = default(Vector2);
+		int mapX = (int)(base.gameMgr.nowCursor.x / base.gameMgr.rateW) - (int)home.x + cellW * 2;
+		int mapY = (int)(base.gameMgr.nowCursor.y / base.gameMgr.rateH) - (int)home.y + cellH;
+		cursorCell.y = mapY / cellH;
+		int rowShift = 0;
+		if (cursorCell.y % 2f == 0f)
 		{
-			num4 = cellW / 2;
+			rowShift = cellW / 2;
 		}
-		vector.x = (float)((num2 - num4) / cellW);
-		setCursorFocus(vector);
-		if (vector != Cursor && base.gameMgr.CurrentMode == this)
+		cursorCell.x = (mapX - rowShift) / cellW;
+		setCursorFocus(cursorCell);
+		if (cursorCell != Cursor && base.gameMgr.CurrentMode == this)
 		{
-			DispTerrInfo((int)vector.x, (int)vector.y);
-			Cursor = vector;
+			DispTerrInfo((int)cursorCell.x, (int)cursorCell.y);
+			Cursor = cursorCell;
 		}
-		base.gameMgr.AddtionalMsg = num2 + "," + num3 + " / " + (int)home.x + "," + (int)home.y;
-		float num5 = Input.GetAxis("Mouse ScrollWheel");
-		if (num5 > 0f && 0 < base.gameMgr.sysInfo.SPEED)
+		base.gameMgr.AddtionalMsg = mapX + "," + mapY + " / " + (int)home.x + "," + (int)home.y;
+		float wheel = Input.GetAxis("Mouse ScrollWheel");
+		if (wheel > 0f && 0 < base.gameMgr.sysInfo.SPEED)
 		{
 			base.gameMgr.sysInfo.SPEED--;
 			tohorategy.SysSaveData();
 		}
-		else if (num5 < 0f && base.gameMgr.sysInfo.SPEED < 10)
+		else if (wheel < 0f && base.gameMgr.sysInfo.SPEED < 10)
 		{
 			base.gameMgr.sysInfo.SPEED++;
 			tohorategy.SysSaveData();
 		}
 		if (!bRaised)
 		{
-			int num6 = (int)((float)base.gameMgr.nowCursor.x / base.gameMgr.rateW);
-			int num7 = (int)((float)base.gameMgr.nowCursor.y / base.gameMgr.rateH);
-			Sprite spr = getSpr("StatusPnl");
-			if (spr.Info.Visible)
+			int cursorX = (int)(base.gameMgr.nowCursor.x / base.gameMgr.rateW);
+			int cursorY = (int)(base.gameMgr.nowCursor.y / base.gameMgr.rateH);
+			Sprite statusPnl = getSpr("StatusPnl");
+			if (statusPnl.Info.Visible)
 			{
 				DispCharaInfo(currentBi);
 			}
-			if (spr.Info.Visible && Common.PointInRect(num6, num7, new Rect(spr.Info.X, spr.Info.Y, spr.Info.Width, spr.Info.Height)))
+			if (statusPnl.Info.Visible && Common.PointInRect(cursorX, cursorY, new Rect(statusPnl.Info.X, statusPnl.Info.Y, statusPnl.Info.Width, statusPnl.Info.Height)))
 			{
-				if (spr.Info.X < 100)
+				if (statusPnl.Info.X < 100)
 				{
-					spr.Info.X = base.gameMgr.idWidth - spr.Info.Width - 12;
+					statusPnl.Info.X = base.gameMgr.idWidth - statusPnl.Info.Width - 12;
 				}
 				else
 				{
-					spr.Info.X = 12;
+					statusPnl.Info.X = 12;
 				}
-				spr.updateChildPosition();
+				statusPnl.updateChildPosition();
 			}
-			Sprite spr2 = getSpr("TerrPnl");
-			if (spr2.Info.Visible && Common.PointInRect(num6, num7, new Rect(spr2.Info.X, spr2.Info.Y, spr2.Info.Width, spr2.Info.Height)))
+			Sprite terrPnl = getSpr("TerrPnl");
+			if (terrPnl.Info.Visible && Common.PointInRect(cursorX, cursorY, new Rect(terrPnl.Info.X, terrPnl.Info.Y, terrPnl.Info.Width, terrPnl.Info.Height)))
 			{
-				if (spr2.Info.X > 12)
+				if (terrPnl.Info.X > 12)
 				{
-					spr2.Info.X = base.gameMgr.idWidth - spr.Info.Width - 24 - spr2.Info.Width;
-					spr2.Info.Y = spr.Info.Y + spr.Info.Height + 8;
+					terrPnl.Info.X = base.gameMgr.idWidth - statusPnl.Info.Width - 24 - terrPnl.Info.Width;
+					terrPnl.Info.Y = statusPnl.Info.Y + statusPnl.Info.Height + 8;
 				}
 				else
 				{
-					spr2.Info.X = base.gameMgr.idWidth - spr.Info.Width - 24 - spr2.Info.Width;
-					spr2.Info.Y = 76;
+					terrPnl.Info.X = base.gameMgr.idWidth - statusPnl.Info.Width - 24 - terrPnl.Info.Width;
+					terrPnl.Info.Y = 76;
 				}
-				spr2.updateChildPosition();
+				terrPnl.updateChildPosition();
 			}
 		}
 		CheckDead();
-		if (flag || bUpdate)
+		if (redraw || bUpdate)
 		{
 			updateMap();
 			if ((stat & eGameStatus.Summoning) == eGameStatus.Summoning)
@@ -456,17 +456,17 @@ public class GM_MAP : GameModeEx
 				BuildInfo buildInfo = BuildData(item.Obj + 13);
 				if (item.HP < buildInfo.HP && item.UnderC == item.UnderCMax)
 				{
-					Vector2 vector2 = chgMAPXY2XY(item.X, item.Y);
-					CreateParticle(52, (int)vector2.x + cellW / 2, (int)vector2.y + cellH / 2, null);
+					Vector2 pos = chgMAPXY2XY(item.X, item.Y);
+					CreateParticle(52, (int)pos.x + cellW / 2, (int)pos.y + cellH / 2, null);
 				}
 			}
 		}
 		if (Time.time - LastCloud > 3f)
 		{
 			LastCloud = Time.time;
-			Sprite spr3 = getSpr("Map");
-			int num8 = UnityEngine.Random.Range(0, MAP.MapHeight * cellH);
-			Sprite sprite = base.gameMgr.CreateDynamicSprite(spr3, -256, num8, 20000, MAP.MapWidth * cellW, num8, "cloud", 256, 256, UnityEngine.Random.Range(0, 4), 2, MAP.MapHeight * cellH * 2);
+			Sprite mapSpr = getSpr("Map");
+			int cloudY = UnityEngine.Random.Range(0, MAP.MapHeight * cellH);
+			Sprite cloud = base.gameMgr.CreateDynamicSprite(mapSpr, -256, cloudY, 20000, MAP.MapWidth * cellW, cloudY, "cloud", 256, 256, UnityEngine.Random.Range(0, 4), 2, MAP.MapHeight * cellH * 2);
 		}
 		base.gameMgr.calcDynamicSprite(getSpr("Map"), (int)home.x, (int)home.y);
 		pSys.calc();
@@ -477,7 +477,7 @@ public class GM_MAP : GameModeEx
 				if (bRaised)
 				{
 					bInLongPressing = true;
-					CharaSelecting((int)vector.x, (int)vector.y);
+					CharaSelecting((int)cursorCell.x, (int)cursorCell.y);
 				}
 				else if (!bInLongPressing)
 				{
@@ -554,11 +554,11 @@ public class GM_MAP : GameModeEx
 
 	public void OnBulletParticleEnd(object obj)
 	{
-		stParticleEvent stParticleEvent = (stParticleEvent)obj;
-		stParticleEvent stParticleEvent2 = new stParticleEvent();
-		stParticleEvent2.setOnNotify(null);
-		Vector2 vector = chgMAPXY2XY(stParticleEvent.subBi.X, stParticleEvent.subBi.Y);
-		CreateParticle(stParticleEvent.p1, (int)vector.x + cellW / 2, (int)vector.y + cellH / 2, stParticleEvent2);
+		stParticleEvent bulletEvent = (stParticleEvent)obj;
+		stParticleEvent hitEvent = new stParticleEvent();
+		hitEvent.setOnNotify(null);
+		Vector2 pos = chgMAPXY2XY(bulletEvent.subBi.X, bulletEvent.subBi.Y);
+		CreateParticle(bulletEvent.p1, (int)pos.x + cellW / 2, (int)pos.y + cellH / 2, hitEvent);
 	}
 
 	public void CheckAdvTrigger()
@@ -599,8 +599,7 @@ public class GM_MAP : GameModeEx
 	public bool calcStatus()
 	{
 		bool result = false;
-		eGameStatus eGameStatus = stat;
-		if (eGameStatus != eGameStatus.TimeGoes)
+		if (stat != eGameStatus.TimeGoes)
 		{
 			return false;
 		}
@@ -611,31 +610,31 @@ public class GM_MAP : GameModeEx
 		}
 		if (GI().TimeCount % 1000 == 1)
 		{
-			foreach (CampInfo item in GI().camp)
+			foreach (CampInfo camp in GI().camp)
 			{
-				if (item.Index != GI().PlayerID - 1)
+				if (camp.Index != GI().PlayerID - 1)
 				{
-					think[item.Index].StrategicThink();
+					think[camp.Index].StrategicThink();
 				}
 			}
 		}
 		if (GI().TimeCount % 100 == 0)
 		{
-			foreach (CampInfo item2 in GI().camp)
+			foreach (CampInfo camp in GI().camp)
 			{
-				if (item2.Index != GI().PlayerID - 1)
+				if (camp.Index != GI().PlayerID - 1)
 				{
-					think[item2.Index].CheckEmergency();
+					think[camp.Index].CheckEmergency();
 				}
 			}
 		}
-		for (int num = GI().butai.Count - 1; num >= 0; num--)
+		for (int idx = GI().butai.Count - 1; idx >= 0; idx--)
 		{
-			if (GI().TimeCount % 10 != num % 10)
+			if (GI().TimeCount % 10 != idx % 10)
 			{
 				continue;
 			}
-			ButaiInfo butaiInfo = (ButaiInfo)GI().butai[num];
+			ButaiInfo butaiInfo = (ButaiInfo)GI().butai[idx];
 			butaiInfo.calc();
 			CampInfo campInfo = (CampInfo)GI().camp[butaiInfo.CampNo - 1];
 			CellInfo cellInfo = tohorategy.gi.map[butaiInfo.X + butaiInfo.Y * MAP.MapWidth];
@@ -647,50 +646,50 @@ public class GM_MAP : GameModeEx
 			{
 				RevealByChara(butaiInfo);
 			}
-			int num2 = getTerrainResist(butaiInfo.X, butaiInfo.Y) * 10;
-			if (butaiInfo.ActAmount > num2)
+			int actCost = getTerrainResist(butaiInfo.X, butaiInfo.Y) * 10;
+			if (butaiInfo.ActAmount > actCost)
 			{
-				bool flag = false;
-				butaiInfo.ActAmount -= num2;
-				stPreBattle stPreBattle = searchIntercepting(butaiInfo);
-				if (stPreBattle.bi.isExist())
+				bool acted = false;
+				butaiInfo.ActAmount -= actCost;
+				stPreBattle preBattle = searchIntercepting(butaiInfo);
+				if (preBattle.bi.isExist())
 				{
-					int num3 = butaiInfo.Consumption(stPreBattle.AtkOpt);
-					if (num3 <= butaiInfo.MP)
+					int mpCost = butaiInfo.Consumption(preBattle.AtkOpt);
+					if (mpCost <= butaiInfo.MP)
 					{
-						eATTRIB atrb = stPreBattle.bi.getAtrb();
-						if (butaiInfo.CampNo != stPreBattle.bi.CampNo)
+						eATTRIB atrb = preBattle.bi.getAtrb();
+						if (butaiInfo.CampNo != preBattle.bi.CampNo)
 						{
-							int num4 = ApplyDamage(butaiInfo, stPreBattle.AtkOpt, stPreBattle.bi);
-							int effectNo = butaiInfo.getEffectNo(stPreBattle.AtkOpt);
-							Vector2 vector = chgMAPXY2XY(butaiInfo.X, butaiInfo.Y);
-							stParticleEvent stParticleEvent = new stParticleEvent();
-							stParticleEvent.setOnNotify(OnBulletParticleEnd);
-							stParticleEvent.subBi = stPreBattle.bi;
-							stParticleEvent.p1 = ((num4 >= stPreBattle.bi.getMaxHP() / 10) ? 51 : 50);
-							CreateParticle(effectNo, (int)vector.x + cellW / 2, (int)vector.y + cellH / 2, stParticleEvent, getSpr(stParticleEvent.subBi.ID));
-							flag = true;
-							if (stPreBattle.AtkOpt != 0 && (butaiInfo.CampNo == GI().PlayerID || stPreBattle.bi.CampNo == GI().PlayerID))
+							int damage = ApplyDamage(butaiInfo, preBattle.AtkOpt, preBattle.bi);
+							int effectNo = butaiInfo.getEffectNo(preBattle.AtkOpt);
+							Vector2 pos = chgMAPXY2XY(butaiInfo.X, butaiInfo.Y);
+							stParticleEvent bulletEvent = new stParticleEvent();
+							bulletEvent.setOnNotify(OnBulletParticleEnd);
+							bulletEvent.subBi = preBattle.bi;
+							bulletEvent.p1 = ((damage >= preBattle.bi.getMaxHP() / 10) ? 51 : 50);
+							CreateParticle(effectNo, (int)pos.x + cellW / 2, (int)pos.y + cellH / 2, bulletEvent, getSpr(bulletEvent.subBi.ID));
+							acted = true;
+							if (preBattle.AtkOpt != 0 && (butaiInfo.CampNo == GI().PlayerID || preBattle.bi.CampNo == GI().PlayerID))
 							{
-								string spcID = butaiInfo.getSpcID(stPreBattle.AtkOpt);
+								string spcID = butaiInfo.getSpcID(preBattle.AtkOpt);
 								if (spcID != null)
 								{
 									partInfo(99)[0].File = "spc/" + spcID;
-									int num5 = (butaiInfo.CampNo == GI().PlayerID) ? 256 : 768;
-									CreateStandParticle(99, num5, 576);
+									int standX = (butaiInfo.CampNo == GI().PlayerID) ? 256 : 768;
+									CreateStandParticle(99, standX, 576);
 								}
 							}
 						}
-						else if (stPreBattle.bi.HP < stPreBattle.bi.getMaxHP() && butaiInfo.Atk(stPreBattle.AtkOpt) < 0)
+						else if (preBattle.bi.HP < preBattle.bi.getMaxHP() && butaiInfo.Atk(preBattle.AtkOpt) < 0)
 						{
-							stPreBattle.bi.HP -= butaiInfo.Atk(stPreBattle.AtkOpt);
-							if (stPreBattle.bi.HP > stPreBattle.bi.getMaxHP())
+							preBattle.bi.HP -= butaiInfo.Atk(preBattle.AtkOpt);
+							if (preBattle.bi.HP > preBattle.bi.getMaxHP())
 							{
-								stPreBattle.bi.HP = stPreBattle.bi.getMaxHP();
+								preBattle.bi.HP = preBattle.bi.getMaxHP();
 							}
-							flag = true;
-							Vector2 vector2 = chgMAPXY2XY(stPreBattle.bi.X, stPreBattle.bi.Y);
-							CreateParticle(98, (int)vector2.x + cellW / 2, (int)vector2.y + cellH / 2, null);
+							acted = true;
+							Vector2 pos = chgMAPXY2XY(preBattle.bi.X, preBattle.bi.Y);
+							CreateParticle(98, (int)pos.x + cellW / 2, (int)pos.y + cellH / 2, null);
 						}
 					}
 				}
@@ -699,36 +698,36 @@ public class GM_MAP : GameModeEx
 					int hexRange = getHexRange(butaiInfo.X, butaiInfo.Y, butaiInfo.DX, butaiInfo.DY);
 					if (hexRange <= butaiInfo.AtkRange(0) && butaiInfo.Atk2Build(0) > 0)
 					{
-						CellInfo cellInfo2 = GI().map[butaiInfo.DX + butaiInfo.DY * MAP.MapWidth];
-						cellInfo2.HP -= butaiInfo.Atk2Build(0);
-						Vector2 vector3 = chgMAPXY2XY(cellInfo2.X, cellInfo2.Y);
-						stParticleEvent stParticleEvent2 = new stParticleEvent();
-						stParticleEvent2.setOnNotify(null);
-						stParticleEvent2.p1 = 50;
-						int num6 = (int)home.x / cellW;
-						int num7 = (int)home.y / cellH;
-						int num8 = cellInfo2.X + num6 + (cellInfo2.Y + num7) * MAP.MapWidth;
+						CellInfo altar = GI().map[butaiInfo.DX + butaiInfo.DY * MAP.MapWidth];
+						altar.HP -= butaiInfo.Atk2Build(0);
+						Vector2 pos = chgMAPXY2XY(altar.X, altar.Y);
+						stParticleEvent hitEvent = new stParticleEvent();
+						hitEvent.setOnNotify(null);
+						hitEvent.p1 = 50;
+						int homeCol = (int)home.x / cellW;
+						int homeRow = (int)home.y / cellH;
+						int buildSprNo = altar.X + homeCol + (altar.Y + homeRow) * MAP.MapWidth;
 						DebugLog("建物攻撃");
-						CreateParticle(butaiInfo.getEffectNo(stPreBattle.AtkOpt), (int)vector3.x + cellW / 2, (int)vector3.y + cellH / 2, stParticleEvent2, getSpr("Build" + num8));
-						flag = true;
+						CreateParticle(butaiInfo.getEffectNo(preBattle.AtkOpt), (int)pos.x + cellW / 2, (int)pos.y + cellH / 2, hitEvent, getSpr("Build" + buildSprNo));
+						acted = true;
 						if (butaiInfo.CampNo == GI().PlayerID)
 						{
-							string text = getLang(eLID.Cmp, ((CampInfo)GI().camp[cellInfo2.Ocp - 1]).nID) + "(" + cellInfo2.X + "," + cellInfo2.Y + ")" + getLang(eLID.Txt, 152);
-							OutputLog(text);
+							string msg = getLang(eLID.Cmp, ((CampInfo)GI().camp[altar.Ocp - 1]).nID) + "(" + altar.X + "," + altar.Y + ")" + getLang(eLID.Txt, 152);
+							OutputLog(msg);
 						}
-						else if (cellInfo2.Ocp == GI().PlayerID)
+						else if (altar.Ocp == GI().PlayerID)
 						{
-							string text2 = getLang(eLID.Cmp, ((CampInfo)GI().camp[GI().PlayerID - 1]).nID) + "(" + cellInfo2.X + "," + cellInfo2.Y + ")" + getLang(eLID.Txt, 153);
-							OutputLog(text2);
+							string msg = getLang(eLID.Cmp, ((CampInfo)GI().camp[GI().PlayerID - 1]).nID) + "(" + altar.X + "," + altar.Y + ")" + getLang(eLID.Txt, 153);
+							OutputLog(msg);
 						}
-						if (cellInfo2.HP <= 0)
+						if (altar.HP <= 0)
 						{
-							cellInfo2.HP = 0;
-							if (cellInfo2.getCapital() >= 0)
+							altar.HP = 0;
+							if (altar.getCapital() >= 0)
 							{
 								for (int i = 0; i < GI().camp.Count; i++)
 								{
-									if (((CampInfo)GI().camp[i]).nID == cellInfo2.getCapital())
+									if (((CampInfo)GI().camp[i]).nID == altar.getCapital())
 									{
 										((CampInfo)GI().camp[i]).alive = false;
 										foreach (ButaiInfo item in GI().butai)
@@ -744,14 +743,14 @@ public class GM_MAP : GameModeEx
 								}
 								CheckWinningCondition();
 							}
-							build.Remove(cellInfo2);
-							cellInfo2.Obj = 0;
+							build.Remove(altar);
+							altar.Obj = 0;
 							updateTerritory();
 							updateTerritoryCell();
 						}
 					}
 				}
-				if (!flag)
+				if (!acted)
 				{
 					BuildInfo instInfo = getInstInfo(butaiInfo.X, butaiInfo.Y);
 					if (instInfo.HHP > 0)
@@ -781,11 +780,11 @@ public class GM_MAP : GameModeEx
 			{
 				if (butaiInfo.isChasing())
 				{
-					ButaiInfo buttaiInfo = getButaiInfo(butaiInfo.Dest);
-					if (buttaiInfo.isExist() && (buttaiInfo.X != butaiInfo.DX || buttaiInfo.Y != butaiInfo.DY))
+					ButaiInfo chased = getButaiInfo(butaiInfo.Dest);
+					if (chased.isExist() && (chased.X != butaiInfo.DX || chased.Y != butaiInfo.DY))
 					{
-						butaiInfo.DX = buttaiInfo.X;
-						butaiInfo.DY = buttaiInfo.Y;
+						butaiInfo.DX = chased.X;
+						butaiInfo.DY = chased.Y;
 						butaiInfo.route = chrThink.ThinkRoute(butaiInfo.X, butaiInfo.Y, butaiInfo.DX, butaiInfo.DY, butaiInfo.isFlying(), butaiInfo.isWater(), setCollisionMap);
 						if (butaiInfo.route.Count == 0)
 						{
@@ -810,25 +809,25 @@ public class GM_MAP : GameModeEx
 				if (butaiInfo.route.Count > 0)
 				{
 					Pair pair = (Pair)butaiInfo.route[0];
-					int num9 = getTerrainResist(pair.x, pair.y) * 1;
+					int moveCost = getTerrainResist(pair.x, pair.y) * 1;
 					if (!butaiInfo.isWater() && chrThink.mapw[pair.x, pair.y])
 					{
-						num9 *= 10;
+						moveCost *= 10;
 					}
-					if (num9 >= 0 && butaiInfo.isFlying())
+					if (moveCost >= 0 && butaiInfo.isFlying())
 					{
-						num9 = 1;
+						moveCost = 1;
 					}
-					ButaiInfo butaiInfo2 = getButaiInfo(pair.x, pair.y);
-					if (butaiInfo == butaiInfo2)
+					ButaiInfo occupant = getButaiInfo(pair.x, pair.y);
+					if (butaiInfo == occupant)
 					{
-						butaiInfo2 = new ButaiInfo();
+						occupant = new ButaiInfo();
 					}
-					if (butaiInfo.MoveAmount > num9)
+					if (butaiInfo.MoveAmount > moveCost)
 					{
-						if (butaiInfo2.Z < 0)
+						if (occupant.Z < 0)
 						{
-							butaiInfo.MoveAmount -= num9;
+							butaiInfo.MoveAmount -= moveCost;
 							butaiInfo.X = pair.x;
 							butaiInfo.Y = pair.y;
 							butaiInfo.route.RemoveAt(0);
@@ -873,7 +872,7 @@ public class GM_MAP : GameModeEx
 									if (butaiInfo.CampNo != GI().PlayerID)
 									{
 										butaiInfo.Dest = "#BREAKWALL";
-										int tickCount2 = Environment.TickCount;
+										int tickCount = Environment.TickCount;
 										think[butaiInfo.CampNo - 1].IndvisualThink(butaiInfo);
 										butaiInfo.route = chrThink.ThinkRoute(butaiInfo.X, butaiInfo.Y, butaiInfo.DX, butaiInfo.DY, butaiInfo.isFlying(), butaiInfo.isWater(), setCollisionMap);
 									}
@@ -894,7 +893,7 @@ public class GM_MAP : GameModeEx
 					if (butaiInfo.CampNo != GI().PlayerID && butaiInfo.Dest.IndexOf("RETURN") != 0)
 					{
 						butaiInfo.Dest = "#NONE";
-						int tickCount3 = Environment.TickCount;
+						int tickCount = Environment.TickCount;
 						think[butaiInfo.CampNo - 1].AreaThinkForThisButai(butaiInfo);
 						think[butaiInfo.CampNo - 1].IndvisualThink(butaiInfo);
 					}
@@ -905,7 +904,7 @@ public class GM_MAP : GameModeEx
 						if (butaiInfo.CampNo != GI().PlayerID)
 						{
 							butaiInfo.Dest = "#BREAKWALL";
-							int tickCount4 = Environment.TickCount;
+							int tickCount = Environment.TickCount;
 							think[butaiInfo.CampNo - 1].IndvisualThink(butaiInfo);
 							butaiInfo.route = chrThink.ThinkRoute(butaiInfo.X, butaiInfo.Y, butaiInfo.DX, butaiInfo.DY, butaiInfo.isFlying(), butaiInfo.isWater(), setCollisionMap);
 						}
@@ -924,7 +923,7 @@ public class GM_MAP : GameModeEx
 				if (butaiInfo.isIdle() && (butaiInfo.STAT & eSTAT.COMMASK) != 0)
 				{
 					butaiInfo.eraseDestiny();
-					int num10 = 119;
+					int buildNo = 119;
 					if (cellInfo.Obj == 158)
 					{
 						cellInfo.Obj = 0;
@@ -932,15 +931,15 @@ public class GM_MAP : GameModeEx
 					}
 					if (cellInfo.Obj != 0)
 					{
-						num10 = cellInfo.Obj + 13;
+						buildNo = cellInfo.Obj + 13;
 					}
 					if ((butaiInfo.STAT & eSTAT.BUILDING) == eSTAT.BUILDING)
 					{
-						if (isEnableToBuildAltar(butaiInfo.CampNo, num10) && num10 == 119)
+						if (isEnableToBuildAltar(butaiInfo.CampNo, buildNo) && buildNo == 119)
 						{
 							BulidAltar(butaiInfo);
 						}
-						butaiInfo.STAT &= (eSTAT)(-3);
+						butaiInfo.STAT &= ~eSTAT.BUILDING;
 					}
 				}
 				if (butaiInfo.isPraying())
@@ -950,129 +949,129 @@ public class GM_MAP : GameModeEx
 				if (butaiInfo.CampNo != GI().PlayerID && butaiInfo.isIdle())
 				{
 					butaiInfo.Dest = "#IDLE";
-					int tickCount5 = Environment.TickCount;
+					int tickCount = Environment.TickCount;
 					think[butaiInfo.CampNo - 1].IndvisualThink(butaiInfo);
-					DebugLog("IndvisualThink Interval = " + (Environment.TickCount - tickCount5));
+					DebugLog("IndvisualThink Interval = " + (Environment.TickCount - tickCount));
 				}
 			}
 		}
-		bool flag2 = false;
-		for (int num11 = GI().butai.Count - 1; num11 >= 0; num11--)
+		bool removed = false;
+		for (int idx = GI().butai.Count - 1; idx >= 0; idx--)
 		{
-			if (((ButaiInfo)GI().butai[num11]).HP == 0)
+			if (((ButaiInfo)GI().butai[idx]).HP == 0)
 			{
-				DebugLog(((ButaiInfo)GI().butai[num11]).ID + " HP=0 " + ((ButaiInfo)GI().butai[num11]).STAT);
+				DebugLog(((ButaiInfo)GI().butai[idx]).ID + " HP=0 " + ((ButaiInfo)GI().butai[idx]).STAT);
 			}
-			if (((ButaiInfo)GI().butai[num11]).STAT != eSTAT.DEAD)
+			if (((ButaiInfo)GI().butai[idx]).STAT != eSTAT.DEAD)
 			{
 				continue;
 			}
-			base.gameMgr.deleteSprite(getSpr(((ButaiInfo)GI().butai[num11]).ID));
-			base.gameMgr.deleteSprite(getSpr(((ButaiInfo)GI().butai[num11]).ID + "s"));
-			if (((ButaiInfo)GI().butai[num11]).Hpbar != null)
+			base.gameMgr.deleteSprite(getSpr(((ButaiInfo)GI().butai[idx]).ID));
+			base.gameMgr.deleteSprite(getSpr(((ButaiInfo)GI().butai[idx]).ID + "s"));
+			if (((ButaiInfo)GI().butai[idx]).Hpbar != null)
 			{
-				base.gameMgr.deleteSprite(((ButaiInfo)GI().butai[num11]).Hpbar);
+				base.gameMgr.deleteSprite(((ButaiInfo)GI().butai[idx]).Hpbar);
 			}
-			if (((ButaiInfo)GI().butai[num11]).Mpbar != null)
+			if (((ButaiInfo)GI().butai[idx]).Mpbar != null)
 			{
-				base.gameMgr.deleteSprite(((ButaiInfo)GI().butai[num11]).Mpbar);
+				base.gameMgr.deleteSprite(((ButaiInfo)GI().butai[idx]).Mpbar);
 			}
 			int count = GI().butai.Count;
-			GI().butai.RemoveAt(num11);
+			GI().butai.RemoveAt(idx);
 			DebugLog("部隊リスト削除 " + count + "->" + GI().butai.Count);
-			flag2 = true;
+			removed = true;
 		}
-		if (flag2 && (int)CtrlPnl.stat < 6)
+		if (removed && CtrlPnl.stat < eBUTAILIST_STAT.Command)
 		{
 			DebugLog("CtrlPnl.stat :" + CtrlPnl.stat);
-			ArrayList arrayList = new ArrayList();
-			foreach (ButaiInfo item3 in GI().butai)
+			ArrayList playerButai = new ArrayList();
+			foreach (ButaiInfo butai in GI().butai)
 			{
-				if (item3.CampNo == GI().PlayerID)
+				if (butai.CampNo == GI().PlayerID)
 				{
-					arrayList.Add(item3);
+					playerButai.Add(butai);
 				}
 			}
 			CtrlPnl.RemoveList();
-			CtrlPnl.setList(arrayList);
+			CtrlPnl.setList(playerButai);
 		}
 		if (GI().TimeCount % 10 == 0)
 		{
-			foreach (CellInfo item4 in build)
+			foreach (CellInfo cell in build)
 			{
-				BuildInfo buildInfo2 = BuildData(item4.Obj + 13);
-				int ocp = item4.Ocp;
+				BuildInfo buildInfo = BuildData(cell.Obj + 13);
+				int ocp = cell.Ocp;
 				if (ocp <= 0)
 				{
 					continue;
 				}
-				switch (buildInfo2.Type)
+				switch (buildInfo.Type)
 				{
 				case eBuild.SPOT:
-					CampNoData(ocp - 1).TUE += buildInfo2.TUE;
-					CampNoData(ocp - 1).WED += buildInfo2.WED;
-					CampNoData(ocp - 1).THI += buildInfo2.THI;
-					CampNoData(ocp - 1).FRI += buildInfo2.FRI;
-					CampNoData(ocp - 1).SAT += buildInfo2.SAT;
+					CampNoData(ocp - 1).TUE += buildInfo.TUE;
+					CampNoData(ocp - 1).WED += buildInfo.WED;
+					CampNoData(ocp - 1).THI += buildInfo.THI;
+					CampNoData(ocp - 1).FRI += buildInfo.FRI;
+					CampNoData(ocp - 1).SAT += buildInfo.SAT;
 					break;
 				case eBuild.WALL:
 				case eBuild.ALTAR:
-					if (item4.UnderC < item4.UnderCMax && item4.Constructor.X == item4.X && item4.Constructor.Y == item4.Y)
+					if (cell.UnderC < cell.UnderCMax && cell.Constructor.X == cell.X && cell.Constructor.Y == cell.Y)
 					{
-						item4.UnderC += (int)((float)cstBuild * CampNoData(ocp - 1).ResearchRate[0]);
-						item4.Constructor.DoingRate = item4.UnderC * 100 / item4.UnderCMax;
-						if (item4.UnderC >= item4.UnderCMax)
+						cell.UnderC += (int)(cstBuild * CampNoData(ocp - 1).ResearchRate[0]);
+						cell.Constructor.DoingRate = cell.UnderC * 100 / cell.UnderCMax;
+						if (cell.UnderC >= cell.UnderCMax)
 						{
-							if (item4.Constructor.CampNo == GI().PlayerID)
+							if (cell.Constructor.CampNo == GI().PlayerID)
 							{
 								base.gameMgr.PlaySe("se093");
 							}
-							item4.UnderC = item4.UnderCMax;
-							item4.HP = buildInfo2.HP;
-							item4.Constructor.setSTAT(eSTAT.NORMAL);
-							item4.Constructor.STAT &= (eSTAT)(-257);
-							item4.Constructor.Dest = "#NONE";
-							item4.Constructor = null;
+							cell.UnderC = cell.UnderCMax;
+							cell.HP = buildInfo.HP;
+							cell.Constructor.setSTAT(eSTAT.NORMAL);
+							cell.Constructor.STAT &= ~eSTAT.DOING;
+							cell.Constructor.Dest = "#NONE";
+							cell.Constructor = null;
 							updateTerritory();
 							updateTerritoryCell();
-							bUpdMap[item4.X / 5, item4.Y / 5] = true;
-							if (item4.Ocp == GI().PlayerID)
+							bUpdMap[cell.X / 5, cell.Y / 5] = true;
+							if (cell.Ocp == GI().PlayerID)
 							{
-								string text3 = getLang(eLID.Obj, item4.Obj);
-								string lang = getLang(eLID.Txt, 150);
-								OutputLog(text3 + lang);
+								string objName = getLang(eLID.Obj, cell.Obj);
+								string doneText = getLang(eLID.Txt, 150);
+								OutputLog(objName + doneText);
 							}
 							DebugLog("建設完了");
 						}
 					}
 					else
 					{
-						RevealByBuild(item4);
+						RevealByBuild(cell);
 					}
 					break;
 				case eBuild.BASE:
-					RevealByBuild(item4);
+					RevealByBuild(cell);
 					break;
 				}
 			}
 		}
 		if (GI().TimeCount % 100 == 1)
 		{
-			for (int num12 = 0; num12 < MAP.MapHeight / 5; num12++)
+			for (int areaY = 0; areaY < MAP.MapHeight / 5; areaY++)
 			{
-				for (int num13 = 0; num13 < MAP.MapWidth / 5; num13++)
+				for (int areaX = 0; areaX < MAP.MapWidth / 5; areaX++)
 				{
-					if (bUpdMap[num13, num12])
+					if (bUpdMap[areaX, areaY])
 					{
-						foreach (CampInfo item5 in GI().camp)
+						foreach (CampInfo camp in GI().camp)
 						{
-							if (item5.Index != GI().PlayerID - 1)
+							if (camp.Index != GI().PlayerID - 1)
 							{
-								think[item5.Index].AreaThink(num13, num12);
+								think[camp.Index].AreaThink(areaX, areaY);
 							}
 						}
 					}
-					bUpdMap[num13, num12] = false;
+					bUpdMap[areaX, areaY] = false;
 				}
 			}
 		}
