@@ -1081,71 +1081,71 @@ public class GM_MAP : GameModeEx
 
 	private int[,] setCollisionMap(int x, int y)
 	{
-		int[,] array = new int[12, 12];
+		int[,] collision = new int[12, 12];
 		for (int i = 0; i < GI().butai.Count; i++)
 		{
 			ButaiInfo butaiInfo = (ButaiInfo)GI().butai[i];
 			if (x <= butaiInfo.X && butaiInfo.X < x + 12 && y <= butaiInfo.Y && butaiInfo.Y < y + 12)
 			{
-				array[butaiInfo.X - x, butaiInfo.Y - y] = i + 1;
+				collision[butaiInfo.X - x, butaiInfo.Y - y] = i + 1;
 			}
 		}
-		return array;
+		return collision;
 	}
 
 	private int ApplyDamage(ButaiInfo atk, int opt, ButaiInfo def)
 	{
-		string empty = string.Empty;
-		empty = "攻: " + atk.CallSign + "-> 防: " + def.CallSign + " dam:";
-		int num = atk.Atk(opt);
+		string dmgLog = string.Empty;
+		dmgLog = "攻: " + atk.CallSign + "-> 防: " + def.CallSign + " dam:";
+		int damage = atk.Atk(opt);
 		atk.MP -= atk.Consumption(opt);
-		empty = empty + num + " *ksu:";
-		num = (int)((float)num * KZoku[(int)atk.getAtrb(), (int)def.getAtrb()]);
-		empty = empty + num + " -def:";
-		num -= def.Def();
-		empty = empty + num + " *rate:";
+		dmgLog = dmgLog + damage + " *ksu:";
+		damage = (int)(damage * KZoku[(int)atk.getAtrb(), (int)def.getAtrb()]);
+		dmgLog = dmgLog + damage + " -def:";
+		damage -= def.Def();
+		dmgLog = dmgLog + damage + " *rate:";
 		CellInfo cellInfo = mapdata(def.X, def.Y);
 		if (cellInfo.getAltar() >= 0 && BuildData(cellInfo.Obj + 13).bldCap == eBldCap.BORDER)
 		{
-			num -= BuildData(cellInfo.Obj + 13).HP / 10;
+			damage -= BuildData(cellInfo.Obj + 13).HP / 10;
 		}
 		if (tohorategy.DbgDiff == 0f)
 		{
-			num /= 2;
+			damage /= 2;
 		}
-		if (num < 0)
+		if (damage < 0)
 		{
-			num = 0;
+			damage = 0;
 		}
-		int num2 = UnityEngine.Random.Range(0, 100);
+		int dice = UnityEngine.Random.Range(0, 100);
 		int parryRate = getParryRate(def.X, def.Y);
-		if (num2 < parryRate / 2)
+		if (dice < parryRate / 2)
 		{
-			num = 0;
+			damage = 0;
 		}
-		else if (num2 < parryRate)
+		else if (dice < parryRate)
 		{
-			num /= 2;
+			damage /= 2;
 		}
-		DebugLog(empty + num);
+		DebugLog(dmgLog + damage);
 		string langTxt = getLang(eLID.Txt, 143);
-		string text = atk.CallSign;
+		string callSign = atk.CallSign;
 		if (atk.CampNo == GI().PlayerID || def.CampNo == GI().PlayerID)
 		{
-			OutputLog(string.Format(langTxt, text));
-			text = def.CallSign;
-			if (num > 0)
+			OutputLog(string.Format(langTxt, callSign));
+			callSign = def.CallSign;
+			if (damage > 0)
 			{
 				langTxt = getLang(eLID.Txt, 144);
-				OutputLog(string.Format(langTxt, text, num));
+				OutputLog(string.Format(langTxt, callSign, damage));
 			}
 			else
 			{
 				langTxt = getLang(eLID.Txt, 145);
-				OutputLog(string.Format(langTxt, text));
+				OutputLog(string.Format(langTxt, callSign));
 			}
 		}
-		def.HP -= num;
+		def.HP -= damage;
 		if (def.HP <= 0)
 		{
 			def.HP = 0;
@@ -1153,20 +1153,20 @@ public class GM_MAP : GameModeEx
 			def.STAT = eSTAT.DYING;
 			if (def.MasterID != string.Empty)
 			{
-				ButaiInfo buttaiInfo = getButaiInfo(def.MasterID);
-				buttaiInfo.nSummon--;
-				if (buttaiInfo.nSummon < 0)
+				ButaiInfo master = getButaiInfo(def.MasterID);
+				master.nSummon--;
+				if (master.nSummon < 0)
 				{
-					buttaiInfo.nSummon = 0;
+					master.nSummon = 0;
 				}
 			}
 			if (atk.CampNo == GI().PlayerID || def.CampNo == GI().PlayerID)
 			{
 				langTxt = getLang(eLID.Txt, 147);
-				OutputLog(string.Format(langTxt, text));
+				OutputLog(string.Format(langTxt, callSign));
 			}
 		}
-		return num;
+		return damage;
 	}
 
 	private void OutputLog(string s)
@@ -1176,27 +1176,27 @@ public class GM_MAP : GameModeEx
 		{
 			outLog.RemoveAt(0);
 		}
-		string text = "<ALIGNRIGHT>";
+		string logText = "<ALIGNRIGHT>";
 		foreach (string item in outLog)
 		{
-			text = text + item + "\n";
-			DebugLog("[gamelog] " + text);
+			logText = logText + item + "\n";
+			DebugLog("[gamelog] " + logText);
 		}
-		getSpr("GameLog").Info.Text = text;
-		getSpr("GameLog_S").Info.Text = text;
-		getSpr("GameLog_S2").Info.Text = text;
+		getSpr("GameLog").Info.Text = logText;
+		getSpr("GameLog_S").Info.Text = logText;
+		getSpr("GameLog_S2").Info.Text = logText;
 	}
 
 	private ButaiInfo searchNearestEnemy(ButaiInfo bi, int maxrange)
 	{
 		ButaiInfo result = new ButaiInfo();
-		int num = maxrange * maxrange;
+		int maxDistSq = maxrange * maxrange;
 		foreach (ButaiInfo item in GI().butai)
 		{
 			if (!(item == bi) && item.CampNo != bi.CampNo)
 			{
-				int num2 = (bi.X - item.X) * (bi.X - item.X) + (bi.Y - item.Y) * (bi.Y - item.Y);
-				if (num2 < num)
+				int distSq = (bi.X - item.X) * (bi.X - item.X) + (bi.Y - item.Y) * (bi.Y - item.Y);
+				if (distSq < maxDistSq)
 				{
 					result = item;
 				}
@@ -1207,8 +1207,8 @@ public class GM_MAP : GameModeEx
 
 	private Hashtable searchNearestEnemy(ButaiInfo bi)
 	{
-		Hashtable hashtable = new Hashtable();
-		int num = int.MaxValue;
+		Hashtable byRange = new Hashtable();
+		int nearest = int.MaxValue;
 		foreach (ButaiInfo item in GI().butai)
 		{
 			if (!(item == bi) && item.CampNo != bi.CampNo && item.HP > 0)
@@ -1219,31 +1219,31 @@ public class GM_MAP : GameModeEx
 					continue;
 				}
 				int hexRange = getHexRange(bi.X, bi.Y, item.X, item.Y);
-				if (hexRange < num)
+				if (hexRange < nearest)
 				{
-					hashtable[hexRange] = item;
+					byRange[hexRange] = item;
 				}
 			}
 		}
-		return hashtable;
+		return byRange;
 	}
 
 	private Hashtable searchNearestFriend(ButaiInfo bi)
 	{
-		Hashtable hashtable = new Hashtable();
-		int num = int.MaxValue;
+		Hashtable byRange = new Hashtable();
+		int nearest = int.MaxValue;
 		foreach (ButaiInfo item in GI().butai)
 		{
 			if (!(item == bi) && item.CampNo == bi.CampNo)
 			{
 				int hexRange = getHexRange(bi.X, bi.Y, item.X, item.Y);
-				if (hexRange < num)
+				if (hexRange < nearest)
 				{
-					hashtable[hexRange] = item;
+					byRange[hexRange] = item;
 				}
 			}
 		}
-		return hashtable;
+		return byRange;
 	}
 
 	private void CheckWinningCondition()
@@ -1256,15 +1256,15 @@ public class GM_MAP : GameModeEx
 			((GM_LABEL)base.gameMgr.CurrentMode).setLabel(1);
 			return;
 		}
-		int num = 0;
+		int aliveCamps = 0;
 		for (int i = 0; i < GI().camp.Count; i++)
 		{
 			if (CampNoData(i).alive)
 			{
-				num++;
+				aliveCamps++;
 			}
 		}
-		if (num == 1)
+		if (aliveCamps == 1)
 		{
 			pSys.DeleteAllSprite();
 			stat = eGameStatus.AdvWin;
@@ -1286,28 +1286,28 @@ public class GM_MAP : GameModeEx
 
 	private stPreBattle searchIntercepting(ButaiInfo bi)
 	{
-		stPreBattle stPreBattle = default(stPreBattle);
-		stPreBattle.bi = new ButaiInfo();
-		Hashtable hashtable = new Hashtable();
-		hashtable = searchNearestEnemy(bi);
-		Hashtable hashtable2 = new Hashtable();
+		stPreBattle preBattle = default(stPreBattle);
+		preBattle.bi = new ButaiInfo();
+		Hashtable enemies = new Hashtable();
+		enemies = searchNearestEnemy(bi);
+		Hashtable friends = new Hashtable();
 		if (bi.Atk(0) < 0 || bi.Atk(1) < 0 || bi.Atk(2) < 0)
 		{
-			hashtable2 = searchNearestFriend(bi);
+			friends = searchNearestFriend(bi);
 		}
-		int num = bi.AtkRange(0);
-		if ((int)bi.sp1stat == 0)
+		int range = bi.AtkRange(0);
+		if (bi.sp1stat == eATKSTAT.ALWAYS)
 		{
 			if (bi.Atk(0) >= 0)
 			{
-				for (int num2 = num; num2 >= 0; num2--)
+				for (int r = range; r >= 0; r--)
 				{
-					if (hashtable.ContainsKey(num2))
+					if (enemies.ContainsKey(r))
 					{
-						ButaiInfo butaiInfo = (ButaiInfo)hashtable[num2];
-						if (butaiInfo.isExist())
+						ButaiInfo found = (ButaiInfo)enemies[r];
+						if (found.isExist())
 						{
-							stPreBattle.bi = butaiInfo;
+							preBattle.bi = found;
 							break;
 						}
 					}
@@ -1315,14 +1315,14 @@ public class GM_MAP : GameModeEx
 			}
 			else
 			{
-				for (int num3 = num; num3 >= 0; num3--)
+				for (int r = range; r >= 0; r--)
 				{
-					if (hashtable2.ContainsKey(num3))
+					if (friends.ContainsKey(r))
 					{
-						ButaiInfo butaiInfo2 = (ButaiInfo)hashtable2[num3];
-						if (butaiInfo2.isExist())
+						ButaiInfo found = (ButaiInfo)friends[r];
+						if (found.isExist())
 						{
-							stPreBattle.bi = butaiInfo2;
+							preBattle.bi = found;
 							break;
 						}
 					}
@@ -1331,30 +1331,30 @@ public class GM_MAP : GameModeEx
 		}
 		else if (bi.sp1stat == eATKSTAT.TARGET && bi.Dest != null && bi.isChasing())
 		{
-			ButaiInfo buttaiInfo = getButaiInfo(bi.Dest);
-			if ((bi.X - buttaiInfo.X) * (bi.X - buttaiInfo.X) + (bi.Y - buttaiInfo.Y) * (bi.Y - buttaiInfo.Y) < num * num)
+			ButaiInfo chased = getButaiInfo(bi.Dest);
+			if ((bi.X - chased.X) * (bi.X - chased.X) + (bi.Y - chased.Y) * (bi.Y - chased.Y) < range * range)
 			{
-				stPreBattle.bi = buttaiInfo;
+				preBattle.bi = chased;
 			}
 		}
-		if (stPreBattle.bi.isExist())
+		if (preBattle.bi.isExist())
 		{
-			stPreBattle.AtkOpt = 0;
-			return stPreBattle;
+			preBattle.AtkOpt = 0;
+			return preBattle;
 		}
-		num = bi.AtkRange(1);
-		if ((int)bi.sp2stat == 0)
+		range = bi.AtkRange(1);
+		if (bi.sp2stat == eATKSTAT.ALWAYS)
 		{
 			if (bi.Atk(1) >= 0)
 			{
-				for (int num4 = num; num4 >= 0; num4--)
+				for (int r = range; r >= 0; r--)
 				{
-					if (hashtable.ContainsKey(num4))
+					if (enemies.ContainsKey(r))
 					{
-						ButaiInfo butaiInfo3 = (ButaiInfo)hashtable[num4];
-						if (butaiInfo3.isExist())
+						ButaiInfo found = (ButaiInfo)enemies[r];
+						if (found.isExist())
 						{
-							stPreBattle.bi = butaiInfo3;
+							preBattle.bi = found;
 							break;
 						}
 					}
@@ -1362,14 +1362,14 @@ public class GM_MAP : GameModeEx
 			}
 			else
 			{
-				for (int num5 = num; num5 >= 0; num5--)
+				for (int r = range; r >= 0; r--)
 				{
-					if (hashtable2.ContainsKey(num5))
+					if (friends.ContainsKey(r))
 					{
-						ButaiInfo butaiInfo4 = (ButaiInfo)hashtable2[num5];
-						if (butaiInfo4.isExist())
+						ButaiInfo found = (ButaiInfo)friends[r];
+						if (found.isExist())
 						{
-							stPreBattle.bi = butaiInfo4;
+							preBattle.bi = found;
 							break;
 						}
 					}
@@ -1378,30 +1378,30 @@ public class GM_MAP : GameModeEx
 		}
 		else if (bi.sp2stat == eATKSTAT.TARGET && bi.Dest != null && bi.isChasing())
 		{
-			ButaiInfo buttaiInfo2 = getButaiInfo(bi.Dest);
-			if ((bi.X - buttaiInfo2.X) * (bi.X - buttaiInfo2.X) + (bi.Y - buttaiInfo2.Y) * (bi.Y - buttaiInfo2.Y) < num * num)
+			ButaiInfo chased = getButaiInfo(bi.Dest);
+			if ((bi.X - chased.X) * (bi.X - chased.X) + (bi.Y - chased.Y) * (bi.Y - chased.Y) < range * range)
 			{
-				stPreBattle.bi = buttaiInfo2;
+				preBattle.bi = chased;
 			}
 		}
-		if (stPreBattle.bi.isExist())
+		if (preBattle.bi.isExist())
 		{
-			stPreBattle.AtkOpt = 1;
-			return stPreBattle;
+			preBattle.AtkOpt = 1;
+			return preBattle;
 		}
-		num = bi.AtkRange(2);
-		if ((int)bi.sp3stat == 0)
+		range = bi.AtkRange(2);
+		if (bi.sp3stat == eATKSTAT.ALWAYS)
 		{
 			if (bi.Atk(2) >= 0)
 			{
-				for (int num6 = num; num6 >= 0; num6--)
+				for (int r = range; r >= 0; r--)
 				{
-					if (hashtable.ContainsKey(num6))
+					if (enemies.ContainsKey(r))
 					{
-						ButaiInfo butaiInfo5 = (ButaiInfo)hashtable[num6];
-						if (butaiInfo5.isExist())
+						ButaiInfo found = (ButaiInfo)enemies[r];
+						if (found.isExist())
 						{
-							stPreBattle.bi = butaiInfo5;
+							preBattle.bi = found;
 							break;
 						}
 					}
@@ -1409,14 +1409,14 @@ public class GM_MAP : GameModeEx
 			}
 			else
 			{
-				for (int num7 = num; num7 >= 0; num7--)
+				for (int r = range; r >= 0; r--)
 				{
-					if (hashtable2.ContainsKey(num7))
+					if (friends.ContainsKey(r))
 					{
-						ButaiInfo butaiInfo6 = (ButaiInfo)hashtable2[num7];
-						if (butaiInfo6.isExist())
+						ButaiInfo found = (ButaiInfo)friends[r];
+						if (found.isExist())
 						{
-							stPreBattle.bi = butaiInfo6;
+							preBattle.bi = found;
 							break;
 						}
 					}
@@ -1425,17 +1425,17 @@ public class GM_MAP : GameModeEx
 		}
 		else if (bi.sp3stat == eATKSTAT.TARGET && bi.isChasing())
 		{
-			ButaiInfo buttaiInfo3 = getButaiInfo(bi.Dest);
-			if ((bi.X - buttaiInfo3.X) * (bi.X - buttaiInfo3.X) + (bi.Y - buttaiInfo3.Y) * (bi.Y - buttaiInfo3.Y) < num * num)
+			ButaiInfo chased = getButaiInfo(bi.Dest);
+			if ((bi.X - chased.X) * (bi.X - chased.X) + (bi.Y - chased.Y) * (bi.Y - chased.Y) < range * range)
 			{
-				stPreBattle.bi = buttaiInfo3;
+				preBattle.bi = chased;
 			}
 		}
-		if (stPreBattle.bi.isExist())
+		if (preBattle.bi.isExist())
 		{
-			stPreBattle.AtkOpt = 2;
+			preBattle.AtkOpt = 2;
 		}
-		return stPreBattle;
+		return preBattle;
 	}
 
 	public void stepResearch(ButaiInfo bi)
@@ -1448,8 +1448,8 @@ public class GM_MAP : GameModeEx
 			{
 				bi.cntResearch += (1 << instInfo.level - 1) * 5;
 			}
-			eCommandBtn eCommandBtn = (eCommandBtn)((int)Enum.Parse(typeof(eCommandBtn), bi.Dest));
-			switch (eCommandBtn)
+			eCommandBtn cmd = (eCommandBtn)Enum.Parse(typeof(eCommandBtn), bi.Dest);
+			switch (cmd)
 			{
 			case eCommandBtn.ImprConst:
 				if (bi.cntResearch >= TOHORATEGY.research[0].COUNT)
@@ -1459,9 +1459,9 @@ public class GM_MAP : GameModeEx
 					base.gameMgr.PlaySe("se094");
 					if (bi.CampNo == tohorategy.gi.PlayerID)
 					{
-						int num4 = (int)(eCommandBtn - 9);
-						string text4 = getLang(eLID.Txt, 67 + num4 * 2 - 1) + getLang(eLID.Txt, 183);
-						OutputLog(text4);
+						int cmdNo = cmd - eCommandBtn.ImprConst;
+						string msg = getLang(eLID.Txt, 67 + cmdNo * 2 - 1) + getLang(eLID.Txt, 183);
+						OutputLog(msg);
 					}
 				}
 				bi.DoingRate = bi.cntResearch * 100 / TOHORATEGY.research[0].COUNT;
@@ -1471,19 +1471,19 @@ public class GM_MAP : GameModeEx
 			case eCommandBtn.ImprAtkGh:
 			case eCommandBtn.ImprAtkGd:
 			{
-				int num3 = (int)(eCommandBtn - 14);
-				if (bi.cntResearch >= TOHORATEGY.research[1 + num3].COUNT)
+				int atrb = cmd - eCommandBtn.ImprAtkHu;
+				if (bi.cntResearch >= TOHORATEGY.research[1 + atrb].COUNT)
 				{
-					campInfo.UpgradeAtkRate(num3);
+					campInfo.UpgradeAtkRate(atrb);
 					bi.PrayEnd();
 					if (bi.CampNo == tohorategy.gi.PlayerID)
 					{
-						int num5 = (int)(eCommandBtn - 9);
-						string text3 = getLang(eLID.Txt, 67 + num5 * 2 - 1) + getLang(eLID.Txt, 183);
-						OutputLog(text3);
+						int cmdNo = cmd - eCommandBtn.ImprConst;
+						string msg = getLang(eLID.Txt, 67 + cmdNo * 2 - 1) + getLang(eLID.Txt, 183);
+						OutputLog(msg);
 					}
 				}
-				bi.DoingRate = bi.cntResearch * 100 / TOHORATEGY.research[1 + num3].COUNT;
+				bi.DoingRate = bi.cntResearch * 100 / TOHORATEGY.research[1 + atrb].COUNT;
 				break;
 			}
 			case eCommandBtn.ImprDefHu:
@@ -1491,19 +1491,19 @@ public class GM_MAP : GameModeEx
 			case eCommandBtn.ImprDefGh:
 			case eCommandBtn.ImprDefGd:
 			{
-				int num2 = (int)(eCommandBtn - 18);
-				if (bi.cntResearch >= TOHORATEGY.research[5 + num2].COUNT)
+				int atrb = cmd - eCommandBtn.ImprDefHu;
+				if (bi.cntResearch >= TOHORATEGY.research[5 + atrb].COUNT)
 				{
-					campInfo.UpgradeDefRate(num2);
+					campInfo.UpgradeDefRate(atrb);
 					bi.PrayEnd();
 					if (bi.CampNo == tohorategy.gi.PlayerID)
 					{
-						int num6 = (int)(eCommandBtn - 9);
-						string text2 = getLang(eLID.Txt, 67 + num6 * 2 - 1) + getLang(eLID.Txt, 183);
-						OutputLog(text2);
+						int cmdNo = cmd - eCommandBtn.ImprConst;
+						string msg = getLang(eLID.Txt, 67 + cmdNo * 2 - 1) + getLang(eLID.Txt, 183);
+						OutputLog(msg);
 					}
 				}
-				bi.DoingRate = bi.cntResearch * 100 / TOHORATEGY.research[5 + num2].COUNT;
+				bi.DoingRate = bi.cntResearch * 100 / TOHORATEGY.research[5 + atrb].COUNT;
 				break;
 			}
 			case eCommandBtn.ImprSpdHu:
@@ -1511,19 +1511,19 @@ public class GM_MAP : GameModeEx
 			case eCommandBtn.ImprSpdGh:
 			case eCommandBtn.ImprSpdGd:
 			{
-				int num = (int)(eCommandBtn - 14);
-				if (bi.cntResearch >= TOHORATEGY.research[1 + num].COUNT)
+				int atrb = (int)(cmd - 14);
+				if (bi.cntResearch >= TOHORATEGY.research[1 + atrb].COUNT)
 				{
-					campInfo.UpgradeAtkRate(num);
+					campInfo.UpgradeAtkRate(atrb);
 					bi.PrayEnd();
 					if (bi.CampNo == tohorategy.gi.PlayerID)
 					{
-						int num7 = (int)(eCommandBtn - 9);
-						string text = getLang(eLID.Txt, 67 + num7 * 2 - 1) + getLang(eLID.Txt, 183);
-						OutputLog(text);
+						int cmdNo = cmd - eCommandBtn.ImprConst;
+						string msg = getLang(eLID.Txt, 67 + cmdNo * 2 - 1) + getLang(eLID.Txt, 183);
+						OutputLog(msg);
 					}
 				}
-				bi.DoingRate = bi.cntResearch * 100 / TOHORATEGY.research[1 + num].COUNT;
+				bi.DoingRate = bi.cntResearch * 100 / TOHORATEGY.research[1 + atrb].COUNT;
 				break;
 			}
 			}
@@ -1538,8 +1538,8 @@ public class GM_MAP : GameModeEx
 			{
 				if (bi.CampNo == tohorategy.gi.PlayerID)
 				{
-					string text5 = getLang(cardID) + getLang(eLID.Txt, 181);
-					OutputLog(text5);
+					string msg = getLang(cardID) + getLang(eLID.Txt, 181);
+					OutputLog(msg);
 				}
 				bi.PrayEnd();
 			}
