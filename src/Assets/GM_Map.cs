@@ -1572,43 +1572,43 @@ public class GM_MAP : GameModeEx
 		DebugLog("Seed num = " + MAP.RandomSeed);
 		if (tohorategy.DbgPara1 > 0f)
 		{
-			int num = (int)tohorategy.DbgPara1 % 16;
-			int num2 = (int)(tohorategy.DbgPara1 / 16f) % 16;
-			int num3 = (int)(tohorategy.DbgPara1 / 256f) % 16;
-			int num4 = (int)(tohorategy.DbgPara1 / 4096f) % 16;
-			MAP.thld[0, 0] = 255 * num / (num + num2 + num3 + num4);
-			MAP.thld[0, 1] = 255 * (num + num2) / (num + num2 + num3 + num4);
-			MAP.thld[0, 2] = 255 * (num + num2 + num3) / (num + num2 + num3 + num4);
+			int part0 = (int)tohorategy.DbgPara1 % 16;
+			int part1 = (int)(tohorategy.DbgPara1 / 16f) % 16;
+			int part2 = (int)(tohorategy.DbgPara1 / 256f) % 16;
+			int part3 = (int)(tohorategy.DbgPara1 / 4096f) % 16;
+			MAP.thld[0, 0] = 255 * part0 / (part0 + part1 + part2 + part3);
+			MAP.thld[0, 1] = 255 * (part0 + part1) / (part0 + part1 + part2 + part3);
+			MAP.thld[0, 2] = 255 * (part0 + part1 + part2) / (part0 + part1 + part2 + part3);
 		}
 		if (tohorategy.DbgPara2 > 0f)
 		{
-			int num5 = (int)tohorategy.DbgPara2 % 16;
-			int num6 = (int)(tohorategy.DbgPara2 / 16f) % 16;
-			int num7 = (int)(tohorategy.DbgPara2 / 256f) % 16;
-			int num8 = (int)(tohorategy.DbgPara2 / 4096f) % 16;
-			MAP.thld[1, 0] = 255 * num5 / (num5 + num6 + num7 + num8);
-			MAP.thld[1, 1] = 255 * (num5 + num6) / (num5 + num6 + num7 + num8);
-			MAP.thld[1, 2] = 255 * (num5 + num6 + num7) / (num5 + num6 + num7 + num8);
+			int part0 = (int)tohorategy.DbgPara2 % 16;
+			int part1 = (int)(tohorategy.DbgPara2 / 16f) % 16;
+			int part2 = (int)(tohorategy.DbgPara2 / 256f) % 16;
+			int part3 = (int)(tohorategy.DbgPara2 / 4096f) % 16;
+			MAP.thld[1, 0] = 255 * part0 / (part0 + part1 + part2 + part3);
+			MAP.thld[1, 1] = 255 * (part0 + part1) / (part0 + part1 + part2 + part3);
+			MAP.thld[1, 2] = 255 * (part0 + part1 + part2) / (part0 + part1 + part2 + part3);
 		}
 		if (tohorategy.DbgPara3 > 0f)
 		{
-			int num9 = (int)tohorategy.DbgPara3 % 16;
-			int num10 = (int)(tohorategy.DbgPara3 / 16f) % 16;
-			int num11 = (int)(tohorategy.DbgPara3 / 256f) % 16;
-			int num12 = (int)(tohorategy.DbgPara3 / 4096f) % 16;
-			MAP.thld[2, 0] = 255 * num9 / (num9 + num10 + num11 + num12);
-			MAP.thld[2, 1] = 255 * (num9 + num10) / (num9 + num10 + num11 + num12);
-			MAP.thld[2, 2] = 255 * (num9 + num10 + num11) / (num9 + num10 + num11 + num12);
+			int part0 = (int)tohorategy.DbgPara3 % 16;
+			int part1 = (int)(tohorategy.DbgPara3 / 16f) % 16;
+			int part2 = (int)(tohorategy.DbgPara3 / 256f) % 16;
+			int part3 = (int)(tohorategy.DbgPara3 / 4096f) % 16;
+			MAP.thld[2, 0] = 255 * part0 / (part0 + part1 + part2 + part3);
+			MAP.thld[2, 1] = 255 * (part0 + part1) / (part0 + part1 + part2 + part3);
+			MAP.thld[2, 2] = 255 * (part0 + part1 + part2) / (part0 + part1 + part2 + part3);
 		}
 		if (tohorategy.DbgPara4 > 0f)
 		{
-			int num13 = (int)tohorategy.DbgPara4 % 16;
-			int num14 = (int)(tohorategy.DbgPara4 / 16f) % 16;
-			int num15 = (int)(tohorategy.DbgPara4 / 256f) % 16;
-			int num16 = (int)(tohorategy.DbgPara4 / 4096f) % 16;
-			MAP.thld[3, 0] = 255 * num13 / (num13 + num14 + num15 + num16);
-			MAP.thld[3, 1] = 255 * (num13 + num14) / (num13 + num14 + num15 + num16);
-			MAP.thld[3, 2] = 255 * (num13 + num14 + num15) / (num13 + num14 + num15 + num16);
+			int part0 = (int)tohorategy.DbgPara4 % 16;
+			int part1 = (int)(tohorategy.DbgPara4 / 16f) % 16;
+			int part2 = (int)(tohorategy.DbgPara4 / 256f) % 16;
+			int part3 = (int)(tohorategy.DbgPara4 / 4096f) % 16;
+			MAP.thld[3, 0] = 255 * part0 / (part0 + part1 + part2 + part3);
+			MAP.thld[3, 1] = 255 * (part0 + part1) / (part0 + part1 + part2 + part3);
+			MAP.thld[3, 2] = 255 * (part0 + part1 + part2) / (part0 + part1 + part2 + part3);
 		}
 		DebugLog("Camp = " + tohorategy.DbgCamp1 + " / " + tohorategy.DbgCamp2 + " / " + tohorategy.DbgCamp3 + " / " + tohorategy.DbgCamp4);
 		if (tohorategy.DbgCamp1 < 999999f)
@@ -1636,18 +1636,18 @@ public class GM_MAP : GameModeEx
 		{
 			for (int j = 0; j < MAP.MapWidth; j++)
 			{
-				int num17 = j + i * MAP.MapWidth;
-				tohorategy.gi.map[num17] = new CellInfo();
-				tohorategy.gi.map[num17].X = j;
-				tohorategy.gi.map[num17].Y = i;
-				tohorategy.gi.map[num17].Hei = mapCell[j, i].height;
-				tohorategy.gi.map[num17].Atr = mapCell[j, i].attrib;
-				tohorategy.gi.map[num17].Obj = mapCell[j, i].obj;
-				tohorategy.gi.map[num17].Ter = mapCell[j, i].terr;
-				tohorategy.gi.map[num17].Own = new byte[27];
-				tohorategy.gi.map[num17].MgcRate = new byte[27];
-				chrThink.map[j, i] = getTerrainResist(num17);
-				chrThink.mapw[j, i] = ((mapCell[j, i].terr < 3) ? true : false);
+				int cellIndex = j + i * MAP.MapWidth;
+				tohorategy.gi.map[cellIndex] = new CellInfo();
+				tohorategy.gi.map[cellIndex].X = j;
+				tohorategy.gi.map[cellIndex].Y = i;
+				tohorategy.gi.map[cellIndex].Hei = mapCell[j, i].height;
+				tohorategy.gi.map[cellIndex].Atr = mapCell[j, i].attrib;
+				tohorategy.gi.map[cellIndex].Obj = mapCell[j, i].obj;
+				tohorategy.gi.map[cellIndex].Ter = mapCell[j, i].terr;
+				tohorategy.gi.map[cellIndex].Own = new byte[27];
+				tohorategy.gi.map[cellIndex].MgcRate = new byte[27];
+				chrThink.map[j, i] = getTerrainResist(cellIndex);
+				chrThink.mapw[j, i] = mapCell[j, i].terr < 3;
 				chrThink.width = MAP.MapWidth;
 				chrThink.height = MAP.MapHeight;
 			}
@@ -1663,8 +1663,8 @@ public class GM_MAP : GameModeEx
 
 	private void makeHQ(int no)
 	{
-		Texture2D texture2D = new Texture2D(MAP.MapWidth * 8, MAP.MapHeight * 8);
-		byte[] bytes = texture2D.EncodeToPNG();
+		Texture2D texture = new Texture2D(MAP.MapWidth * 8, MAP.MapHeight * 8);
+		byte[] bytes = texture.EncodeToPNG();
 		File.WriteAllBytes(Application.dataPath + "/../map" + no + ".png", bytes);
 	}
 
@@ -1682,34 +1682,33 @@ public class GM_MAP : GameModeEx
 		updateBuildCell();
 		makeOptiMap();
 		DrawMap();
-		ArrayList arrayList = new ArrayList();
+		ArrayList playerButai = new ArrayList();
 		foreach (ButaiInfo item in GI().butai)
 		{
 			if (item.CampNo == GI().PlayerID)
 			{
-				arrayList.Add(item);
+				playerButai.Add(item);
 			}
 		}
-		CtrlPnl.setList(arrayList);
+		CtrlPnl.setList(playerButai);
 		outLog.Clear();
 	}
 
 	public void calcBOP()
 	{
 		DebugLog("COUNT = " + GI().TimeCount);
-		CellInfo[] map = tohorategy.gi.map;
-		foreach (CellInfo cellInfo in map)
+		foreach (CellInfo cellInfo in tohorategy.gi.map)
 		{
 			int ocp = cellInfo.Ocp;
 			int powerSpot = cellInfo.getPowerSpot();
 			if (powerSpot >= 0 && ocp > 0)
 			{
-				int num = cellInfo.MgcRate[ocp] + 1;
-				((CampInfo)GI().camp[ocp - 1]).TUE += BuildData(cellInfo.Obj + 13).TUE * num;
-				((CampInfo)GI().camp[ocp - 1]).WED += BuildData(cellInfo.Obj + 13).WED * num;
-				((CampInfo)GI().camp[ocp - 1]).THI += BuildData(cellInfo.Obj + 13).THI * num;
-				((CampInfo)GI().camp[ocp - 1]).FRI += BuildData(cellInfo.Obj + 13).FRI * num;
-				((CampInfo)GI().camp[ocp - 1]).SAT += BuildData(cellInfo.Obj + 13).SAT * num;
+				int mgcRate = cellInfo.MgcRate[ocp] + 1;
+				((CampInfo)GI().camp[ocp - 1]).TUE += BuildData(cellInfo.Obj + 13).TUE * mgcRate;
+				((CampInfo)GI().camp[ocp - 1]).WED += BuildData(cellInfo.Obj + 13).WED * mgcRate;
+				((CampInfo)GI().camp[ocp - 1]).THI += BuildData(cellInfo.Obj + 13).THI * mgcRate;
+				((CampInfo)GI().camp[ocp - 1]).FRI += BuildData(cellInfo.Obj + 13).FRI * mgcRate;
+				((CampInfo)GI().camp[ocp - 1]).SAT += BuildData(cellInfo.Obj + 13).SAT * mgcRate;
 			}
 			if (tohorategy.DbgDiff < 2f && ocp > 0)
 			{
@@ -1724,19 +1723,18 @@ public class GM_MAP : GameModeEx
 
 	private void preProcessBuildInfo()
 	{
-		foreach (BuildInfo buildDatum in BuildDatas)
+		foreach (BuildInfo altar in BuildDatas)
 		{
-			if (buildDatum.Type != eBuild.ALTAR)
+			if (altar.Type != eBuild.ALTAR)
 			{
 				continue;
 			}
-			buildDatum.upgrade = new ArrayList();
-			BuildInfo[] buildDatas = BuildDatas;
-			foreach (BuildInfo buildInfo in buildDatas)
+			altar.upgrade = new ArrayList();
+			foreach (BuildInfo buildInfo in BuildDatas)
 			{
-				if (buildDatum.ID == buildInfo.orgID)
+				if (altar.ID == buildInfo.orgID)
 				{
-					buildDatum.upgrade.Add(buildInfo.ID);
+					altar.upgrade.Add(buildInfo.ID);
 				}
 			}
 		}
@@ -1759,41 +1757,40 @@ public class GM_MAP : GameModeEx
 
 	public void prepareCamp()
 	{
-		CellInfo[] array = new CellInfo[4];
-		int[] array2 = new int[4];
-		CellInfo[] map = tohorategy.gi.map;
-		foreach (CellInfo cellInfo in map)
+		CellInfo[] capitals = new CellInfo[4];
+		int[] entries = new int[4];
+		foreach (CellInfo cellInfo in tohorategy.gi.map)
 		{
 			int capital = cellInfo.getCapital();
 			if (0 < capital && capital <= 4)
 			{
-				array[capital - 1] = cellInfo;
+				capitals[capital - 1] = cellInfo;
 				if (capital == 1)
 				{
-					array2[capital - 1] = MAP.Info.ENTRY1;
+					entries[capital - 1] = MAP.Info.ENTRY1;
 				}
 				if (capital == 2)
 				{
-					array2[capital - 1] = MAP.Info.ENTRY2;
+					entries[capital - 1] = MAP.Info.ENTRY2;
 				}
 				if (capital == 3)
 				{
-					array2[capital - 1] = MAP.Info.ENTRY3;
+					entries[capital - 1] = MAP.Info.ENTRY3;
 				}
 				if (capital == 4)
 				{
-					array2[capital - 1] = MAP.Info.ENTRY4;
+					entries[capital - 1] = MAP.Info.ENTRY4;
 				}
 			}
 		}
 		for (int j = 0; j < 4; j++)
 		{
-			if (array2[j] < 10000)
+			if (entries[j] < 10000)
 			{
-				if (array2[j] < 0)
+				if (entries[j] < 0)
 				{
 					DebugLog("Player's Camp");
-					array2[j] *= -1;
+					entries[j] *= -1;
 					GI().PlayerID = j + 1;
 					tohorategy.CopyUserDeck(j);
 				}
@@ -1802,12 +1799,12 @@ public class GM_MAP : GameModeEx
 					DebugLog("Com's Camp");
 					tohorategy.InitializePlayer(j);
 				}
-				array[j].Obj = (byte)getBuildObjIndex(CampInfoData(array2[j]).Base);
-				array[j].HP = BuildData(array[j].Obj + 13).HP;
-				array[j].Ocp = (byte)(j + 1);
+				capitals[j].Obj = (byte)getBuildObjIndex(CampInfoData(entries[j]).Base);
+				capitals[j].HP = BuildData(capitals[j].Obj + 13).HP;
+				capitals[j].Ocp = (byte)(j + 1);
 				CampInfo campInfo = new CampInfo();
-				campInfo = CampInfoData(array2[j]).DeepClone();
-				campInfo.Capital = new POS(array[j].X, array[j].Y);
+				campInfo = CampInfoData(entries[j]).DeepClone();
+				campInfo.Capital = new POS(capitals[j].X, capitals[j].Y);
 				campInfo.Index = j;
 				think[campInfo.Index] = new CampThink(this, j + 1);
 				GI().camp.Add(campInfo);
@@ -1818,38 +1815,38 @@ public class GM_MAP : GameModeEx
 					developInfo.DevelopLimit = cardInfo.HP / 10;
 					campInfo.DevelopList.Add(developInfo);
 				}
-				InstallAltar(array[j].Ocp, 106, 2, array[j].X, array[j].Y);
-				InstallAltar(array[j].Ocp, 111, 1, array[j].X, array[j].Y);
+				InstallAltar(capitals[j].Ocp, 106, 2, capitals[j].X, capitals[j].Y);
+				InstallAltar(capitals[j].Ocp, 111, 1, capitals[j].X, capitals[j].Y);
 				updateBuildCell();
 				campInfo.sight = new byte[10000];
-				RevealByBuild(array[j]);
-				DebugLog("entryCamp " + CampInfoData(array2[j]).ID + " x: " + array[j].X + " y: " + array[j].Y);
+				RevealByBuild(capitals[j]);
+				DebugLog("entryCamp " + CampInfoData(entries[j]).ID + " x: " + capitals[j].X + " y: " + capitals[j].Y);
 			}
 			else
 			{
-				array[j].Obj = 0;
+				capitals[j].Obj = 0;
 			}
 		}
-		foreach (CampInfo campDatum in GI().camp)
+		foreach (CampInfo camp in GI().camp)
 		{
-			if (campDatum.Index != GI().PlayerID - 1)
+			if (camp.Index != GI().PlayerID - 1)
 			{
-				tohorategy.EntryDeckFromCampData(tohorategy.deck[campDatum.Index], campDatum);
+				tohorategy.EntryDeckFromCampData(tohorategy.deck[camp.Index], camp);
 			}
-			ArrayList arrayList = new ArrayList();
-			for (int l = 0; l < tohorategy.deck[campDatum.Index].Num; l++)
+			ArrayList butaiList = new ArrayList();
+			for (int l = 0; l < tohorategy.deck[camp.Index].Num; l++)
 			{
-				UserCardInfo userCardInfo = tohorategy.deck[campDatum.Index][l];
+				UserCardInfo userCardInfo = tohorategy.deck[camp.Index][l];
 				if (userCardInfo.TYPE != eSUMMON.SPELLCARD && userCardInfo.EquipedBy == -1)
 				{
-					DebugLog("Camp= " + ((CampInfo)GI().camp[campDatum.Index]).ID + " entryButai no=" + l);
-					ButaiInfo butaiInfo = entryButai(campDatum.Index + 1, l);
-					butaiInfo.campId = campDatum.nID;
-					butaiInfo.CampNo = campDatum.Index + 1;
-					arrayList.Add(butaiInfo);
+					DebugLog("Camp= " + ((CampInfo)GI().camp[camp.Index]).ID + " entryButai no=" + l);
+					ButaiInfo butaiInfo = entryButai(camp.Index + 1, l);
+					butaiInfo.campId = camp.nID;
+					butaiInfo.CampNo = camp.Index + 1;
+					butaiList.Add(butaiInfo);
 				}
 			}
-			deployChara(campDatum.Capital.x, campDatum.Capital.y, arrayList);
+			deployChara(camp.Capital.x, camp.Capital.y, butaiList);
 		}
 	}
 
@@ -1867,56 +1864,56 @@ public class GM_MAP : GameModeEx
 
 	public void setCursorFocus(Vector2 mp)
 	{
-		int num = 0;
+		int rowShift = 0;
 		if (mp.y % 2f == 0f)
 		{
-			num = cellW / 2;
+			rowShift = cellW / 2;
 		}
-		int num2 = (int)home.x / cellW;
-		int num3 = (int)home.y / cellH;
-		int num4 = (int)home.x % cellW;
-		int num5 = (int)home.y % cellH;
-		int num6 = (int)mp.x + num2;
-		int num7 = (int)mp.y + num3;
-		Sprite spr = getSpr("HexCursor");
-		spr.Info.X = (num6 - 2) * cellW + num + num4 + 6 - (spr.Info.Width - cellW) / 2;
-		spr.Info.Y = (num7 - 1) * cellH + num5 + 6 - (spr.Info.Height - cellH) / 2;
-		spr.Info.U = 0;
-		spr.Info.V = 96;
+		int homeCol = (int)home.x / cellW;
+		int homeRow = (int)home.y / cellH;
+		int homeOffX = (int)home.x % cellW;
+		int homeOffY = (int)home.y % cellH;
+		int ii = (int)mp.x + homeCol;
+		int jj = (int)mp.y + homeRow;
+		Sprite cursorSpr = getSpr("HexCursor");
+		cursorSpr.Info.X = (ii - 2) * cellW + rowShift + homeOffX + 6 - (cursorSpr.Info.Width - cellW) / 2;
+		cursorSpr.Info.Y = (jj - 1) * cellH + homeOffY + 6 - (cursorSpr.Info.Height - cellH) / 2;
+		cursorSpr.Info.U = 0;
+		cursorSpr.Info.V = 96;
 		if (bRaised)
 		{
-			spr.Info.V += spr.Info.Height;
+			cursorSpr.Info.V += cursorSpr.Info.Height;
 			if ((currentBi.STAT & eSTAT.CHOOSING) == eSTAT.CHOOSING)
 			{
-				spr.Info.V += spr.Info.Height * 2;
+				cursorSpr.Info.V += cursorSpr.Info.Height * 2;
 			}
 		}
 		if (GI().TimeCount % 8 == 0)
 		{
-			spr.Info.Cell++;
-			if (spr.Info.Cell >= 4)
+			cursorSpr.Info.Cell++;
+			if (cursorSpr.Info.Cell >= 4)
 			{
-				spr.Info.Cell = 0;
+				cursorSpr.Info.Cell = 0;
 			}
 		}
 	}
 
 	private void setSpritePos(Sprite s, int x, int y)
 	{
-		int num = 0;
+		int rowShift = 0;
 		if (y % 2 == 0)
 		{
-			num = cellW / 2;
+			rowShift = cellW / 2;
 		}
-		int num2 = (int)home.x / cellW;
-		int num3 = (int)home.y / cellH;
-		int num4 = (int)home.x % cellW;
-		int num5 = (int)home.y % cellH;
-		int num6 = x + num2;
-		int num7 = y + num3;
-		DebugLog("x=" + x + " y=" + y + "ii=" + num6 + " jj=" + num7);
-		s.Info.X = (num6 - 2) * cellW + num + num4 + 6;
-		s.Info.Y = (num7 - 1) * cellH - (cellW - cellH) + num5 + 6;
+		int homeCol = (int)home.x / cellW;
+		int homeRow = (int)home.y / cellH;
+		int homeOffX = (int)home.x % cellW;
+		int homeOffY = (int)home.y % cellH;
+		int ii = x + homeCol;
+		int jj = y + homeRow;
+		DebugLog("x=" + x + " y=" + y + "ii=" + ii + " jj=" + jj);
+		s.Info.X = (ii - 2) * cellW + rowShift + homeOffX + 6;
+		s.Info.Y = (jj - 1) * cellH - (cellW - cellH) + homeOffY + 6;
 	}
 
 	public void setCharaFocus(string id)
@@ -1927,10 +1924,10 @@ public class GM_MAP : GameModeEx
 
 	public void setMapFocus(int x, int y)
 	{
-		int num = base.gameMgr.idWidth / cellW;
-		int num2 = base.gameMgr.idHeight / cellH;
-		x -= num / 2 + 1;
-		y -= num2 / 2;
+		int viewCols = base.gameMgr.idWidth / cellW;
+		int viewRows = base.gameMgr.idHeight / cellH;
+		x -= viewCols / 2 + 1;
+		y -= viewRows / 2;
 		DebugLog("focus=" + x + "," + y);
 		home.x = x * cellW * -1;
 		home.y = y * cellH * -1;
@@ -1938,9 +1935,9 @@ public class GM_MAP : GameModeEx
 		{
 			home.x = cellW;
 		}
-		if ((float)home.x < (float)cellW * ((float)MAP.MapWidth - (float)num - 2.5f) * -1f)
+		if (home.x < cellW * (MAP.MapWidth - viewCols - 2.5f) * -1f)
 		{
-			home.x = (float)cellW * ((float)MAP.MapWidth - (float)num - 2.5f) * -1f;
+			home.x = cellW * (MAP.MapWidth - viewCols - 2.5f) * -1f;
 		}
 		if (home.y > cellH * 2)
 		{
