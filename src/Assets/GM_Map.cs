@@ -2080,9 +2080,9 @@ public class GM_MAP : GameModeEx
 	public int getCharaMove(ButaiInfo bi)
 	{
 		UserCardInfo userCardInfo = tohorategy.deck[bi.CampNo - 1][bi.UID];
-		int num = userCardInfo.MOVE;
-		num += ItemData(bi.ITEM).MOVE;
-		return num;
+		int move = userCardInfo.MOVE;
+		move += ItemData(bi.ITEM).MOVE;
+		return move;
 	}
 
 	public int getParryRate(int x, int y)
@@ -2092,14 +2092,14 @@ public class GM_MAP : GameModeEx
 			return 0;
 		}
 		CellInfo cellInfo = tohorategy.gi.map[x + y * MAP.MapWidth];
-		BuildInfo buildInfo = ((TOHORATEGY)base.gameMgr).buildInfo[(int)cellInfo.Ter];
-		int num = buildInfo.Parry;
+		BuildInfo buildInfo = ((TOHORATEGY)base.gameMgr).buildInfo[cellInfo.Ter];
+		int parry = buildInfo.Parry;
 		if (0 < cellInfo.Obj)
 		{
 			buildInfo = ((TOHORATEGY)base.gameMgr).buildInfo[cellInfo.Obj + 13];
-			num += buildInfo.Parry;
+			parry += buildInfo.Parry;
 		}
-		return num;
+		return parry;
 	}
 
 	public int getTerrainResist(int x, int y)
@@ -2114,7 +2114,7 @@ public class GM_MAP : GameModeEx
 	public int getTerrainResist(int idx)
 	{
 		CellInfo cellInfo = tohorategy.gi.map[idx];
-		BuildInfo buildInfo = ((TOHORATEGY)base.gameMgr).buildInfo[(int)cellInfo.Ter];
+		BuildInfo buildInfo = ((TOHORATEGY)base.gameMgr).buildInfo[cellInfo.Ter];
 		int resist = buildInfo.Resist;
 		if (0 < cellInfo.Obj)
 		{
@@ -2185,38 +2185,38 @@ public class GM_MAP : GameModeEx
 			return;
 		}
 		base.gameMgr.SM.SetVisible(getSpr("TerrPnl"), true);
-		string text = string.Empty;
-		int num = 0;
+		string terrName = string.Empty;
+		int height = 0;
 		CellInfo cellInfo = tohorategy.gi.map[x + y * MAP.MapWidth];
 		if (cellInfo.Obj == 0)
 		{
 			if (0 <= cellInfo.Ter && cellInfo.Ter < 10)
 			{
-				text = getLang(eLID.Terr, (int)cellInfo.Ter);
+				terrName = getLang(eLID.Terr, cellInfo.Ter);
 			}
 		}
 		else
 		{
-			text = getLang(eLID.Obj, (int)cellInfo.Obj);
+			terrName = getLang(eLID.Obj, cellInfo.Obj);
 		}
-		string text2 = getLang(eLID.Cmp, 0);
+		string campName = getLang(eLID.Cmp, 0);
 		if (cellInfo.Ocp > 0)
 		{
-			text2 = getLang(eLID.Cmp, ((CampInfo)GI().camp[cellInfo.Ocp - 1]).nID);
+			campName = getLang(eLID.Cmp, ((CampInfo)GI().camp[cellInfo.Ocp - 1]).nID);
 		}
 		Sprite spr = getSpr("TerrText");
-		string text3 = getLang(eLangTxt.TXT038);
+		string resistText = getLang(eLangTxt.TXT038);
 		int terrainResist = getTerrainResist(x, y);
 		if (terrainResist >= 0)
 		{
-			text3 = terrainResist.ToString();
+			resistText = terrainResist.ToString();
 		}
-		spr.Info.Text = text + string.Format(getLang(eLangTxt.TXT047), num, text3);
+		spr.Info.Text = terrName + string.Format(getLang(eLangTxt.TXT047), height, resistText);
 		if (cellInfo.getAltar() >= 0 || cellInfo.getCapital() >= 0)
 		{
 			spr.Info.Text += string.Format(getLang(eLangTxt.TXT039), cellInfo.HP, BuildData(cellInfo.Obj + 13).HP);
 		}
-		spr.Info.Text = spr.Info.Text + "(" + x + "," + y + ") " + getLang(eLangTxt.TXT046) + text2;
+		spr.Info.Text = spr.Info.Text + "(" + x + "," + y + ") " + getLang(eLangTxt.TXT046) + campName;
 	}
 
 	public void DispWarning(string text)
@@ -2232,15 +2232,15 @@ public class GM_MAP : GameModeEx
 		{
 			getSpr("Summon" + i).Info.Visible = false;
 		}
-		ArrayList arrayList = new ArrayList();
+		ArrayList playerButai = new ArrayList();
 		foreach (ButaiInfo item in GI().butai)
 		{
 			if (item.CampNo == GI().PlayerID)
 			{
-				arrayList.Add(item);
+				playerButai.Add(item);
 			}
 		}
-		CtrlPnl.changeStat(eBUTAILIST_STAT.ButaiList, arrayList);
+		CtrlPnl.changeStat(eBUTAILIST_STAT.ButaiList, playerButai);
 	}
 
 	public void refreshButaiPanel()
@@ -2254,8 +2254,8 @@ public class GM_MAP : GameModeEx
 		{
 		case eBUTAILIST_STAT.Command:
 		{
-			ArrayList arrayList = collectOccasionalIconList(bi);
-			CtrlPnl.updateList(arrayList);
+			ArrayList icons = collectOccasionalIconList(bi);
+			CtrlPnl.updateList(icons);
 			break;
 		}
 		case eBUTAILIST_STAT.SummonSub:
@@ -2268,21 +2268,21 @@ public class GM_MAP : GameModeEx
 
 	public ArrayList collectOccasionalIconList(ButaiInfo b)
 	{
-		bool flag = false;
-		ArrayList arrayList = new ArrayList();
-		arrayList.Add(new CommandInfo(eCommandBtn.Move, b, true));
+		bool enable = false;
+		ArrayList icons = new ArrayList();
+		icons.Add(new CommandInfo(eCommandBtn.Move, b, true));
 		DebugLog("openComPanel eCommandBtn.Move");
 		if (b.isUnique())
 		{
 			if (tohorategy.gi.map[b.X + b.Y * MAP.MapWidth].Obj == 0)
 			{
-				flag = isEnableToBuildAltar(b.CampNo, 119);
-				arrayList.Add(new CommandInfo(eCommandBtn.Build, b, flag));
-				flag = isEnableToBuildAltar(b.CampNo, 172);
-				arrayList.Add(new CommandInfo(eCommandBtn.BuildWall, b, flag));
+				enable = isEnableToBuildAltar(b.CampNo, 119);
+				icons.Add(new CommandInfo(eCommandBtn.Build, b, enable));
+				enable = isEnableToBuildAltar(b.CampNo, 172);
+				icons.Add(new CommandInfo(eCommandBtn.BuildWall, b, enable));
 				DebugLog("openComPanel eCommandBtn.Build");
 			}
-			flag = false;
+			enable = false;
 			CellInfo cellInfo = tohorategy.gi.map[b.X + b.Y * MAP.MapWidth];
 			int altar = cellInfo.getAltar();
 			if (altar >= 0 && cellInfo.Ocp == b.CampNo)
@@ -2292,34 +2292,34 @@ public class GM_MAP : GameModeEx
 				{
 					for (int i = 0; i < buildInfo.upgrade.Count; i++)
 					{
-						int num = matchBuildId((string)buildInfo.upgrade[i]);
-						BuildInfo buildInfo2 = BuildData(num);
-						if (buildInfo.ID != buildInfo2.orgID)
+						int buildNo = matchBuildId((string)buildInfo.upgrade[i]);
+						BuildInfo upgradeInfo = BuildData(buildNo);
+						if (buildInfo.ID != upgradeInfo.orgID)
 						{
 							continue;
 						}
-						if (buildInfo.bldCap == buildInfo2.bldCap)
+						if (buildInfo.bldCap == upgradeInfo.bldCap)
 						{
-							arrayList.Add(new CommandInfo(eCommandBtn.ReBuild, b, isEnableToBuildAltar(b.CampNo, num)));
+							icons.Add(new CommandInfo(eCommandBtn.ReBuild, b, isEnableToBuildAltar(b.CampNo, buildNo)));
 							DebugLog("openComPanel eCommandBtn.ReBuild");
 							continue;
 						}
-						switch (buildInfo2.bldCap)
+						switch (upgradeInfo.bldCap)
 						{
 						case eBldCap.MAGIC:
-							arrayList.Add(new CommandInfo(eCommandBtn.BuildMana, b, isEnableToBuildAltar(b.CampNo, num)));
+							icons.Add(new CommandInfo(eCommandBtn.BuildMana, b, isEnableToBuildAltar(b.CampNo, buildNo)));
 							DebugLog("openComPanel eCommandBtn.BuildMana");
 							break;
 						case eBldCap.SUMMON:
-							arrayList.Add(new CommandInfo(eCommandBtn.BuildSmmn, b, isEnableToBuildAltar(b.CampNo, num)));
+							icons.Add(new CommandInfo(eCommandBtn.BuildSmmn, b, isEnableToBuildAltar(b.CampNo, buildNo)));
 							DebugLog("openComPanel eCommandBtn.BuildSmmn");
 							break;
 						case eBldCap.BORDER:
-							arrayList.Add(new CommandInfo(eCommandBtn.BuildFort, b, isEnableToBuildAltar(b.CampNo, num)));
+							icons.Add(new CommandInfo(eCommandBtn.BuildFort, b, isEnableToBuildAltar(b.CampNo, buildNo)));
 							DebugLog("openComPanel eCommandBtn.BuildFort");
 							break;
 						case eBldCap.SHRINE:
-							arrayList.Add(new CommandInfo(eCommandBtn.BuildAltar, b, isEnableToBuildAltar(b.CampNo, num)));
+							icons.Add(new CommandInfo(eCommandBtn.BuildAltar, b, isEnableToBuildAltar(b.CampNo, buildNo)));
 							DebugLog("openComPanel eCommandBtn.BuildAltar");
 							break;
 						}
@@ -2327,27 +2327,27 @@ public class GM_MAP : GameModeEx
 				}
 				if ((buildInfo.bldCap & eBldCap.SUMMON) == eBldCap.SUMMON && CardData(b.CampNo, b.UID).SMON != eSUMMON.SPELLCARD)
 				{
-					ArrayList arrayList2 = makeSummonList(b);
-					flag = false;
-					foreach (string item in arrayList2)
+					ArrayList summonList = makeSummonList(b);
+					enable = false;
+					foreach (string cid in summonList)
 					{
-						flag |= isEnableToSummon(b.CampNo, item, b);
+						enable |= isEnableToSummon(b.CampNo, cid, b);
 					}
-					arrayList.Add(new CommandInfo(eCommandBtn.Summon, b, flag));
+					icons.Add(new CommandInfo(eCommandBtn.Summon, b, enable));
 					DebugLog("openComPanel eCommandBtn.Summon");
 				}
 				if ((buildInfo.bldCap & eBldCap.SHRINE) == eBldCap.SHRINE)
 				{
-					flag = isEnableImproveBuild(b.campId);
-					arrayList.Add(new CommandInfo(eCommandBtn.ImprConst, b, flag));
+					enable = isEnableImproveBuild(b.campId);
+					icons.Add(new CommandInfo(eCommandBtn.ImprConst, b, enable));
 					DebugLog("openComPanel eCommandBtn.ImprConst");
-					flag = isEnableUpgradeChara(b);
-					arrayList.Add(new CommandInfo(eCommandBtn.UpgChara, b, flag));
+					enable = isEnableUpgradeChara(b);
+					icons.Add(new CommandInfo(eCommandBtn.UpgChara, b, enable));
 					DebugLog("openComPanel eCommandBtn.UpgChara");
-					flag = isEnableImproveSkill(b.campId);
-					arrayList.Add(new CommandInfo(eCommandBtn.ImprSkillAtk, b, flag));
-					arrayList.Add(new CommandInfo(eCommandBtn.ImprSkillDef, b, flag));
-					arrayList.Add(new CommandInfo(eCommandBtn.ImprSkillSpd, b, flag));
+					enable = isEnableImproveSkill(b.campId);
+					icons.Add(new CommandInfo(eCommandBtn.ImprSkillAtk, b, enable));
+					icons.Add(new CommandInfo(eCommandBtn.ImprSkillDef, b, enable));
+					icons.Add(new CommandInfo(eCommandBtn.ImprSkillSpd, b, enable));
 					DebugLog("openComPanel eCommandBtn.ImprSkill");
 				}
 			}
@@ -2357,56 +2357,55 @@ public class GM_MAP : GameModeEx
 			UserCardInfo userCardInfo = tohorategy.deck[b.CampNo - 1][b.UID];
 			if (tohorategy.CharaData(userCardInfo.ID).upgrade != null)
 			{
-				flag = false;
-				foreach (CardInfo item2 in tohorategy.CharaData(userCardInfo.ID).upgrade)
+				enable = false;
+				foreach (CardInfo card in tohorategy.CharaData(userCardInfo.ID).upgrade)
 				{
-					flag |= isEnableUpgradeSelf(b.CampNo, item2);
+					enable |= isEnableUpgradeSelf(b.CampNo, card);
 				}
-				arrayList.Add(new CommandInfo(eCommandBtn.UpgSelf, b, flag));
+				icons.Add(new CommandInfo(eCommandBtn.UpgSelf, b, enable));
 				DebugLog("openComPanel eCommandBtn.UpgSelf");
 			}
 		}
-		return arrayList;
+		return icons;
 	}
 
 	public void openComPanel(ButaiInfo b)
 	{
-		ArrayList arrayList = collectOccasionalIconList(b);
-		DebugLog("openComPanel add com num = " + arrayList.Count);
-		if (arrayList.Count > 0)
+		ArrayList icons = collectOccasionalIconList(b);
+		DebugLog("openComPanel add com num = " + icons.Count);
+		if (icons.Count > 0)
 		{
-			CtrlPnl.changeStat(eBUTAILIST_STAT.Command, arrayList);
+			CtrlPnl.changeStat(eBUTAILIST_STAT.Command, icons);
 		}
 	}
 
 	public void openMassComPanel()
 	{
-		ArrayList arrayList = new ArrayList();
-		arrayList.Add(new CommandInfo(eCommandBtn.Move, null, true));
+		ArrayList icons = new ArrayList();
+		icons.Add(new CommandInfo(eCommandBtn.Move, null, true));
 		DebugLog("openMassComPanel eCommandBtn.Move");
-		CtrlPnl.changeStat(eBUTAILIST_STAT.Command, arrayList);
+		CtrlPnl.changeStat(eBUTAILIST_STAT.Command, icons);
 	}
 
 	private ArrayList makeSummonList(ButaiInfo b)
 	{
-		ArrayList arrayList = new ArrayList();
+		ArrayList summonList = new ArrayList();
 		UserCardInfo userCardInfo = tohorategy.deck[b.CampNo - 1][b.UID];
 		for (int i = 0; i < 4; i++)
 		{
 			if (userCardInfo.getAppend(i) != 0)
 			{
-				arrayList.Add(tohorategy.deck[b.CampNo - 1][userCardInfo.getAppend(i)].ID);
+				summonList.Add(tohorategy.deck[b.CampNo - 1][userCardInfo.getAppend(i)].ID);
 			}
 		}
-		CardInfo[] cardInfo = tohorategy._cardInfo;
-		foreach (CardInfo cardInfo2 in cardInfo)
+		foreach (CardInfo card in tohorategy._cardInfo)
 		{
-			if (cardInfo2.TYPE == userCardInfo.SMON && !arrayList.Contains(cardInfo2.ID))
+			if (card.TYPE == userCardInfo.SMON && !summonList.Contains(card.ID))
 			{
-				arrayList.Add(cardInfo2.ID);
+				summonList.Add(card.ID);
 			}
 		}
-		return arrayList;
+		return summonList;
 	}
 
 	public int matchBuildId(string id)
@@ -2474,13 +2473,13 @@ public class GM_MAP : GameModeEx
 
 	public bool isEnableUpgradeChara(ButaiInfo b)
 	{
-		ArrayList arrayList = CollectDevelopment(b.CampNo);
-		bool flag = false;
-		foreach (string item in arrayList)
+		ArrayList developments = CollectDevelopment(b.CampNo);
+		bool enable = false;
+		foreach (string cid in developments)
 		{
-			flag |= isEnableUpgradeChara(b.CampNo, item);
+			enable |= isEnableUpgradeChara(b.CampNo, cid);
 		}
-		return flag;
+		return enable;
 	}
 
 	public bool isEnableImproveSkill(int campNo)
