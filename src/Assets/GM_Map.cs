@@ -2606,14 +2606,14 @@ public class GM_MAP : GameModeEx
 		spr = getSpr("StatThk1");
 		spr.Info.Text = getLang(eLangTxt.行動) + "    ";
 		getSpr("StatThk1a").Info.Text = string.Format(getLang(eLangTxt.TXT178), b.Atk(0), b.AtkRange(0));
-		GUIContent[] obj = new GUIContent[3]
+		GUIContent[] attackOptions = new GUIContent[3]
 		{
 			new GUIContent(getLang(eLangTxt.常に攻撃)),
 			new GUIContent(getLang(eLangTxt.目標のみ攻撃)),
 			new GUIContent(getLang(eLangTxt.攻撃しない))
 		};
 		spr = getSpr("StatBtn1");
-		spr.Info.obj = obj;
+		spr.Info.obj = attackOptions;
 		spr.Info.Value = (int)b.sp1stat;
 		((ComboBox)getSpr("StatBtn1").ctrlobj).setSelectedItemIndex((int)getSpr("StatBtn1").Info.Value);
 		((ComboBox)getSpr("StatBtn1").ctrlobj).onChange = OnAttackOptionChange;
@@ -2627,7 +2627,7 @@ public class GM_MAP : GameModeEx
 			getSpr("StatThk2a").Info.Text = string.Format(getLang(eLangTxt.TXT178), b.Atk(1), b.AtkRange(1));
 			spr = getSpr("StatBtn2");
 			spr.Info.Visible = true;
-			spr.Info.obj = obj;
+			spr.Info.obj = attackOptions;
 			spr.Info.Value = (int)b.sp2stat;
 			((ComboBox)getSpr("StatBtn2").ctrlobj).setSelectedItemIndex((int)getSpr("StatBtn2").Info.Value);
 			((ComboBox)getSpr("StatBtn2").ctrlobj).onChange = OnAttackOptionChange;
@@ -2647,7 +2647,7 @@ public class GM_MAP : GameModeEx
 			getSpr("StatThk3a").Info.Text = string.Format(getLang(eLangTxt.TXT178), b.Atk(2), b.AtkRange(2));
 			spr = getSpr("StatBtn3");
 			spr.Info.Visible = true;
-			spr.Info.obj = obj;
+			spr.Info.obj = attackOptions;
 			spr.Info.Value = (int)b.sp3stat;
 			((ComboBox)getSpr("StatBtn3").ctrlobj).setSelectedItemIndex((int)getSpr("StatBtn3").Info.Value);
 			((ComboBox)getSpr("StatBtn3").ctrlobj).onChange = OnAttackOptionChange;
@@ -2716,49 +2716,49 @@ public class GM_MAP : GameModeEx
 			}
 			for (int l = 1; l < thlOPTIDIST; l++)
 			{
-				int num = k % MAP.MapWidth;
-				int num2 = k / MAP.MapWidth;
+				int spotX = k % MAP.MapWidth;
+				int spotY = k / MAP.MapWidth;
 				for (int m = -l; m <= l; m++)
 				{
-					int num3 = num + m;
-					int num4 = num2 - l;
-					if (0 <= num3 && num3 < MAP.MapWidth && 0 <= num4 && num4 < MAP.MapHeight)
+					int x = spotX + m;
+					int y = spotY - l;
+					if (0 <= x && x < MAP.MapWidth && 0 <= y && y < MAP.MapHeight)
 					{
-						if (tohorategy.gi.map[num3 + num4 * MAP.MapWidth].Obj != 0)
+						if (tohorategy.gi.map[x + y * MAP.MapWidth].Obj != 0)
 						{
 							continue;
 						}
-						OptMap[num3, num4] *= thlOPTIDIST * 2 - l;
+						OptMap[x, y] *= thlOPTIDIST * 2 - l;
 					}
-					num3 = num + m;
-					num4 = num2 + l;
-					if (0 <= num3 && num3 < MAP.MapWidth && 0 <= num4 && num4 < MAP.MapHeight)
+					x = spotX + m;
+					y = spotY + l;
+					if (0 <= x && x < MAP.MapWidth && 0 <= y && y < MAP.MapHeight)
 					{
-						if (tohorategy.gi.map[num3 + num4 * MAP.MapWidth].Obj != 0)
+						if (tohorategy.gi.map[x + y * MAP.MapWidth].Obj != 0)
 						{
 							continue;
 						}
-						OptMap[num3, num4] *= thlOPTIDIST * 2 - l;
+						OptMap[x, y] *= thlOPTIDIST * 2 - l;
 					}
-					num3 = num - l;
-					num4 = num2 + m;
-					if (0 <= num3 && num3 < MAP.MapWidth && 0 <= num4 && num4 < MAP.MapHeight)
+					x = spotX - l;
+					y = spotY + m;
+					if (0 <= x && x < MAP.MapWidth && 0 <= y && y < MAP.MapHeight)
 					{
-						if (tohorategy.gi.map[num3 + num4 * MAP.MapWidth].Obj != 0)
+						if (tohorategy.gi.map[x + y * MAP.MapWidth].Obj != 0)
 						{
 							continue;
 						}
-						OptMap[num3, num4] *= thlOPTIDIST * 2 - l;
+						OptMap[x, y] *= thlOPTIDIST * 2 - l;
 					}
-					num3 = num + l;
-					num4 = num2 + m;
-					if (0 <= num3 && num3 < MAP.MapWidth && 0 <= num4 && num4 < MAP.MapHeight)
+					x = spotX + l;
+					y = spotY + m;
+					if (0 <= x && x < MAP.MapWidth && 0 <= y && y < MAP.MapHeight)
 					{
-						if (tohorategy.gi.map[num3 + num4 * MAP.MapWidth].Obj != 0)
+						if (tohorategy.gi.map[x + y * MAP.MapWidth].Obj != 0)
 						{
 							continue;
 						}
-						OptMap[num3, num4] *= thlOPTIDIST * 2 - l;
+						OptMap[x, y] *= thlOPTIDIST * 2 - l;
 					}
 				}
 			}
@@ -2771,8 +2771,7 @@ public class GM_MAP : GameModeEx
 		{
 			if (tohorategy.gi.map[i].Obj == 0 && UnityEngine.Random.Range(0, 100) < thlPOWERSPOT)
 			{
-				int num = 100 + UnityEngine.Random.Range(0, 5);
-				tohorategy.gi.map[i].Obj = (byte)num;
+				tohorategy.gi.map[i].Obj = (byte)(100 + UnityEngine.Random.Range(0, 5));
 			}
 		}
 	}
@@ -2795,34 +2794,34 @@ public class GM_MAP : GameModeEx
 		{
 			for (int j = 0; j < cols; j++)
 			{
-				int num = 0;
+				int rowShift = 0;
 				if (i % 2 == 0)
 				{
-					num = cellW / 2;
+					rowShift = cellW / 2;
 				}
-				int num2 = j + i * MAP.MapWidth;
+				int cellIndex = j + i * MAP.MapWidth;
 				SpriteInfo spriteInfo = new SpriteInfo();
-				spriteInfo.Name = "Cell" + num2;
+				spriteInfo.Name = "Cell" + cellIndex;
 				spriteInfo.Visible = true;
 				spriteInfo.Enabled = true;
-				spriteInfo.X = (j - 2) * cellW + num;
+				spriteInfo.X = (j - 2) * cellW + rowShift;
 				spriteInfo.Y = (i - 1) * cellH;
 				spriteInfo.Type = eSpriteType.ST_PLANE;
 				spriteInfo.File = "MapTerr";
 				spriteInfo.Width = cellW + 12;
 				spriteInfo.Height = cellH + 12;
 				spriteInfo.Col = 4;
-				spriteInfo.Cell = tohorategy.gi.map[num2].Ter;
-				spriteInfo.Z = num2 + tohorategy.gi.map[num2].Ter * rows * cols;
+				spriteInfo.Cell = tohorategy.gi.map[cellIndex].Ter;
+				spriteInfo.Z = cellIndex + tohorategy.gi.map[cellIndex].Ter * rows * cols;
 				Sprite sprite = base.gameMgr.preCreateSprite(spriteInfo);
 				base.gameMgr.createNewSprite(sprite);
 				sprite.OnLClick = OnTerrainClick;
 				spriteInfo = new SpriteInfo();
-				num2 = j + i * MAP.MapWidth;
-				spriteInfo.Name = "Mesh" + num2;
+				cellIndex = j + i * MAP.MapWidth;
+				spriteInfo.Name = "Mesh" + cellIndex;
 				spriteInfo.Visible = false;
 				spriteInfo.Enabled = true;
-				spriteInfo.X = (j - 2) * cellW + num;
+				spriteInfo.X = (j - 2) * cellW + rowShift;
 				spriteInfo.Y = (i - 1) * cellH;
 				spriteInfo.Type = eSpriteType.ST_PLANE;
 				spriteInfo.File = "HEXCOLOR";
@@ -2830,22 +2829,22 @@ public class GM_MAP : GameModeEx
 				spriteInfo.Height = cellH;
 				spriteInfo.Col = 10;
 				spriteInfo.Cell = 0;
-				spriteInfo.Z = num2 + 2500;
+				spriteInfo.Z = cellIndex + 2500;
 				sprite = base.gameMgr.preCreateSprite(spriteInfo);
 				base.gameMgr.createNewSprite(sprite);
 				spriteInfo = new SpriteInfo();
-				num2 = j + i * MAP.MapWidth;
-				spriteInfo.Name = "Build" + num2;
+				cellIndex = j + i * MAP.MapWidth;
+				spriteInfo.Name = "Build" + cellIndex;
 				spriteInfo.Visible = false;
 				spriteInfo.Enabled = false;
-				spriteInfo.X = (j - 2) * cellW + num;
+				spriteInfo.X = (j - 2) * cellW + rowShift;
 				spriteInfo.Y = (i - 1) * cellH - (cellW - cellH) + cellH;
 				spriteInfo.Type = eSpriteType.ST_PLANE;
 				spriteInfo.File = "MapObject";
 				spriteInfo.Width = cellW;
 				spriteInfo.Height = cellW;
 				spriteInfo.Col = 10;
-				spriteInfo.Cell = tohorategy.gi.map[num2].Obj;
+				spriteInfo.Cell = tohorategy.gi.map[cellIndex].Obj;
 				spriteInfo.Z = j + i * MAP.MapWidth * 2 + 5000;
 				sprite = base.gameMgr.preCreateSprite(spriteInfo);
 				base.gameMgr.createNewSprite(sprite);
@@ -2865,7 +2864,7 @@ public class GM_MAP : GameModeEx
 					tohorategy.gi.map[i].alpha = 0;
 					CampNoData(GI().PlayerID - 1).sight[i] = 0;
 				}
-				tohorategy.gi.map[i].alpha = (byte)((float)(int)tohorategy.gi.map[i].alpha * 0.95f);
+				tohorategy.gi.map[i].alpha = (byte)(tohorategy.gi.map[i].alpha * 0.95f);
 				if (tohorategy.gi.map[i].alpha < 128)
 				{
 					tohorategy.gi.map[i].alpha = 128;
@@ -2876,20 +2875,19 @@ public class GM_MAP : GameModeEx
 
 	public void updateScore()
 	{
-		int num = GI().TimeCount / 1000;
-		int num2 = num / 360;
-		int num3 = num % 360 / 12 + 1;
-		int num4 = num % 12;
-		int num5 = num3 % 10;
-		int num6 = num3 / 10;
-		getSpr("TimeText").Info.Text = getLang(eLID.Txt, 131 + num2) + getLangLetter(eLangTxt.漢数字, num6) + getLangLetter(eLangTxt.漢数字, num5) + "\n" + getLang(eLID.Txt, 160 + num4);
+		int totalHours = GI().TimeCount / 1000;
+		int month = totalHours / 360;
+		int day = totalHours % 360 / 12 + 1;
+		int hour = totalHours % 12;
+		int dayUnits = day % 10;
+		int dayTens = day / 10;
+		getSpr("TimeText").Info.Text = getLang(eLID.Txt, 131 + month) + getLangLetter(eLangTxt.漢数字, dayTens) + getLangLetter(eLangTxt.漢数字, dayUnits) + "\n" + getLang(eLID.Txt, 160 + hour);
 		getSpr("ManaText1").Info.Text = CampNoData(GI().PlayerID - 1).TUE.ToString("D6");
 		getSpr("ManaText2").Info.Text = CampNoData(GI().PlayerID - 1).WED.ToString("D6");
 		getSpr("ManaText3").Info.Text = CampNoData(GI().PlayerID - 1).THI.ToString("D6");
 		getSpr("ManaText4").Info.Text = CampNoData(GI().PlayerID - 1).FRI.ToString("D6");
 		getSpr("ManaText5").Info.Text = CampNoData(GI().PlayerID - 1).SAT.ToString("D6");
-		int num7 = GI().TimeCount % 1000;
-		getSpr("CountText").Info.Text = num7.ToString("D3");
+		getSpr("CountText").Info.Text = (GI().TimeCount % 1000).ToString("D3");
 	}
 
 	public void updateMap()
