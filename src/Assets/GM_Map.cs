@@ -2892,211 +2892,211 @@ public class GM_MAP : GameModeEx
 
 	public void updateMap()
 	{
-		int num = (int)home.x / cellW;
-		int num2 = (int)home.y / cellH;
-		int num3 = (int)home.x % cellW;
-		int num4 = (int)home.y % cellH;
+		int scrollCol = (int)home.x / cellW;
+		int scrollRow = (int)home.y / cellH;
+		int scrollX = (int)home.x % cellW;
+		int scrollY = (int)home.y % cellH;
 		for (int i = 0; i < rows; i++)
 		{
 			for (int j = 0; j < cols; j++)
 			{
-				int num5 = j - num;
-				int num6 = i - num2;
-				int num7 = j + i * MAP.MapWidth;
-				int num8 = num5 + num6 * MAP.MapWidth;
-				int num9 = 0;
-				if (num6 % 2 == 0)
+				int mapX = j - scrollCol;
+				int mapY = i - scrollRow;
+				int slot = j + i * MAP.MapWidth;
+				int cellIndex = mapX + mapY * MAP.MapWidth;
+				int rowShift = 0;
+				if (mapY % 2 == 0)
 				{
-					num9 = cellW / 2;
+					rowShift = cellW / 2;
 				}
-				Sprite spr = getSpr("Cell" + num7);
-				spr.Info.Value = num8;
-				if (0 <= num5 && num5 < MAP.MapWidth && 0 <= num6 && num6 < MAP.MapHeight)
+				Sprite cellSpr = getSpr("Cell" + slot);
+				cellSpr.Info.Value = cellIndex;
+				if (0 <= mapX && mapX < MAP.MapWidth && 0 <= mapY && mapY < MAP.MapHeight)
 				{
-					spr.Info.X = (j - 2) * cellW + num9 + num3;
-					spr.Info.Y = (i - 1) * cellH + num4;
-					spr.Info.Cell = tohorategy.gi.map[num8].Ter;
-					spr.Info.Z = num7 + tohorategy.gi.map[num8].Ter * cols * rows;
-					spr.Info.Visible = true;
-					spr.Info.Alpha = ((tohorategy.sysInfo.Reveal != 0) ? 255f : (((int)tohorategy.gi.map[num8].alpha | HIDDEN) / 255f));
-					base.gameMgr.changeZorder(spr);
-					if (spr.Info.Alpha == 0f)
+					cellSpr.Info.X = (j - 2) * cellW + rowShift + scrollX;
+					cellSpr.Info.Y = (i - 1) * cellH + scrollY;
+					cellSpr.Info.Cell = tohorategy.gi.map[cellIndex].Ter;
+					cellSpr.Info.Z = slot + tohorategy.gi.map[cellIndex].Ter * cols * rows;
+					cellSpr.Info.Visible = true;
+					cellSpr.Info.Alpha = ((tohorategy.sysInfo.Reveal != 0) ? 255f : ((tohorategy.gi.map[cellIndex].alpha | HIDDEN) / 255f));
+					base.gameMgr.changeZorder(cellSpr);
+					if (cellSpr.Info.Alpha == 0f)
 					{
-						spr.Info.Z += 40001;
+						cellSpr.Info.Z += 40001;
 					}
 				}
 				else
 				{
-					spr.Info.Visible = false;
+					cellSpr.Info.Visible = false;
 				}
-				Sprite spr2 = getSpr("Mesh" + num7);
-				if (0 <= num5 && num5 < MAP.MapWidth && 0 <= num6 && num6 < MAP.MapHeight)
+				Sprite meshSpr = getSpr("Mesh" + slot);
+				if (0 <= mapX && mapX < MAP.MapWidth && 0 <= mapY && mapY < MAP.MapHeight)
 				{
-					spr2.Info.X = (j - 2) * cellW + num9 + num3 + 6;
-					spr2.Info.Y = (i - 1) * cellH + num4 + 6;
-					if (tohorategy.gi.map[num8].Ocp > 0 && tohorategy.gi.map[num8].Mask > 0)
+					meshSpr.Info.X = (j - 2) * cellW + rowShift + scrollX + 6;
+					meshSpr.Info.Y = (i - 1) * cellH + scrollY + 6;
+					if (tohorategy.gi.map[cellIndex].Ocp > 0 && tohorategy.gi.map[cellIndex].Mask > 0)
 					{
-						spr2.Info.Cell = tohorategy.gi.map[num8].Mask;
-						spr2.Info.Red = CampColor[tohorategy.gi.map[num8].Ocp - 1].r;
-						spr2.Info.Green = CampColor[tohorategy.gi.map[num8].Ocp - 1].g;
-						spr2.Info.Blue = CampColor[tohorategy.gi.map[num8].Ocp - 1].b;
-						spr2.Info.Enabled = false;
-						spr2.Info.Visible = ((tohorategy.sysInfo.Reveal == 0 && tohorategy.gi.map[num8].alpha < 128) ? false : true);
+						meshSpr.Info.Cell = tohorategy.gi.map[cellIndex].Mask;
+						meshSpr.Info.Red = CampColor[tohorategy.gi.map[cellIndex].Ocp - 1].r;
+						meshSpr.Info.Green = CampColor[tohorategy.gi.map[cellIndex].Ocp - 1].g;
+						meshSpr.Info.Blue = CampColor[tohorategy.gi.map[cellIndex].Ocp - 1].b;
+						meshSpr.Info.Enabled = false;
+						meshSpr.Info.Visible = ((tohorategy.sysInfo.Reveal == 0 && tohorategy.gi.map[cellIndex].alpha < 128) ? false : true);
 					}
 					else
 					{
-						spr2.Info.Visible = false;
+						meshSpr.Info.Visible = false;
 					}
 				}
 				else
 				{
-					spr2.Info.Visible = false;
+					meshSpr.Info.Visible = false;
 				}
-				Sprite spr3 = getSpr("Build" + num7);
-				if (0 <= num5 && num5 < MAP.MapWidth && 0 <= num6 && num6 < MAP.MapHeight)
+				Sprite buildSpr = getSpr("Build" + slot);
+				if (0 <= mapX && mapX < MAP.MapWidth && 0 <= mapY && mapY < MAP.MapHeight)
 				{
-					spr3.Info.X = (j - 2) * cellW + num9 + num3 + 6;
-					spr3.Info.Y = (i - 1) * cellH - (cellW - cellH) + num4 + 6;
-					if (tohorategy.gi.map[num8].Obj > 0)
+					buildSpr.Info.X = (j - 2) * cellW + rowShift + scrollX + 6;
+					buildSpr.Info.Y = (i - 1) * cellH - (cellW - cellH) + scrollY + 6;
+					if (tohorategy.gi.map[cellIndex].Obj > 0)
 					{
-						spr3.Info.Cell = tohorategy.gi.map[num8].Obj;
-						spr3.Info.Visible = true;
-						spr3.Info.Value = num8;
-						spr3.Info.Alpha = ((tohorategy.sysInfo.Reveal == 0) ? ((float)(int)tohorategy.gi.map[num8].alpha / 255f * (tohorategy.gi.map[num8].UCRate + 1f) / 2f) : 255f);
+						buildSpr.Info.Cell = tohorategy.gi.map[cellIndex].Obj;
+						buildSpr.Info.Visible = true;
+						buildSpr.Info.Value = cellIndex;
+						buildSpr.Info.Alpha = ((tohorategy.sysInfo.Reveal == 0) ? (tohorategy.gi.map[cellIndex].alpha / 255f * (tohorategy.gi.map[cellIndex].UCRate + 1f) / 2f) : 255f);
 					}
 					else
 					{
-						spr3.Info.Visible = false;
+						buildSpr.Info.Visible = false;
 					}
 				}
 				else
 				{
-					spr3.Info.Visible = false;
+					buildSpr.Info.Visible = false;
 				}
 			}
 		}
-		foreach (ButaiInfo item in GI().butai)
+		foreach (ButaiInfo bi in GI().butai)
 		{
-			bool flag = false;
-			Sprite spr4 = getSpr(item.ID);
-			Sprite spr5 = getSpr(item.ID + "s");
-			if (spr4 == null)
+			bool childrenChanged = false;
+			Sprite charaSpr = getSpr(bi.ID);
+			Sprite shadowSpr = getSpr(bi.ID + "s");
+			if (charaSpr == null)
 			{
-				DebugLog(item.ID + " is null");
+				DebugLog(bi.ID + " is null");
 			}
-			if ((item.STAT & eSTAT.RESIDENT) == eSTAT.RESIDENT || (item.STAT & eSTAT.DEAD) == eSTAT.DEAD)
+			if ((bi.STAT & eSTAT.RESIDENT) == eSTAT.RESIDENT || (bi.STAT & eSTAT.DEAD) == eSTAT.DEAD)
 			{
-				spr4.Info.Visible = false;
-				spr5.Info.Visible = false;
+				charaSpr.Info.Visible = false;
+				shadowSpr.Info.Visible = false;
 				continue;
 			}
-			int num10 = item.X + num;
-			int num11 = item.Y + num2;
-			int num12 = 0;
-			if (item.Y % 2 == 0)
+			int viewX = bi.X + scrollCol;
+			int viewY = bi.Y + scrollRow;
+			int rowShift = 0;
+			if (bi.Y % 2 == 0)
 			{
-				num12 = cellW / 2;
+				rowShift = cellW / 2;
 			}
-			int num13 = -1 * num;
-			int num14 = -1 * num2;
-			if (num13 <= item.X && item.X < num13 + cols && num14 <= item.Y && item.Y < num14 + rows)
+			int leftX = -1 * scrollCol;
+			int topY = -1 * scrollRow;
+			if (leftX <= bi.X && bi.X < leftX + cols && topY <= bi.Y && bi.Y < topY + rows)
 			{
-				item.degree += 30;
-				if (item.degree > 360)
+				bi.degree += 30;
+				if (bi.degree > 360)
 				{
-					item.degree -= 360;
+					bi.degree -= 360;
 				}
-				int num15 = 0;
-				if (item.isFlying())
+				int flying = 0;
+				if (bi.isFlying())
 				{
-					num15 = 1;
+					flying = 1;
 				}
 				if (Environment.TickCount % 3 == 0)
 				{
-					if (spr4.Info.Cell == 0)
+					if (charaSpr.Info.Cell == 0)
 					{
-						spr4.Info.Cell = ((!item.isIdle()) ? 1 : 2);
+						charaSpr.Info.Cell = ((!bi.isIdle()) ? 1 : 2);
 					}
 					else
 					{
-						spr4.Info.Cell = 0;
+						charaSpr.Info.Cell = 0;
 					}
 				}
-				spr4.Info.X = (num10 - 2) * cellW + num12 + num3 + 6;
-				spr4.Info.Y = (num11 - 1) * cellH - (cellW - cellH) + num4 + 6 + (short)(Mathf.Sin((float)Math.PI / 180f * (float)(int)item.degree) * 8f - 32f) * num15;
-				spr4.Info.Z = num10 + num11 * MAP.MapWidth * 2 + 5000 + MAP.MapWidth;
-				spr4.Info.Visible = ((tohorategy.sysInfo.Reveal == 0 && tohorategy.gi.map[item.X + item.Y * MAP.MapWidth].alpha <= 128) ? false : true);
-				base.gameMgr.changeZorder(spr4);
-				int index = item.X + item.Y * MAP.MapWidth;
-				if (item.isAlive())
+				charaSpr.Info.X = (viewX - 2) * cellW + rowShift + scrollX + 6;
+				charaSpr.Info.Y = (viewY - 1) * cellH - (cellW - cellH) + scrollY + 6 + (short)(Mathf.Sin((float)Math.PI / 180f * bi.degree) * 8f - 32f) * flying;
+				charaSpr.Info.Z = viewX + viewY * MAP.MapWidth * 2 + 5000 + MAP.MapWidth;
+				charaSpr.Info.Visible = ((tohorategy.sysInfo.Reveal == 0 && tohorategy.gi.map[bi.X + bi.Y * MAP.MapWidth].alpha <= 128) ? false : true);
+				base.gameMgr.changeZorder(charaSpr);
+				int index = bi.X + bi.Y * MAP.MapWidth;
+				if (bi.isAlive())
 				{
-					spr4.Info.Alpha = ((!tohorategy.gi.map[index].isAltarOrCapital()) ? 1f : 0.7f);
+					charaSpr.Info.Alpha = ((!tohorategy.gi.map[index].isAltarOrCapital()) ? 1f : 0.7f);
 				}
-				spr5.Info.X = spr4.Info.X;
-				spr5.Info.Y = (num11 - 1) * cellH - (cellW - cellH) + num4 + 6;
-				spr5.Info.Z = spr4.Info.Z - 1;
-				spr5.Info.Visible = spr4.Info.Visible;
-				base.gameMgr.changeZorder(spr5);
-				if (item.Hpbar == null && item.Checked)
+				shadowSpr.Info.X = charaSpr.Info.X;
+				shadowSpr.Info.Y = (viewY - 1) * cellH - (cellW - cellH) + scrollY + 6;
+				shadowSpr.Info.Z = charaSpr.Info.Z - 1;
+				shadowSpr.Info.Visible = charaSpr.Info.Visible;
+				base.gameMgr.changeZorder(shadowSpr);
+				if (bi.Hpbar == null && bi.Checked)
 				{
-					bool show = (tohorategy.sysInfo.Reveal == 0 && tohorategy.gi.map[item.X + item.Y * MAP.MapWidth].alpha < byte.MaxValue) ? false : true;
-					int num16 = item.HP * 50 / item.getMaxHP();
-					item.Hpbar = MakeSprite(spr4.Info.Name + "Hpbar", "FrmSlg", 23, 0, num16, 4, 458, 152, num16, 4, 0, 0, show, spr4, eGAMEMODE.GM_MAP);
-					int num17 = item.MP * 50 / item.getMaxMP();
-					item.Mpbar = MakeSprite(spr4.Info.Name + "Mpbar", "FrmSlg", 23, 4, num17, 4, 458, 156, num17, 4, 0, 0, show, spr4, eGAMEMODE.GM_MAP);
-					flag = true;
+					bool show = (tohorategy.sysInfo.Reveal == 0 && tohorategy.gi.map[bi.X + bi.Y * MAP.MapWidth].alpha < byte.MaxValue) ? false : true;
+					int hpWidth = bi.HP * 50 / bi.getMaxHP();
+					bi.Hpbar = MakeSprite(charaSpr.Info.Name + "Hpbar", "FrmSlg", 23, 0, hpWidth, 4, 458, 152, hpWidth, 4, 0, 0, show, charaSpr, eGAMEMODE.GM_MAP);
+					int mpWidth = bi.MP * 50 / bi.getMaxMP();
+					bi.Mpbar = MakeSprite(charaSpr.Info.Name + "Mpbar", "FrmSlg", 23, 4, mpWidth, 4, 458, 156, mpWidth, 4, 0, 0, show, charaSpr, eGAMEMODE.GM_MAP);
+					childrenChanged = true;
 				}
-				if (item.Hpbar != null)
+				if (bi.Hpbar != null)
 				{
-					if (item.Checked)
+					if (bi.Checked)
 					{
-						int num18 = item.HP * 50 / item.getMaxHP();
-						item.Hpbar.Info.Width = num18;
-						item.Hpbar.Info.UW = num18;
-						item.Hpbar.Info.scaleU = 1f;
-						item.Hpbar.Info.Visible = true;
-						int num19 = item.MP * 50 / item.getMaxMP();
-						item.Mpbar.Info.Width = num19;
-						item.Mpbar.Info.UW = num19;
-						item.Mpbar.Info.scaleU = 1f;
-						item.Mpbar.Info.Visible = false;
-						flag = true;
+						int hpWidth = bi.HP * 50 / bi.getMaxHP();
+						bi.Hpbar.Info.Width = hpWidth;
+						bi.Hpbar.Info.UW = hpWidth;
+						bi.Hpbar.Info.scaleU = 1f;
+						bi.Hpbar.Info.Visible = true;
+						int mpWidth = bi.MP * 50 / bi.getMaxMP();
+						bi.Mpbar.Info.Width = mpWidth;
+						bi.Mpbar.Info.UW = mpWidth;
+						bi.Mpbar.Info.scaleU = 1f;
+						bi.Mpbar.Info.Visible = false;
+						childrenChanged = true;
 					}
 					else
 					{
-						spr4.ChildList.Remove(item.Hpbar);
-						spr4.ChildList.Remove(item.Mpbar);
-						base.gameMgr.deleteSprite(item.Hpbar);
-						base.gameMgr.deleteSprite(item.Mpbar);
-						item.Hpbar = null;
-						item.Mpbar = null;
-						flag = true;
+						charaSpr.ChildList.Remove(bi.Hpbar);
+						charaSpr.ChildList.Remove(bi.Mpbar);
+						base.gameMgr.deleteSprite(bi.Hpbar);
+						base.gameMgr.deleteSprite(bi.Mpbar);
+						bi.Hpbar = null;
+						bi.Mpbar = null;
+						childrenChanged = true;
 					}
 				}
-				if (item.sprStat == null && (item.STAT & eSTAT.DOING) == eSTAT.DOING)
+				if (bi.sprStat == null && (bi.STAT & eSTAT.DOING) == eSTAT.DOING)
 				{
 					SpriteInfo spriteInfo = new SpriteInfo();
-					spriteInfo.Name = spr4.Info.Name + "sub";
+					spriteInfo.Name = charaSpr.Info.Name + "sub";
 					spriteInfo.Type = eSpriteType.ST_PLANE;
 					spriteInfo.File = "Anim_Action";
 					spriteInfo.Width = 64;
 					spriteInfo.Height = 64;
-					spriteInfo.U = (((item.STAT & eSTAT.PRAYING) == eSTAT.PRAYING) ? 128 : 0);
+					spriteInfo.U = (((bi.STAT & eSTAT.PRAYING) == eSTAT.PRAYING) ? 128 : 0);
 					spriteInfo.V = 0;
 					spriteInfo.Col = 2;
 					spriteInfo.Cell = 0;
 					spriteInfo.X = 0;
 					spriteInfo.Y = -16;
-					spriteInfo.Z = spr4.Info.Z + 1;
-					spriteInfo.Visible = ((tohorategy.sysInfo.Reveal == 0 && tohorategy.gi.map[item.X + item.Y * MAP.MapWidth].alpha < byte.MaxValue) ? false : true);
+					spriteInfo.Z = charaSpr.Info.Z + 1;
+					spriteInfo.Visible = ((tohorategy.sysInfo.Reveal == 0 && tohorategy.gi.map[bi.X + bi.Y * MAP.MapWidth].alpha < byte.MaxValue) ? false : true);
 					spriteInfo.Enabled = false;
-					Sprite sprite6 = base.gameMgr.preCreateSprite(spriteInfo);
-					base.gameMgr.createNewSprite(eGAMEMODE.GM_MAP, sprite6);
-					item.sprStat = sprite6;
-					spr4.Info.Affiliation = UID;
-					spr4.ChildList.Add(sprite6);
+					Sprite statSpr = base.gameMgr.preCreateSprite(spriteInfo);
+					base.gameMgr.createNewSprite(eGAMEMODE.GM_MAP, statSpr);
+					bi.sprStat = statSpr;
+					charaSpr.Info.Affiliation = UID;
+					charaSpr.ChildList.Add(statSpr);
 					spriteInfo = new SpriteInfo();
-					spriteInfo.Name = spr4.Info.Name + "prg";
+					spriteInfo.Name = charaSpr.Info.Name + "prg";
 					spriteInfo.Type = eSpriteType.ST_PLANE;
 					spriteInfo.File = "FrmSlg";
 					spriteInfo.Width = 1;
@@ -3109,34 +3109,34 @@ public class GM_MAP : GameModeEx
 					spriteInfo.Cell = 0;
 					spriteInfo.X = 0;
 					spriteInfo.Y = 88;
-					spriteInfo.Z = spr4.Info.Z + 2;
-					spriteInfo.Visible = ((tohorategy.sysInfo.Reveal == 0 && tohorategy.gi.map[item.X + item.Y * MAP.MapWidth].alpha < byte.MaxValue) ? false : true);
+					spriteInfo.Z = charaSpr.Info.Z + 2;
+					spriteInfo.Visible = ((tohorategy.sysInfo.Reveal == 0 && tohorategy.gi.map[bi.X + bi.Y * MAP.MapWidth].alpha < byte.MaxValue) ? false : true);
 					spriteInfo.Enabled = false;
-					Sprite sprite7 = base.gameMgr.preCreateSprite(spriteInfo);
-					base.gameMgr.createNewSprite(eGAMEMODE.GM_MAP, sprite7);
-					spr4.ChildList.Add(sprite7);
-					sprite6.Info.obj = sprite7;
-					flag = true;
+					Sprite progressSpr = base.gameMgr.preCreateSprite(spriteInfo);
+					base.gameMgr.createNewSprite(eGAMEMODE.GM_MAP, progressSpr);
+					charaSpr.ChildList.Add(progressSpr);
+					statSpr.Info.obj = progressSpr;
+					childrenChanged = true;
 				}
-				if (item.sprStat != null)
+				if (bi.sprStat != null)
 				{
-					flag = true;
-					if ((item.STAT & eSTAT.DOING) == eSTAT.DOING)
+					childrenChanged = true;
+					if ((bi.STAT & eSTAT.DOING) == eSTAT.DOING)
 					{
-						item.sprStat.Info.Cell++;
-						item.sprStat.Info.Visible = ((tohorategy.sysInfo.Reveal == 0 && tohorategy.gi.map[item.X + item.Y * MAP.MapWidth].alpha < byte.MaxValue) ? false : true);
-						if (item.sprStat.Info.Cell > 3)
+						bi.sprStat.Info.Cell++;
+						bi.sprStat.Info.Visible = ((tohorategy.sysInfo.Reveal == 0 && tohorategy.gi.map[bi.X + bi.Y * MAP.MapWidth].alpha < byte.MaxValue) ? false : true);
+						if (bi.sprStat.Info.Cell > 3)
 						{
-							item.sprStat.Info.Cell = 0;
+							bi.sprStat.Info.Cell = 0;
 						}
-						Sprite sprite8 = (Sprite)item.sprStat.Info.obj;
-						sprite8.Info.Visible = ((tohorategy.sysInfo.Reveal == 0 && tohorategy.gi.map[item.X + item.Y * MAP.MapWidth].alpha < byte.MaxValue) ? false : true);
-						sprite8.Info.Width = item.DoingRate;
-						sprite8.Info.UW = item.DoingRate;
-						sprite8.Info.scaleU = 1f;
-						if (item.CampNo == GI().PlayerID && item.sprStat.Info.Cell == 3)
+						Sprite progressSpr = (Sprite)bi.sprStat.Info.obj;
+						progressSpr.Info.Visible = ((tohorategy.sysInfo.Reveal == 0 && tohorategy.gi.map[bi.X + bi.Y * MAP.MapWidth].alpha < byte.MaxValue) ? false : true);
+						progressSpr.Info.Width = bi.DoingRate;
+						progressSpr.Info.UW = bi.DoingRate;
+						progressSpr.Info.scaleU = 1f;
+						if (bi.CampNo == GI().PlayerID && bi.sprStat.Info.Cell == 3)
 						{
-							if ((item.STAT & eSTAT.PRAYING) == eSTAT.PRAYING)
+							if ((bi.STAT & eSTAT.PRAYING) == eSTAT.PRAYING)
 							{
 								base.gameMgr.PlaySe("se092");
 							}
@@ -3148,60 +3148,60 @@ public class GM_MAP : GameModeEx
 					}
 					else
 					{
-						Sprite sprite9 = getSpr(spr4.Info.Name + "sub");
-						spr4.ChildList.Remove(sprite9);
-						base.gameMgr.deleteSprite(sprite9);
-						item.sprStat = null;
-						sprite9 = getSpr(spr4.Info.Name + "prg");
-						spr4.ChildList.Remove(sprite9);
-						base.gameMgr.deleteSprite(sprite9);
-						flag = true;
+						Sprite childSpr = getSpr(charaSpr.Info.Name + "sub");
+						charaSpr.ChildList.Remove(childSpr);
+						base.gameMgr.deleteSprite(childSpr);
+						bi.sprStat = null;
+						childSpr = getSpr(charaSpr.Info.Name + "prg");
+						charaSpr.ChildList.Remove(childSpr);
+						base.gameMgr.deleteSprite(childSpr);
+						childrenChanged = true;
 					}
 				}
 			}
 			else
 			{
-				spr4.Info.Visible = false;
-				spr5.Info.Visible = false;
-				if (item.sprStat != null)
+				charaSpr.Info.Visible = false;
+				shadowSpr.Info.Visible = false;
+				if (bi.sprStat != null)
 				{
-					item.sprStat.Info.Visible = false;
-					((Sprite)item.sprStat.Info.obj).Info.Visible = false;
+					bi.sprStat.Info.Visible = false;
+					((Sprite)bi.sprStat.Info.obj).Info.Visible = false;
 				}
-				if (item.Hpbar != null)
+				if (bi.Hpbar != null)
 				{
-					item.Hpbar.Info.Visible = false;
-					item.Mpbar.Info.Visible = false;
+					bi.Hpbar.Info.Visible = false;
+					bi.Mpbar.Info.Visible = false;
 				}
 			}
-			if (flag)
+			if (childrenChanged)
 			{
-				spr4.updateChildPosition();
+				charaSpr.updateChildPosition();
 			}
 		}
-		Sprite spr6 = getSpr("DestCursor");
-		if (spr6.Info.Visible)
+		Sprite cursorSpr = getSpr("DestCursor");
+		if (cursorSpr.Info.Visible)
 		{
-			int num20 = (int)target.x + num;
-			int num21 = (int)target.y + num2;
-			int num22 = 0;
+			int viewX = (int)target.x + scrollCol;
+			int viewY = (int)target.y + scrollRow;
+			int rowShift = 0;
 			if ((int)target.y % 2 == 0)
 			{
-				num22 = cellW / 2;
+				rowShift = cellW / 2;
 			}
-			int num23 = -1 * num;
-			int num24 = -1 * num2;
-			if (num23 <= target.x && target.x < num23 + cols && num24 <= target.y && target.y < num24 + rows)
+			int leftX = -1 * scrollCol;
+			int topY = -1 * scrollRow;
+			if (leftX <= target.x && target.x < leftX + cols && topY <= target.y && target.y < topY + rows)
 			{
-				spr6.Info.X = (num20 - 2) * cellW + num22 + num3 + 6;
-				spr6.Info.Y = (num21 - 1) * cellH - (cellW - cellH) + num4 + 6;
-				spr6.Info.Z = num20 + num21 * MAP.MapWidth * 2 + 5000 + MAP.MapWidth;
-				spr6.Info.Visible = true;
-				base.gameMgr.changeZorder(spr6);
+				cursorSpr.Info.X = (viewX - 2) * cellW + rowShift + scrollX + 6;
+				cursorSpr.Info.Y = (viewY - 1) * cellH - (cellW - cellH) + scrollY + 6;
+				cursorSpr.Info.Z = viewX + viewY * MAP.MapWidth * 2 + 5000 + MAP.MapWidth;
+				cursorSpr.Info.Visible = true;
+				base.gameMgr.changeZorder(cursorSpr);
 			}
 			else
 			{
-				spr6.Info.Visible = false;
+				cursorSpr.Info.Visible = false;
 			}
 		}
 		else
@@ -3221,21 +3221,21 @@ public class GM_MAP : GameModeEx
 			Common.Swap(ref y, ref dy);
 		}
 		collect = new ArrayList();
-		foreach (ButaiInfo item in GI().butai)
+		foreach (ButaiInfo bi in GI().butai)
 		{
-			item.Checked = false;
+			bi.Checked = false;
 		}
-		foreach (ButaiInfo item2 in GI().butai)
+		foreach (ButaiInfo bi in GI().butai)
 		{
-			if (!item2.Checked && item2.CampNo == GI().PlayerID)
+			if (!bi.Checked && bi.CampNo == GI().PlayerID)
 			{
-				Vector2 vector = chgMAPXY2XY(item2.X, item2.Y);
-				vector.y -= 36f;
-				if (Common.OverlapRect(new Rect((int)vector.x, (int)vector.y + (cellW - cellH), cellW, cellH), new Rect(x, y, dx - x, dy - y)))
+				Vector2 pos = chgMAPXY2XY(bi.X, bi.Y);
+				pos.y -= 36f;
+				if (Common.OverlapRect(new Rect((int)pos.x, (int)pos.y + (cellW - cellH), cellW, cellH), new Rect(x, y, dx - x, dy - y)))
 				{
-					DebugLog("overlap x,y=(" + vector.x + ", " + (vector.y + (float)(cellW - cellH)) + ") - x,y=(" + (vector.x + (float)cellW) + ", " + (vector.y + (float)cellW) + " IN x,y=(" + x + ", " + y + ") - x,y=(" + dx + ", " + dy + ")");
-					item2.Checked = true;
-					collect.Add(item2);
+					DebugLog("overlap x,y=(" + pos.x + ", " + (pos.y + (cellW - cellH)) + ") - x,y=(" + (pos.x + cellW) + ", " + (pos.y + cellW) + " IN x,y=(" + x + ", " + y + ") - x,y=(" + dx + ", " + dy + ")");
+					bi.Checked = true;
+					collect.Add(bi);
 				}
 			}
 		}
@@ -3333,7 +3333,7 @@ public class GM_MAP : GameModeEx
 				{
 					tohorategy.gi.map[i].alpha = 0;
 				}
-				tohorategy.gi.map[i].alpha = (byte)((float)(int)tohorategy.gi.map[i].alpha * 0.95f);
+				tohorategy.gi.map[i].alpha = (byte)(tohorategy.gi.map[i].alpha * 0.95f);
 			}
 		}
 		for (int j = 0; j < build.Count; j++)
@@ -3344,12 +3344,12 @@ public class GM_MAP : GameModeEx
 			{
 				continue;
 			}
-			int num = 0;
+			int magicLevel = 0;
 			if (((TOHORATEGY)base.gameMgr).buildInfo[cellInfo.Obj + 13].bldCap == eBldCap.MAGIC)
 			{
-				num = ((TOHORATEGY)base.gameMgr).buildInfo[cellInfo.Obj + 13].level - 1;
+				magicLevel = ((TOHORATEGY)base.gameMgr).buildInfo[cellInfo.Obj + 13].level - 1;
 			}
-			SetUnderInfl(cellInfo.X, cellInfo.Y, cellInfo.Ocp, range, num);
+			SetUnderInfl(cellInfo.X, cellInfo.Y, cellInfo.Ocp, range, magicLevel);
 		}
 		for (int k = 0; k < MAP.MapWidth * MAP.MapHeight; k++)
 		{
@@ -3357,19 +3357,19 @@ public class GM_MAP : GameModeEx
 			{
 				continue;
 			}
-			int num2 = 0;
-			int num3 = -1;
+			int maxInfl = 0;
+			int owner = -1;
 			for (int l = 0; l < GI().camp.Count; l++)
 			{
-				if (num2 < tohorategy.gi.map[k].Own[l + 1])
+				if (maxInfl < tohorategy.gi.map[k].Own[l + 1])
 				{
-					num3 = l + 1;
-					num2 = tohorategy.gi.map[k].Own[l + 1];
+					owner = l + 1;
+					maxInfl = tohorategy.gi.map[k].Own[l + 1];
 				}
 			}
-			if (num3 > 0)
+			if (owner > 0)
 			{
-				tohorategy.gi.map[k].Ocp = (byte)num3;
+				tohorategy.gi.map[k].Ocp = (byte)owner;
 			}
 		}
 	}
@@ -3380,38 +3380,37 @@ public class GM_MAP : GameModeEx
 		{
 			for (int j = 0; j < MAP.MapWidth; j++)
 			{
-				int num = j + i * MAP.MapWidth;
-				CellInfo cellInfo = tohorategy.gi.map[num];
-				byte b = 0;
+				CellInfo cellInfo = tohorategy.gi.map[j + i * MAP.MapWidth];
+				byte sameOwner = 0;
 				if (cellInfo.Ocp == 0)
 				{
 					continue;
 				}
 				if (getAroundCellInfo(j, i, eAround.LEFTUP).Ocp == cellInfo.Ocp)
 				{
-					b |= 1;
+					sameOwner |= 1;
 				}
 				if (getAroundCellInfo(j, i, eAround.LEFT).Ocp == cellInfo.Ocp)
 				{
-					b |= 2;
+					sameOwner |= 2;
 				}
 				if (getAroundCellInfo(j, i, eAround.LEFTDOWN).Ocp == cellInfo.Ocp)
 				{
-					b |= 4;
+					sameOwner |= 4;
 				}
 				if (getAroundCellInfo(j, i, eAround.RIGHTDOWN).Ocp == cellInfo.Ocp)
 				{
-					b |= 8;
+					sameOwner |= 8;
 				}
 				if (getAroundCellInfo(j, i, eAround.RIGHT).Ocp == cellInfo.Ocp)
 				{
-					b |= 0x10;
+					sameOwner |= 0x10;
 				}
 				if (getAroundCellInfo(j, i, eAround.RIGHTUP).Ocp == cellInfo.Ocp)
 				{
-					b |= 0x20;
+					sameOwner |= 0x20;
 				}
-				cellInfo.Mask = (byte)(b ^ 0x3F);
+				cellInfo.Mask = (byte)(sameOwner ^ 0x3F);
 			}
 		}
 	}
@@ -3450,10 +3449,10 @@ public class GM_MAP : GameModeEx
 
 	private UserCardInfo entryProductiveCard(int campno, string cid)
 	{
-		int num = tohorategy.deck[campno - 1].Indexof(cid);
-		if (num >= 0)
+		int existing = tohorategy.deck[campno - 1].Indexof(cid);
+		if (existing >= 0)
 		{
-			return tohorategy.deck[campno - 1][num];
+			return tohorategy.deck[campno - 1][existing];
 		}
 		CardInfo cardInfo = tohorategy.CharaData(cid);
 		int index = tohorategy.deck[campno - 1].AddNew(cardInfo);
@@ -3488,22 +3487,22 @@ public class GM_MAP : GameModeEx
 
 	public void reentryButai()
 	{
-		foreach (ButaiInfo item in GI().butai)
+		foreach (ButaiInfo bi in GI().butai)
 		{
-			UserCardInfo userCardInfo = CardData(item.CampNo, item.UID);
-			item.degree = UnityEngine.Random.Range(0, 360);
-			item.setCardList(tohorategy.deck[item.CampNo - 1]);
-			makeCharaSprite(userCardInfo.ID, item);
+			UserCardInfo userCardInfo = CardData(bi.CampNo, bi.UID);
+			bi.degree = UnityEngine.Random.Range(0, 360);
+			bi.setCardList(tohorategy.deck[bi.CampNo - 1]);
+			makeCharaSprite(userCardInfo.ID, bi);
 		}
 	}
 
 	public ButaiInfo getButaiInfo(string id)
 	{
-		foreach (ButaiInfo item in GI().butai)
+		foreach (ButaiInfo bi in GI().butai)
 		{
-			if (item.ID == id)
+			if (bi.ID == id)
 			{
-				return item;
+				return bi;
 			}
 		}
 		return new ButaiInfo();
@@ -3512,11 +3511,11 @@ public class GM_MAP : GameModeEx
 	public ButaiInfo getButaiInfo(int x, int y)
 	{
 		ButaiInfo result = new ButaiInfo();
-		foreach (ButaiInfo item in GI().butai)
+		foreach (ButaiInfo bi in GI().butai)
 		{
-			if (item.X == x && item.Y == y && result.Z < item.Z)
+			if (bi.X == x && bi.Y == y && result.Z < bi.Z)
 			{
-				result = item;
+				result = bi;
 			}
 		}
 		return result;
@@ -3525,11 +3524,11 @@ public class GM_MAP : GameModeEx
 	public ButaiInfo getButaiInfo(int x, int y, int z)
 	{
 		ButaiInfo result = new ButaiInfo();
-		foreach (ButaiInfo item in GI().butai)
+		foreach (ButaiInfo bi in GI().butai)
 		{
-			if (item.X == x && item.Y == y && result.Z < item.Z && item.Z < z)
+			if (bi.X == x && bi.Y == y && result.Z < bi.Z && bi.Z < z)
 			{
-				result = item;
+				result = bi;
 			}
 		}
 		return result;
@@ -3537,70 +3536,70 @@ public class GM_MAP : GameModeEx
 
 	public CellInfo getAroundCellInfo(int x, int y, eAround ard)
 	{
-		int num = 0;
-		int num2 = 0;
+		int dx = 0;
+		int dy = 0;
 		switch (ard)
 		{
 		case eAround.LEFTUP:
 			if (y % 2 == 0)
 			{
-				num = 0;
-				num2 = -1;
+				dx = 0;
+				dy = -1;
 			}
 			else
 			{
-				num = -1;
-				num2 = -1;
+				dx = -1;
+				dy = -1;
 			}
 			break;
 		case eAround.RIGHTUP:
 			if (y % 2 == 0)
 			{
-				num = 1;
-				num2 = -1;
+				dx = 1;
+				dy = -1;
 			}
 			else
 			{
-				num = 0;
-				num2 = -1;
+				dx = 0;
+				dy = -1;
 			}
 			break;
 		case eAround.LEFT:
-			num = -1;
-			num2 = 0;
+			dx = -1;
+			dy = 0;
 			break;
 		case eAround.RIGHT:
-			num = 1;
-			num2 = 0;
+			dx = 1;
+			dy = 0;
 			break;
 		case eAround.LEFTDOWN:
 			if (y % 2 == 0)
 			{
-				num = 0;
-				num2 = 1;
+				dx = 0;
+				dy = 1;
 			}
 			else
 			{
-				num = -1;
-				num2 = 1;
+				dx = -1;
+				dy = 1;
 			}
 			break;
 		case eAround.RIGHTDOWN:
 			if (y % 2 == 0)
 			{
-				num = 1;
-				num2 = 1;
+				dx = 1;
+				dy = 1;
 			}
 			else
 			{
-				num = 0;
-				num2 = 1;
+				dx = 0;
+				dy = 1;
 			}
 			break;
 		}
-		if (0 <= x + num && x + num < MAP.MapWidth && 0 <= y + num2 && y + num2 < MAP.MapHeight)
+		if (0 <= x + dx && x + dx < MAP.MapWidth && 0 <= y + dy && y + dy < MAP.MapHeight)
 		{
-			return tohorategy.gi.map[x + num + (y + num2) * MAP.MapWidth];
+			return tohorategy.gi.map[x + dx + (y + dy) * MAP.MapWidth];
 		}
 		return new CellInfo();
 	}
