@@ -3703,8 +3703,8 @@ public class GM_MAP : GameModeEx
 				spr.Info.Y += spr.Info.Height;
 				spr.Info.Height *= -1;
 			}
-			spr.Info.scaleU = (float)spr.Info.Width / (float)spr.Info.UW;
-			spr.Info.scaleV = (float)spr.Info.Height / (float)spr.Info.VH;
+			spr.Info.scaleU = (float)spr.Info.Width / spr.Info.UW;
+			spr.Info.scaleV = (float)spr.Info.Height / spr.Info.VH;
 			collectButaiInRect((int)DragPos.x, (int)DragPos.y, (int)base.gameMgr.nowCursor.x, (int)base.gameMgr.nowCursor.y);
 			if (collect.Count > 0)
 			{
@@ -3714,23 +3714,22 @@ public class GM_MAP : GameModeEx
 		else if (bMapDrag)
 		{
 			bMapDragging = true;
-			Vector3 origin = base.gameMgr.nowCursor - DragPos;
-			Vector3 origin2 = home;
-			home.x += (int)origin.x;
-			home.y += (int)origin.y;
-			if ((float)home.x > (float)cellW)
+			Vector3 delta = base.gameMgr.nowCursor - DragPos;
+			home.x += (int)delta.x;
+			home.y += (int)delta.y;
+			if (home.x > cellW)
 			{
 				home.x = cellW;
 			}
-			if ((float)((cols - MAP.MapWidth - 1) * cellW - cellW / 2 + 6) > (float)home.x)
+			if ((cols - MAP.MapWidth - 1) * cellW - cellW / 2 + 6 > home.x)
 			{
 				home.x = (cols - MAP.MapWidth - 1) * cellW - cellW / 2 + 6;
 			}
-			if ((float)home.y > (float)(cellH * 2))
+			if (home.y > cellH * 2)
 			{
 				home.y = cellH * 2;
 			}
-			if ((float)((rows - MAP.MapHeight - 1) * cellH) > (float)home.y)
+			if ((rows - MAP.MapHeight - 1) * cellH > home.y)
 			{
 				home.y = (rows - MAP.MapHeight - 1) * cellH;
 			}
@@ -3794,9 +3793,9 @@ public class GM_MAP : GameModeEx
 	private bool CharaSelecting(object obj)
 	{
 		Sprite sprite = (Sprite)obj;
-		int num = (int)sprite.Info.Value % MAP.MapWidth;
-		int num2 = (int)sprite.Info.Value / MAP.MapWidth;
-		return CharaSelecting(num, num2);
+		int x = (int)sprite.Info.Value % MAP.MapWidth;
+		int y = (int)sprite.Info.Value / MAP.MapWidth;
+		return CharaSelecting(x, y);
 	}
 
 	private bool CharaSelecting(int x, int y)
@@ -3831,24 +3830,24 @@ public class GM_MAP : GameModeEx
 						currentBi.Dest = string.Empty;
 					}
 				}
-				CellInfo item = new CellInfo();
+				CellInfo oldDest = new CellInfo();
 				if (currentBi.DX >= 0 && currentBi.DY >= 0)
 				{
-					item = tohorategy.gi.map[currentBi.DX + currentBi.DY * MAP.MapWidth];
-					if (item.Obj == 158)
+					oldDest = tohorategy.gi.map[currentBi.DX + currentBi.DY * MAP.MapWidth];
+					if (oldDest.Obj == 158)
 					{
-						item.Obj = 0;
-						item.Constructor = null;
-						build.Remove(item);
+						oldDest.Obj = 0;
+						oldDest.Constructor = null;
+						build.Remove(oldDest);
 					}
 				}
 				currentBi.DX = x;
 				currentBi.DY = y;
 				currentBi.route.Clear();
-				currentBi.STAT &= (eSTAT)(-2);
+				currentBi.STAT &= ~eSTAT.RESIDENT;
 				if ((currentBi.STAT & eSTAT.CHOOSING) == eSTAT.CHOOSING && cellInfo.isEnableToBuild())
 				{
-					currentBi.STAT &= (eSTAT)(-1025);
+					currentBi.STAT &= ~eSTAT.CHOOSING;
 					currentBi.setSTAT(eSTAT.BUILDING);
 					cellInfo.Obj = 158;
 					cellInfo.Constructor = currentBi;
@@ -3857,31 +3856,31 @@ public class GM_MAP : GameModeEx
 				}
 				else
 				{
-					currentBi.STAT &= (eSTAT)(-3);
+					currentBi.STAT &= ~eSTAT.BUILDING;
 				}
 				BlinkDestny(x, y);
 			}
 		}
 		if (collect.Count > 0)
 		{
-			foreach (ButaiInfo item2 in collect)
+			foreach (ButaiInfo bi in collect)
 			{
-				if (buttaiInfo != item2)
+				if (buttaiInfo != bi)
 				{
 					if (buttaiInfo.Z >= 0)
 					{
-						item2.Dest = buttaiInfo.ID;
+						bi.Dest = buttaiInfo.ID;
 					}
-					else if (item2.Dest != null && item2.Dest.IndexOf("B_") == 0)
+					else if (bi.Dest != null && bi.Dest.IndexOf("B_") == 0)
 					{
-						item2.Dest = string.Empty;
+						bi.Dest = string.Empty;
 					}
 				}
-				DebugLog(item2.CallSign + " 集団移動 = " + x + " , " + y);
-				item2.route.Clear();
-				item2.DX = x;
-				item2.DY = y;
-				item2.Checked = false;
+				DebugLog(bi.CallSign + " 集団移動 = " + x + " , " + y);
+				bi.route.Clear();
+				bi.DX = x;
+				bi.DY = y;
+				bi.Checked = false;
 				base.gameMgr.PlaySe("se020");
 			}
 			collect.Clear();
@@ -3911,18 +3910,18 @@ public class GM_MAP : GameModeEx
 			butaiInfo.MasterID = summonInfo.butai.ID;
 			summonInfo.butai.nSummon++;
 		}
-		eHexDir eHexDir = (eHexDir)(int)((Sprite)obj).Info.Value;
-		DebugLog("spr d= " + eHexDir);
-		CellInfo uniHex = getUniHex(summonInfo.x, summonInfo.y, eHexDir);
+		eHexDir dir = (eHexDir)(int)((Sprite)obj).Info.Value;
+		DebugLog("spr d= " + dir);
+		CellInfo uniHex = getUniHex(summonInfo.x, summonInfo.y, dir);
 		butaiInfo.X = uniHex.X;
 		butaiInfo.Y = uniHex.Y;
 		butaiInfo.Z = 0;
 		butaiInfo.STAT = eSTAT.NORMAL;
 		butaiInfo.CampNo = summonInfo.butai.CampNo;
-		getSpr("Summon" + ((int)(eHexDir + 1))).startAnime(0, 4, 0.1f, false);
+		getSpr("Summon" + ((int)(dir + 1))).startAnime(0, 4, 0.1f, false);
 		for (int i = 1; i < 7; i++)
 		{
-			if ((int)(eHexDir + 1) != i)
+			if ((int)(dir + 1) != i)
 			{
 				getSpr("Summon" + i).Info.Visible = false;
 			}
@@ -3964,26 +3963,25 @@ public class GM_MAP : GameModeEx
 		}
 		if ((stat & eGameStatus.Summoning) != 0)
 		{
-			bool flag = false;
+			bool summoned = false;
 			Sprite sprite = (Sprite)obj;
-			int num = (int)sprite.Info.Value % MAP.MapWidth;
-			int num2 = (int)sprite.Info.Value / MAP.MapWidth;
+			int x = (int)sprite.Info.Value % MAP.MapWidth;
+			int y = (int)sprite.Info.Value / MAP.MapWidth;
 			for (int i = 1; i < 7; i++)
 			{
 				getSpr("Summon" + i).Info.Visible = false;
 			}
 			foreach (string key in checkTerrain.Keys)
 			{
-				int num3 = num * 1000 + num2;
-				if (key == num3.ToString())
+				if (key == (x * 1000 + y).ToString())
 				{
-					Sprite sprite2 = (Sprite)checkTerrain[key];
-					sprite2.OnLClick(sprite2);
-					flag = true;
+					Sprite summonSpr = (Sprite)checkTerrain[key];
+					summonSpr.OnLClick(summonSpr);
+					summoned = true;
 				}
 			}
 			stat &= eGameStatus.ModeMask;
-			if (!flag)
+			if (!summoned)
 			{
 				openButaiPanel();
 			}
@@ -4076,17 +4074,17 @@ public class GM_MAP : GameModeEx
 			{
 				if (collect.Count > 0)
 				{
-					foreach (ButaiInfo item in collect)
+					foreach (ButaiInfo bi in collect)
 					{
-						if (item.isFlying())
+						if (bi.isFlying())
 						{
-							item.Z = 0;
+							bi.Z = 0;
 						}
 						else
 						{
-							item.Z = 1;
+							bi.Z = 1;
 						}
-						item.setSTAT(eSTAT.NORMAL);
+						bi.setSTAT(eSTAT.NORMAL);
 					}
 				}
 			}
@@ -4142,27 +4140,27 @@ public class GM_MAP : GameModeEx
 
 	public CellInfo getUniHex(int x, int y, eHexDir hd)
 	{
-		int num = 0;
-		int num2 = 0;
-		bool flag = false;
-		bool flag2 = false;
+		int dx = 0;
+		int dy = 0;
+		bool xInMap = false;
+		bool yInMap = false;
 		switch (hd)
 		{
 		case eHexDir.LeftTop:
 			if (y % 2 == 0)
 			{
-				num = 0;
-				flag = true;
+				dx = 0;
+				xInMap = true;
 			}
 			else if (0 < x)
 			{
-				num = -1;
-				flag = true;
+				dx = -1;
+				xInMap = true;
 			}
 			if (0 < y)
 			{
-				num2 = -1;
-				flag2 = true;
+				dy = -1;
+				yInMap = true;
 			}
 			break;
 		case eHexDir.RightTop:
@@ -4170,52 +4168,52 @@ public class GM_MAP : GameModeEx
 			{
 				if (x < MAP.MapWidth - 1)
 				{
-					num = 1;
-					flag = true;
+					dx = 1;
+					xInMap = true;
 				}
 			}
 			else
 			{
-				num = 0;
-				flag = true;
+				dx = 0;
+				xInMap = true;
 			}
 			if (0 < y)
 			{
-				num2 = -1;
-				flag2 = true;
+				dy = -1;
+				yInMap = true;
 			}
 			break;
 		case eHexDir.Left:
 			if (0 < x)
 			{
-				num = -1;
-				flag = true;
+				dx = -1;
+				xInMap = true;
 			}
-			flag2 = true;
+			yInMap = true;
 			break;
 		case eHexDir.Right:
 			if (x < MAP.MapWidth - 1)
 			{
-				num = 1;
-				flag = true;
+				dx = 1;
+				xInMap = true;
 			}
-			flag2 = true;
+			yInMap = true;
 			break;
 		case eHexDir.LeftBottom:
 			if (y % 2 == 0)
 			{
-				num = 0;
-				flag = true;
+				dx = 0;
+				xInMap = true;
 			}
 			else if (0 < x)
 			{
-				num = -1;
-				flag = true;
+				dx = -1;
+				xInMap = true;
 			}
 			if (y < MAP.MapHeight - 1)
 			{
-				num2 = 1;
-				flag2 = true;
+				dy = 1;
+				yInMap = true;
 			}
 			break;
 		case eHexDir.RightBottom:
@@ -4223,26 +4221,26 @@ public class GM_MAP : GameModeEx
 			{
 				if (x < MAP.MapWidth - 1)
 				{
-					num = 1;
-					flag = true;
+					dx = 1;
+					xInMap = true;
 				}
 			}
 			else
 			{
-				num = 0;
-				flag = true;
+				dx = 0;
+				xInMap = true;
 			}
 			if (y < MAP.MapHeight - 1)
 			{
-				num2 = 1;
-				flag2 = true;
+				dy = 1;
+				yInMap = true;
 			}
 			break;
 		}
 		CellInfo result = tohorategy.gi.map[x + y * MAP.MapWidth];
-		if (flag && flag2)
+		if (xInMap && yInMap)
 		{
-			result = tohorategy.gi.map[x + num + (y + num2) * MAP.MapWidth];
+			result = tohorategy.gi.map[x + dx + (y + dy) * MAP.MapWidth];
 		}
 		return result;
 	}
@@ -4291,25 +4289,25 @@ public class GM_MAP : GameModeEx
 
 	public int getHexRange(int x, int y, int dx, int dy)
 	{
-		int num = dx - x;
-		int num2 = dy - y;
-		int num3 = Mathf.Abs(dx - x);
-		int num4 = Mathf.Abs(dy - y);
-		if (num2 % 2 == 0)
+		int diffX = dx - x;
+		int diffY = dy - y;
+		int distX = Mathf.Abs(dx - x);
+		int distY = Mathf.Abs(dy - y);
+		if (diffY % 2 == 0)
 		{
-			if (num3 * 2 <= num4)
+			if (distX * 2 <= distY)
 			{
-				return num4;
+				return distY;
 			}
-			return num3 + num4 / 2;
+			return distX + distY / 2;
 		}
-		int num5 = (y % 2 != 0) ? 1 : (-1);
-		int num6 = Mathf.Abs(num * 2 + num5);
-		if (num6 <= num4)
+		int shift = (y % 2 != 0) ? 1 : (-1);
+		int doubledX = Mathf.Abs(diffX * 2 + shift);
+		if (doubledX <= distY)
 		{
-			return num4;
+			return distY;
 		}
-		return num6 / 2 + (num4 + 1) / 2;
+		return doubledX / 2 + (distY + 1) / 2;
 	}
 
 	public void BulidAltar(ButaiInfo b)
