@@ -4313,7 +4313,7 @@ public class GM_MAP : GameModeEx
 	public void BulidAltar(ButaiInfo b)
 	{
 		BuildInfo buildInfo = null;
-		BuildInfo buildInfo2 = null;
+		BuildInfo upgradeInfo = null;
 		switch (b.Dest)
 		{
 		case "Build":
@@ -4334,23 +4334,22 @@ public class GM_MAP : GameModeEx
 		}
 		case "ReBuild":
 		{
-			int num = tohorategy.gi.map[b.X + b.Y * MAP.MapWidth].Obj + 13;
-			buildInfo = BuildData(num);
-			foreach (string item in buildInfo.upgrade)
+			buildInfo = BuildData(tohorategy.gi.map[b.X + b.Y * MAP.MapWidth].Obj + 13);
+			foreach (string upgradeId in buildInfo.upgrade)
 			{
-				buildInfo2 = getBuildInfo(item);
-				if (buildInfo2 != null)
+				upgradeInfo = getBuildInfo(upgradeId);
+				if (upgradeInfo != null)
 				{
 					CellInfo cellInfo = tohorategy.gi.map[b.X + b.Y * MAP.MapWidth];
-					cellInfo.Obj = (byte)(buildInfo2.Index - 13);
+					cellInfo.Obj = (byte)(upgradeInfo.Index - 13);
 					cellInfo.Ocp = (byte)b.CampNo;
 					cellInfo.UnderC = 0;
-					cellInfo.UnderCMax = buildInfo2.HP;
+					cellInfo.UnderCMax = upgradeInfo.HP;
 					cellInfo.Constructor = b;
 					cellInfo.Constructor.DoingRate = 0;
 					build.Add(cellInfo);
 					b.STAT |= eSTAT.DOING;
-					ConsumeAltar(b.CampNo, buildInfo2.Index);
+					ConsumeAltar(b.CampNo, upgradeInfo.Index);
 					updateScore();
 					break;
 				}
@@ -4362,27 +4361,26 @@ public class GM_MAP : GameModeEx
 		case "BuildSmmn":
 		case "BuildAltar":
 		{
-			int num = tohorategy.gi.map[b.X + b.Y * MAP.MapWidth].Obj + 13;
-			buildInfo = BuildData(num);
-			int num2 = (int)Enum.Parse(typeof(eCommandBtn), b.Dest);
-			num2 -= 3;
-			int num3 = 1 << num2;
+			buildInfo = BuildData(tohorategy.gi.map[b.X + b.Y * MAP.MapWidth].Obj + 13);
+			int capBit = (int)Enum.Parse(typeof(eCommandBtn), b.Dest);
+			capBit -= 3;
+			int capFlag = 1 << capBit;
 			{
-				foreach (string item2 in buildInfo.upgrade)
+				foreach (string upgradeId in buildInfo.upgrade)
 				{
-					buildInfo2 = getBuildInfo(item2);
-					if (buildInfo2 != null && buildInfo2.bldCap == (eBldCap)num3)
+					upgradeInfo = getBuildInfo(upgradeId);
+					if (upgradeInfo != null && upgradeInfo.bldCap == (eBldCap)capFlag)
 					{
 						CellInfo cellInfo = tohorategy.gi.map[b.X + b.Y * MAP.MapWidth];
-						cellInfo.Obj = (byte)(buildInfo2.Index - 13);
+						cellInfo.Obj = (byte)(upgradeInfo.Index - 13);
 						cellInfo.Ocp = (byte)b.CampNo;
 						cellInfo.UnderC = 0;
-						cellInfo.UnderCMax = buildInfo2.HP;
+						cellInfo.UnderCMax = upgradeInfo.HP;
 						cellInfo.Constructor = b;
 						cellInfo.Constructor.DoingRate = 0;
 						build.Add(cellInfo);
 						b.STAT |= eSTAT.DOING;
-						ConsumeAltar(b.CampNo, buildInfo2.Index);
+						ConsumeAltar(b.CampNo, upgradeInfo.Index);
 						updateScore();
 						break;
 					}
@@ -4394,7 +4392,7 @@ public class GM_MAP : GameModeEx
 		{
 			buildInfo = BuildData(172);
 			CellInfo cellInfo = tohorategy.gi.map[b.X + b.Y * MAP.MapWidth];
-			cellInfo.Obj = 159;
+			cellInfo.Obj = (byte)eBuild.WALL;
 			cellInfo.Ocp = (byte)b.CampNo;
 			cellInfo.UnderC = 0;
 			cellInfo.UnderCMax = buildInfo.HP;
@@ -4412,25 +4410,25 @@ public class GM_MAP : GameModeEx
 
 	public BuildInfo getUpgradeBuildNo(int x, int y, eCommandBtn cmdbtn)
 	{
-		int num = tohorategy.gi.map[x + y * MAP.MapWidth].Obj + 13;
-		BuildInfo buildInfo = BuildData(num);
-		BuildInfo buildInfo2 = new BuildInfo();
+		int buildNo = tohorategy.gi.map[x + y * MAP.MapWidth].Obj + 13;
+		BuildInfo buildInfo = BuildData(buildNo);
+		BuildInfo upgradeInfo = new BuildInfo();
 		switch (cmdbtn)
 		{
 		case eCommandBtn.Build:
-			num = 119;
-			buildInfo2 = BuildData(num);
+			buildNo = 119;
+			upgradeInfo = BuildData(buildNo);
 			break;
 		case eCommandBtn.ReBuild:
 		{
-			num = tohorategy.gi.map[x + y * MAP.MapWidth].Obj + 13;
-			buildInfo = BuildData(num);
-			foreach (string item in buildInfo.upgrade)
+			buildNo = tohorategy.gi.map[x + y * MAP.MapWidth].Obj + 13;
+			buildInfo = BuildData(buildNo);
+			foreach (string upgradeId in buildInfo.upgrade)
 			{
-				buildInfo2 = getBuildInfo(item);
-				if (buildInfo2 != null)
+				upgradeInfo = getBuildInfo(upgradeId);
+				if (upgradeInfo != null)
 				{
-					return buildInfo2;
+					return upgradeInfo;
 				}
 			}
 			break;
@@ -4440,23 +4438,23 @@ public class GM_MAP : GameModeEx
 		case eCommandBtn.BuildFort:
 		case eCommandBtn.BuildAltar:
 		{
-			int num2 = (int)cmdbtn;
-			num2 -= 3;
-			int num3 = 1 << num2;
+			int capBit = (int)cmdbtn;
+			capBit -= 3;
+			int capFlag = 1 << capBit;
 			{
-				foreach (string item2 in buildInfo.upgrade)
+				foreach (string upgradeId in buildInfo.upgrade)
 				{
-					buildInfo2 = getBuildInfo(item2);
-					if (buildInfo2 != null && buildInfo2.bldCap == (eBldCap)num3)
+					upgradeInfo = getBuildInfo(upgradeId);
+					if (upgradeInfo != null && upgradeInfo.bldCap == (eBldCap)capFlag)
 					{
-						return buildInfo2;
+						return upgradeInfo;
 					}
 				}
 				break;
 			}
 		}
 		}
-		return buildInfo2;
+		return upgradeInfo;
 	}
 
 	private void processSysDlg(int value)
@@ -4496,169 +4494,168 @@ public class GM_MAP : GameModeEx
 	private int setWonFlag()
 	{
 		tohorategy.UserPlayerInfo.setMapClear(GI().mapNo + 1);
-		int num = -1;
-		CampaignInfo[] array = tohorategy.campaign;
-		foreach (CampaignInfo campaignInfo in array)
+		int campaignNo = -1;
+		foreach (CampaignInfo campaignInfo in tohorategy.campaign)
 		{
 			if (campaignInfo.MAP0 == GI().mapNo + 1)
 			{
-				num = int.Parse(campaignInfo.ID);
+				campaignNo = int.Parse(campaignInfo.ID);
 				break;
 			}
 			if (campaignInfo.MAP1 == GI().mapNo + 1)
 			{
-				num = int.Parse(campaignInfo.ID);
+				campaignNo = int.Parse(campaignInfo.ID);
 				break;
 			}
 			if (campaignInfo.MAP2 == GI().mapNo + 1)
 			{
-				num = int.Parse(campaignInfo.ID);
+				campaignNo = int.Parse(campaignInfo.ID);
 				break;
 			}
 			if (campaignInfo.MAP3 == GI().mapNo + 1)
 			{
-				num = int.Parse(campaignInfo.ID);
+				campaignNo = int.Parse(campaignInfo.ID);
 				break;
 			}
 			if (campaignInfo.MAP4 == GI().mapNo + 1)
 			{
-				num = int.Parse(campaignInfo.ID);
+				campaignNo = int.Parse(campaignInfo.ID);
 				break;
 			}
 			if (campaignInfo.MAP5 == GI().mapNo + 1)
 			{
-				num = int.Parse(campaignInfo.ID);
+				campaignNo = int.Parse(campaignInfo.ID);
 				break;
 			}
 			if (campaignInfo.MAP6 == GI().mapNo + 1)
 			{
-				num = int.Parse(campaignInfo.ID);
+				campaignNo = int.Parse(campaignInfo.ID);
 				break;
 			}
 			if (campaignInfo.MAP7 == GI().mapNo + 1)
 			{
-				num = int.Parse(campaignInfo.ID);
+				campaignNo = int.Parse(campaignInfo.ID);
 				break;
 			}
 			if (campaignInfo.MAP8 == GI().mapNo + 1)
 			{
-				num = int.Parse(campaignInfo.ID);
+				campaignNo = int.Parse(campaignInfo.ID);
 				break;
 			}
 			if (campaignInfo.MAP9 == GI().mapNo + 1)
 			{
-				num = int.Parse(campaignInfo.ID);
+				campaignNo = int.Parse(campaignInfo.ID);
 				break;
 			}
 			if (campaignInfo.MAP10 == GI().mapNo + 1)
 			{
-				num = int.Parse(campaignInfo.ID);
+				campaignNo = int.Parse(campaignInfo.ID);
 				break;
 			}
 			if (campaignInfo.MAP11 == GI().mapNo + 1)
 			{
-				num = int.Parse(campaignInfo.ID);
+				campaignNo = int.Parse(campaignInfo.ID);
 				break;
 			}
 			if (campaignInfo.MAP12 == GI().mapNo + 1)
 			{
-				num = int.Parse(campaignInfo.ID);
+				campaignNo = int.Parse(campaignInfo.ID);
 				break;
 			}
 			if (campaignInfo.MAP13 == GI().mapNo + 1)
 			{
-				num = int.Parse(campaignInfo.ID);
+				campaignNo = int.Parse(campaignInfo.ID);
 				break;
 			}
 			if (campaignInfo.MAP14 == GI().mapNo + 1)
 			{
-				num = int.Parse(campaignInfo.ID);
+				campaignNo = int.Parse(campaignInfo.ID);
 				break;
 			}
 			if (campaignInfo.MAP15 == GI().mapNo + 1)
 			{
-				num = int.Parse(campaignInfo.ID);
+				campaignNo = int.Parse(campaignInfo.ID);
 				break;
 			}
 		}
-		int num2 = 0;
+		int openedMaps = 0;
 		MapInfo mapInfo = tohorategy.map[GI().mapNo];
 		if (mapInfo.NEXT1 > 0)
 		{
 			DebugLog("mi.NEXT1 =" + mapInfo.NEXT1);
 			tohorategy.UserPlayerInfo.setMapOpen(mapInfo.NEXT1 - 1);
-			num2++;
+			openedMaps++;
 		}
 		if (mapInfo.NEXT2 > 0)
 		{
 			DebugLog("mi.NEXT2 =" + mapInfo.NEXT2);
 			tohorategy.UserPlayerInfo.setMapOpen(mapInfo.NEXT2 - 1);
-			num2++;
+			openedMaps++;
 		}
 		if (mapInfo.NEXT3 > 0)
 		{
 			DebugLog("mi.NEXT3 =" + mapInfo.NEXT3);
 			tohorategy.UserPlayerInfo.setMapOpen(mapInfo.NEXT3 - 1);
-			num2++;
+			openedMaps++;
 		}
 		if (mapInfo.NEXT4 > 0)
 		{
 			DebugLog("mi.NEXT4 =" + mapInfo.NEXT4);
 			tohorategy.UserPlayerInfo.setMapOpen(mapInfo.NEXT4 - 1);
-			num2++;
+			openedMaps++;
 		}
-		int num3 = -1;
-		if (num2 == 0 && num >= 0)
+		int nextCampaignNo = -1;
+		if (openedMaps == 0 && campaignNo >= 0)
 		{
-			DebugLog("Cleared campaign idx= " + (num - 1));
-			CampaignInfo campaignInfo2 = tohorategy.campaign[num - 1];
+			DebugLog("Cleared campaign idx= " + (campaignNo - 1));
+			CampaignInfo cleared = tohorategy.campaign[campaignNo - 1];
 			for (int j = 0; j < 32; j++)
 			{
-				if (((long)campaignInfo2.NEXT0 & (1L << j)) != 0L)
+				if (((long)cleared.NEXT0 & (1L << j)) != 0L)
 				{
 					DebugLog("i=" + j);
-					if (num3 == -1)
+					if (nextCampaignNo == -1)
 					{
-						num3 = j + 1 + 1;
+						nextCampaignNo = j + 1 + 1;
 					}
 					tohorategy.UserPlayerInfo.setCampaignOpen(j + 1);
 					if (j + 1 >= tohorategy.campaign.Length)
 					{
 						continue;
 					}
-					CampaignInfo campaignInfo3 = tohorategy.campaign[j + 1];
-					tohorategy.UserPlayerInfo.setMapOpen(campaignInfo3.MAP0 - 1);
+					CampaignInfo nextCampaign = tohorategy.campaign[j + 1];
+					tohorategy.UserPlayerInfo.setMapOpen(nextCampaign.MAP0 - 1);
 				}
 			}
 		}
 		else
 		{
-			num3 = num;
+			nextCampaignNo = campaignNo;
 		}
-		if (tohorategy.campaign.Length < num3)
+		if (tohorategy.campaign.Length < nextCampaignNo)
 		{
-			num3 = -1;
+			nextCampaignNo = -1;
 		}
 		else
 		{
-			tohorategy.gi.capNo = num3;
+			tohorategy.gi.capNo = nextCampaignNo;
 		}
-		DebugLog("next campaign = " + num3);
-		return num3;
+		DebugLog("next campaign = " + nextCampaignNo);
+		return nextCampaignNo;
 	}
 
 	private void processLabel(int value)
 	{
-		int num = -1;
+		int nextCampaignNo = -1;
 		if (value == 0 && isStory())
 		{
-			num = setWonFlag();
+			nextCampaignNo = setWonFlag();
 		}
 		base.gameMgr.LoadGame = false;
 		base.gameMgr.StopBgm();
 		ChangeMode(eGAMEMODE.GM_MAPSELECT);
 		DebugLog("tohorategy.gi.capNo " + tohorategy.gi.capNo);
-		if (isStory() && num >= 0)
+		if (isStory() && nextCampaignNo >= 0)
 		{
 			((GM_MAPSELECT)base.gameMgr.CurrentMode).setCampaignNo(tohorategy.gi.capNo);
 		}
@@ -4706,11 +4703,11 @@ public class GM_MAP : GameModeEx
 		LoadScn();
 		PrepareStarting();
 		Centering(CampNoData(0).Capital.x, CampNoData(0).Capital.y);
-		foreach (CampInfo item in GI().camp)
+		foreach (CampInfo camp in GI().camp)
 		{
-			if (item.Index != GI().PlayerID - 1)
+			if (camp.Index != GI().PlayerID - 1)
 			{
-				think[item.Index].StrategicThink();
+				think[camp.Index].StrategicThink();
 			}
 		}
 		stat = eGameStatus.TimeStopped;
@@ -4718,19 +4715,19 @@ public class GM_MAP : GameModeEx
 
 	public void PreLoad(object obj)
 	{
-		foreach (ButaiInfo item in GI().butai)
+		foreach (ButaiInfo bi in GI().butai)
 		{
-			Sprite spr = getSpr(item.ID);
-			Sprite spr2 = getSpr(item.ID + "s");
-			base.gameMgr.deleteSprite(spr);
-			base.gameMgr.deleteSprite(spr2);
-			if (item.Hpbar != null)
+			Sprite charaSpr = getSpr(bi.ID);
+			Sprite shadowSpr = getSpr(bi.ID + "s");
+			base.gameMgr.deleteSprite(charaSpr);
+			base.gameMgr.deleteSprite(shadowSpr);
+			if (bi.Hpbar != null)
 			{
-				base.gameMgr.deleteSprite(item.Hpbar);
+				base.gameMgr.deleteSprite(bi.Hpbar);
 			}
-			if (item.Mpbar != null)
+			if (bi.Mpbar != null)
 			{
-				base.gameMgr.deleteSprite(item.Mpbar);
+				base.gameMgr.deleteSprite(bi.Mpbar);
 			}
 		}
 		GI().camp.Clear();
@@ -4768,27 +4765,27 @@ public class GM_MAP : GameModeEx
 			tohorategy.playerInfo[i].load(playerSaveData, tohorategy.COMMON_KEY);
 			tohorategy.deck[i].load(playerSaveData, tohorategy.COMMON_KEY);
 		}
-		foreach (CampInfo item in GI().camp)
+		foreach (CampInfo camp in GI().camp)
 		{
-			think[item.Index] = new CampThink(this, item.Index + 1);
+			think[camp.Index] = new CampThink(this, camp.Index + 1);
 		}
 		for (int j = 0; j < MAP.MapHeight; j++)
 		{
 			for (int k = 0; k < MAP.MapWidth; k++)
 			{
-				int num = k + j * MAP.MapWidth;
-				chrThink.map[k, j] = getTerrainResist(num);
-				chrThink.mapw[k, j] = ((tohorategy.gi.map[num].Ter < 3) ? true : false);
+				int cellIndex = k + j * MAP.MapWidth;
+				chrThink.map[k, j] = getTerrainResist(cellIndex);
+				chrThink.mapw[k, j] = ((tohorategy.gi.map[cellIndex].Ter < 3) ? true : false);
 				chrThink.width = MAP.MapWidth;
 				chrThink.height = MAP.MapHeight;
 				if (mapdata(k, j).Constructor != null)
 				{
 					ButaiInfo constructor = mapdata(k, j).Constructor;
-					foreach (ButaiInfo item2 in GI().butai)
+					foreach (ButaiInfo bi in GI().butai)
 					{
-						if (item2.ID == constructor.ID && item2.CampNo == constructor.CampNo)
+						if (bi.ID == constructor.ID && bi.CampNo == constructor.CampNo)
 						{
-							mapdata(k, j).Constructor = item2;
+							mapdata(k, j).Constructor = bi;
 							break;
 						}
 					}
@@ -4800,9 +4797,9 @@ public class GM_MAP : GameModeEx
 
 	private bool isExistButai(int x, int y)
 	{
-		foreach (ButaiInfo item in GI().butai)
+		foreach (ButaiInfo bi in GI().butai)
 		{
-			if (item.X == x && item.Y == y)
+			if (bi.X == x && bi.Y == y)
 			{
 				return true;
 			}
@@ -4818,42 +4815,40 @@ public class GM_MAP : GameModeEx
 		summonInfo.summonID = id;
 		summonInfo.butai = bu;
 		BuildInfo instInfo = getInstInfo(bu.X, bu.Y);
-		bool flag = (instInfo.level > 2) ? true : false;
+		bool allDirs = (instInfo.level > 2) ? true : false;
 		checkTerrain = new Hashtable();
-		int num = 0;
-		bool flag2 = false;
-		foreach (eHexDir value in Enum.GetValues(typeof(eHexDir)))
+		int dirCount = 0;
+		bool anyFree = false;
+		foreach (eHexDir dir in Enum.GetValues(typeof(eHexDir)))
 		{
-			if (!flag && 2 < num)
+			if (!allDirs && 2 < dirCount)
 			{
 				break;
 			}
-			num++;
-			CellInfo uniHex = getUniHex(bu.X, bu.Y, value);
+			dirCount++;
+			CellInfo uniHex = getUniHex(bu.X, bu.Y, dir);
 			if (uniHex.X == bu.X && uniHex.Y == bu.Y)
 			{
 				continue;
 			}
 			if (uniHex.Obj == 0 && !isExistButai(uniHex.X, uniHex.Y))
 			{
-				Sprite sprite = getSpr("Summon" + (int)(value + 1));
+				Sprite sprite = getSpr("Summon" + (int)(dir + 1));
 				setSpritePos(sprite, uniHex.X, uniHex.Y);
 				sprite.Info.Enabled = false;
 				sprite.Info.Visible = true;
-				sprite.Info.Value = (int)value;
+				sprite.Info.Value = (int)dir;
 				if (bAnim)
 				{
 					sprite.startAnime(0, 2, 0.1f, true);
 				}
-				DebugLog("d= " + value);
+				DebugLog("d= " + dir);
 				sprite.OnLClick = OnSummonClick;
-				Hashtable hashtable = checkTerrain;
-				int num2 = uniHex.X * 1000 + uniHex.Y;
-				hashtable.Add(num2.ToString(), sprite);
-				flag2 = true;
+				checkTerrain.Add((uniHex.X * 1000 + uniHex.Y).ToString(), sprite);
+				anyFree = true;
 			}
 		}
-		if (flag2)
+		if (anyFree)
 		{
 			stat |= eGameStatus.Summoning;
 		}
