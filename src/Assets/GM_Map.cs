@@ -4856,53 +4856,53 @@ public class GM_MAP : GameModeEx
 
 	public ArrayList CollectDevelopment(int campno)
 	{
-		ArrayList arrayList = new ArrayList();
-		foreach (ButaiInfo item in GI().butai)
+		ArrayList ids = new ArrayList();
+		foreach (ButaiInfo bi in GI().butai)
 		{
-			if (!item.isUnique() || item.CampNo != campno)
+			if (!bi.isUnique() || bi.CampNo != campno)
 			{
 				continue;
 			}
-			UserCardInfo charaData = item.getCharaData();
-			CardInfo[] cardInfo = tohorategy._cardInfo;
-			foreach (CardInfo cardInfo2 in cardInfo)
+			UserCardInfo charaData = bi.getCharaData();
+			CardInfo[] cards = tohorategy._cardInfo;
+			foreach (CardInfo card in cards)
 			{
-				if (cardInfo2.TYPE == eSUMMON.SPECIFIC)
+				if (card.TYPE == eSUMMON.SPECIFIC)
 				{
 					continue;
 				}
-				DevelopInfo developInfo = CampNoData(campno - 1).DevelopList[Array.IndexOf(cardInfo, cardInfo2)];
-				int num = tohorategy.CharaDataIndex(cardInfo2.orgID);
-				if (charaData.SMON == cardInfo2.TYPE && !developInfo.Developed && num >= 0)
+				DevelopInfo developInfo = CampNoData(campno - 1).DevelopList[Array.IndexOf(cards, card)];
+				int orgIndex = tohorategy.CharaDataIndex(card.orgID);
+				if (charaData.SMON == card.TYPE && !developInfo.Developed && orgIndex >= 0)
 				{
-					DevelopInfo developInfo2 = CampNoData(campno - 1).DevelopList[num];
-					if (developInfo2.Developed && arrayList.IndexOf(cardInfo2.ID) < 0)
+					DevelopInfo orgDevelop = CampNoData(campno - 1).DevelopList[orgIndex];
+					if (orgDevelop.Developed && ids.IndexOf(card.ID) < 0)
 					{
-						arrayList.Add(cardInfo2.ID);
+						ids.Add(card.ID);
 					}
 				}
 			}
 		}
-		return arrayList;
+		return ids;
 	}
 
 	public ArrayList CollectUpgrade(ButaiInfo bu)
 	{
-		ArrayList arrayList = new ArrayList();
+		ArrayList ids = new ArrayList();
 		UserCardInfo userCardInfo = CardData(bu.CampNo, bu.UID);
-		CardInfo[] cardInfo = tohorategy._cardInfo;
-		foreach (CardInfo cardInfo2 in cardInfo)
+		CardInfo[] cards = tohorategy._cardInfo;
+		foreach (CardInfo card in cards)
 		{
-			if (cardInfo2.TYPE != eSUMMON.SPECIFIC)
+			if (card.TYPE != eSUMMON.SPECIFIC)
 			{
-				DevelopInfo developInfo = CampNoData(bu.CampNo - 1).DevelopList[Array.IndexOf(cardInfo, cardInfo2)];
-				if (developInfo.Developed && cardInfo2.orgID == userCardInfo.ID)
+				DevelopInfo developInfo = CampNoData(bu.CampNo - 1).DevelopList[Array.IndexOf(cards, card)];
+				if (developInfo.Developed && card.orgID == userCardInfo.ID)
 				{
-					arrayList.Add(cardInfo2.ID);
+					ids.Add(card.ID);
 				}
 			}
 		}
-		return arrayList;
+		return ids;
 	}
 
 	public void DevelopChara(ButaiInfo b, string cid)
@@ -4915,8 +4915,7 @@ public class GM_MAP : GameModeEx
 		ConsumeDevelop(b.CampNo, cid);
 		if (b.CampNo == GI().PlayerID)
 		{
-			string text = getLang(cid) + getLang(eLID.Txt, 180);
-			OutputLog(text);
+			OutputLog(getLang(cid) + getLang(eLID.Txt, 180));
 		}
 	}
 
@@ -4945,8 +4944,7 @@ public class GM_MAP : GameModeEx
 		GI().butai.Remove(b);
 		if (b.CampNo == GI().PlayerID)
 		{
-			string text = getLang(cid) + getLang(eLID.Txt, 185);
-			OutputLog(text);
+			OutputLog(getLang(cid) + getLang(eLID.Txt, 185));
 		}
 	}
 
@@ -4969,9 +4967,8 @@ public class GM_MAP : GameModeEx
 		}
 		if (b.CampNo == tohorategy.gi.PlayerID)
 		{
-			int num = (int)(skill - 9);
-			string text = getLang(eLID.Txt, 67 + num * 2 - 1) + getLang(eLID.Txt, 182);
-			OutputLog(text);
+			int skillNo = (int)(skill - 9);
+			OutputLog(getLang(eLID.Txt, 67 + skillNo * 2 - 1) + getLang(eLID.Txt, 182));
 		}
 	}
 
@@ -4984,8 +4981,7 @@ public class GM_MAP : GameModeEx
 	{
 		pSys.SetParent(getSpr("Map"));
 		pSys.setNow();
-		ParticleInfo[] array = partInfo(no);
-		foreach (ParticleInfo pi in array)
+		foreach (ParticleInfo pi in partInfo(no))
 		{
 			pSys.SetOrigin(pi, x, y);
 			pSys.Generate(pi, pe, s);
@@ -4995,8 +4991,7 @@ public class GM_MAP : GameModeEx
 	public void CreateParticle(int no, int x, int y, stParticleEvent pe)
 	{
 		pSys.SetParent(getSpr("Map"));
-		ParticleInfo[] array = partInfo(no);
-		foreach (ParticleInfo pi in array)
+		foreach (ParticleInfo pi in partInfo(no))
 		{
 			pSys.SetOrigin(pi, x, y);
 			pSys.Generate(pi, pe);
@@ -5006,10 +5001,9 @@ public class GM_MAP : GameModeEx
 	public void CreateStandParticle(int no, int x, int y)
 	{
 		pSys.SetParent(getSpr("Map"));
-		ParticleInfo[] array = partInfo(no);
-		foreach (ParticleInfo pi in array)
+		foreach (ParticleInfo pi in partInfo(no))
 		{
-			stParticleEvent stParticleEvent = new stParticleEvent();
+			stParticleEvent pe = new stParticleEvent();
 			if (x < 512)
 			{
 				if (bLSPC)
@@ -5028,14 +5022,14 @@ public class GM_MAP : GameModeEx
 			}
 			if (x < 512)
 			{
-				stParticleEvent.setOnNotify(OnLSPCEnd);
+				pe.setOnNotify(OnLSPCEnd);
 			}
 			else
 			{
-				stParticleEvent.setOnNotify(OnRSPCEnd);
+				pe.setOnNotify(OnRSPCEnd);
 			}
 			pSys.SetAbsOrigin(pi, x, y);
-			pSys.Generate(pi, stParticleEvent);
+			pSys.Generate(pi, pe);
 		}
 	}
 
@@ -5051,20 +5045,20 @@ public class GM_MAP : GameModeEx
 
 	public Vector2 chgMAPXY2XY(int x, int y)
 	{
-		int num = 0;
+		int rowShift = 0;
 		if (y % 2 == 0)
 		{
-			num = cellW / 2;
+			rowShift = cellW / 2;
 		}
-		int num2 = (int)home.x / cellW;
-		int num3 = (int)home.y / cellH;
-		int num4 = (int)home.x % cellW;
-		int num5 = (int)home.y % cellH;
-		int num6 = x + num2;
-		int num7 = y + num3;
-		int x2 = (num6 - 2) * cellW + num + num4;
-		int y2 = (num7 - 1) * cellH + num5;
-		return new Vector2(x2, y2);
+		int scrollCol = (int)home.x / cellW;
+		int scrollRow = (int)home.y / cellH;
+		int scrollX = (int)home.x % cellW;
+		int scrollY = (int)home.y % cellH;
+		int viewX = x + scrollCol;
+		int viewY = y + scrollRow;
+		int screenX = (viewX - 2) * cellW + rowShift + scrollX;
+		int screenY = (viewY - 1) * cellH + scrollY;
+		return new Vector2(screenX, screenY);
 	}
 
 	private void DebugWinFunc(int windowID)
@@ -5083,8 +5077,8 @@ public class GM_MAP : GameModeEx
 		}
 		GUI.Window(0, new Rect(0f, 0f, 400f, 300f), DebugWinFunc, "Map Para");
 		Rect position = new Rect(300f, 25f, 40f, 20f);
-		int num = (int)tohorategy.DbgSeed;
-		GUI.Label(position, num.ToString());
+		int seed = (int)tohorategy.DbgSeed;
+		GUI.Label(position, seed.ToString());
 		if (GUI.Button(new Rect(150f, 50f, 20f, 20f), "<"))
 		{
 			tohorategy.DbgSeed -= 1f;
@@ -5099,19 +5093,19 @@ public class GM_MAP : GameModeEx
 			MAP.RandomSeed = UnityEngine.Random.Range(1, 999999999);
 			tohorategy.DbgSeed = MAP.RandomSeed;
 			DebugLog("MAP.RandomSeed = " + MAP.RandomSeed);
-			foreach (ButaiInfo item in GI().butai)
+			foreach (ButaiInfo bi in GI().butai)
 			{
-				Sprite spr = getSpr(item.ID);
-				Sprite spr2 = getSpr(item.ID + "s");
-				base.gameMgr.deleteSprite(spr);
-				base.gameMgr.deleteSprite(spr2);
-				if (item.Hpbar != null)
+				Sprite charaSpr = getSpr(bi.ID);
+				Sprite shadowSpr = getSpr(bi.ID + "s");
+				base.gameMgr.deleteSprite(charaSpr);
+				base.gameMgr.deleteSprite(shadowSpr);
+				if (bi.Hpbar != null)
 				{
-					base.gameMgr.deleteSprite(item.Hpbar);
+					base.gameMgr.deleteSprite(bi.Hpbar);
 				}
-				if (item.Mpbar != null)
+				if (bi.Mpbar != null)
 				{
-					base.gameMgr.deleteSprite(item.Mpbar);
+					base.gameMgr.deleteSprite(bi.Mpbar);
 				}
 			}
 			GI().camp.Clear();
@@ -5122,19 +5116,19 @@ public class GM_MAP : GameModeEx
 		if (GUI.Button(new Rect(25f, 50f, 80f, 20f), "Change"))
 		{
 			MAP.RandomSeed = (int)tohorategy.DbgSeed;
-			foreach (ButaiInfo item2 in GI().butai)
+			foreach (ButaiInfo bi in GI().butai)
 			{
-				Sprite spr3 = getSpr(item2.ID);
-				Sprite spr4 = getSpr(item2.ID + "s");
-				base.gameMgr.deleteSprite(spr3);
-				base.gameMgr.deleteSprite(spr4);
-				if (item2.Hpbar != null)
+				Sprite charaSpr = getSpr(bi.ID);
+				Sprite shadowSpr = getSpr(bi.ID + "s");
+				base.gameMgr.deleteSprite(charaSpr);
+				base.gameMgr.deleteSprite(shadowSpr);
+				if (bi.Hpbar != null)
 				{
-					base.gameMgr.deleteSprite(item2.Hpbar);
+					base.gameMgr.deleteSprite(bi.Hpbar);
 				}
-				if (item2.Mpbar != null)
+				if (bi.Mpbar != null)
 				{
-					base.gameMgr.deleteSprite(item2.Mpbar);
+					base.gameMgr.deleteSprite(bi.Mpbar);
 				}
 			}
 			GI().camp.Clear();
@@ -5172,14 +5166,14 @@ public class GM_MAP : GameModeEx
 	{
 		for (int i = 0; i < deven.Length; i++)
 		{
-			int num = x + ((y % 2 != 0) ? ((int)dodd[i].x) : ((int)deven[i].x));
-			int num2 = y + ((y % 2 != 0) ? ((int)dodd[i].y) : ((int)deven[i].y));
-			if (0 <= num && num < MAP.MapWidth && 0 <= num2 && num2 < MAP.MapHeight)
+			int cellX = x + ((y % 2 != 0) ? ((int)dodd[i].x) : ((int)deven[i].x));
+			int cellY = y + ((y % 2 != 0) ? ((int)dodd[i].y) : ((int)deven[i].y));
+			if (0 <= cellX && cellX < MAP.MapWidth && 0 <= cellY && cellY < MAP.MapHeight)
 			{
-				CellInfo cellInfo = tohorategy.gi.map[num + num2 * MAP.MapWidth];
-				if (cellInfo.isEnableToEnter() && !isExistButai(num, num2))
+				CellInfo cellInfo = tohorategy.gi.map[cellX + cellY * MAP.MapWidth];
+				if (cellInfo.isEnableToEnter() && !isExistButai(cellX, cellY))
 				{
-					((ButaiInfo)al[0]).Appear(num, num2);
+					((ButaiInfo)al[0]).Appear(cellX, cellY);
 					if (0 < cellInfo.Obj && cellInfo.Obj < 100)
 					{
 						((ButaiInfo)al[0]).Z = 1;
@@ -5196,17 +5190,17 @@ public class GM_MAP : GameModeEx
 
 	private void checkGameOver()
 	{
-		int[] array = new int[4];
-		foreach (ButaiInfo item in GI().butai)
+		int[] aliveUnits = new int[4];
+		foreach (ButaiInfo bi in GI().butai)
 		{
-			if (item.STAT != eSTAT.DEAD)
+			if (bi.STAT != eSTAT.DEAD)
 			{
-				array[item.CampNo - 1]++;
+				aliveUnits[bi.CampNo - 1]++;
 			}
 		}
 		for (int j = 0; j < GI().camp.Count; j++)
 		{
-			if (array[j] == 0 && ((CampInfo)GI().camp[j]).alive)
+			if (aliveUnits[j] == 0 && ((CampInfo)GI().camp[j]).alive)
 			{
 				((CampInfo)GI().camp[j]).alive = false;
 				string langTxt = getLang(eLID.Txt, 151);
@@ -5225,11 +5219,11 @@ public class GM_MAP : GameModeEx
 	{
 		if (isStory())
 		{
-			int num = GI().TimeCount / 1000;
-			int num2 = num % 30;
-			int num3 = num / 30 % 12;
-			base.gameMgr.scrCtrl.setValue("Day", num2.ToString());
-			base.gameMgr.scrCtrl.setValue("Month", num3.ToString());
+			int elapsed = GI().TimeCount / 1000;
+			int day = elapsed % 30;
+			int month = elapsed / 30 % 12;
+			base.gameMgr.scrCtrl.setValue("Day", day.ToString());
+			base.gameMgr.scrCtrl.setValue("Month", month.ToString());
 			base.gameMgr.scrCtrl.setValue("trig", ((int)trig).ToString());
 			base.gameMgr.scrCtrl.setValue("Rand100", UnityEngine.Random.Range(0, 100).ToString());
 		}
@@ -5238,19 +5232,19 @@ public class GM_MAP : GameModeEx
 	public void InstallAltar(int cno, int no, int n, int x, int y)
 	{
 		System.Random random = new System.Random((MAP.RandomSeed + no) / (cno + 1));
-		int num = 1;
+		int offset = 1;
 		while (n > 0)
 		{
-			if (num >= deven.Length)
+			if (offset >= deven.Length)
 			{
 				break;
 			}
-			int num2 = x + ((y % 2 != 0) ? ((int)dodd[num].x) : ((int)deven[num].x));
-			int num3 = y + ((y % 2 != 0) ? ((int)dodd[num].y) : ((int)deven[num].y));
-			if (0 <= num2 && num2 < MAP.MapWidth && 0 <= num3 && num3 < MAP.MapHeight)
+			int cellX = x + ((y % 2 != 0) ? ((int)dodd[offset].x) : ((int)deven[offset].x));
+			int cellY = y + ((y % 2 != 0) ? ((int)dodd[offset].y) : ((int)deven[offset].y));
+			if (0 <= cellX && cellX < MAP.MapWidth && 0 <= cellY && cellY < MAP.MapHeight)
 			{
-				CellInfo cellInfo = tohorategy.gi.map[num2 + num3 * MAP.MapWidth];
-				if (cellInfo.Obj < 106 && !isExistButai(num2, num3) && random.Next(6) == 0)
+				CellInfo cellInfo = tohorategy.gi.map[cellX + cellY * MAP.MapWidth];
+				if (cellInfo.Obj < 106 && !isExistButai(cellX, cellY) && random.Next(6) == 0)
 				{
 					cellInfo.Ocp = (byte)cno;
 					cellInfo.Ter = (byte)(random.Next(3) + 6);
@@ -5265,37 +5259,37 @@ public class GM_MAP : GameModeEx
 					}
 				}
 			}
-			num++;
+			offset++;
 		}
 	}
 
 	public CellInfo SearchEnableToEnter(int x, int y)
 	{
-		int num = 0;
-		int num2 = 1;
+		int offset = 0;
+		int wanted = 1;
 		CellInfo result = new CellInfo();
-		while (num2 > 0)
+		while (wanted > 0)
 		{
-			if (num >= deven.Length)
+			if (offset >= deven.Length)
 			{
 				break;
 			}
-			int num3 = x + ((y % 2 != 0) ? ((int)dodd[num].x) : ((int)deven[num].x));
-			int num4 = y + ((y % 2 != 0) ? ((int)dodd[num].y) : ((int)deven[num].y));
-			if (0 <= num3 && num3 < MAP.MapWidth && 0 <= num4 && num4 < MAP.MapHeight)
+			int cellX = x + ((y % 2 != 0) ? ((int)dodd[offset].x) : ((int)deven[offset].x));
+			int cellY = y + ((y % 2 != 0) ? ((int)dodd[offset].y) : ((int)deven[offset].y));
+			if (0 <= cellX && cellX < MAP.MapWidth && 0 <= cellY && cellY < MAP.MapHeight)
 			{
-				result = tohorategy.gi.map[num3 + num4 * MAP.MapWidth];
-				if (result.Obj < 106 && !isExistButai(num3, num4))
+				result = tohorategy.gi.map[cellX + cellY * MAP.MapWidth];
+				if (result.Obj < 106 && !isExistButai(cellX, cellY))
 				{
-					DebugLog("from x,y= " + x + "," + y + " find= " + num3 + "," + num4);
-					num2--;
-					if (num2 == 0)
+					DebugLog("from x,y= " + x + "," + y + " find= " + cellX + "," + cellY);
+					wanted--;
+					if (wanted == 0)
 					{
 						break;
 					}
 				}
 			}
-			num++;
+			offset++;
 		}
 		return result;
 	}
