@@ -2617,13 +2617,13 @@ public class GM_MAP : GameModeEx
 		spr.Info.Value = (int)b.sp1stat;
 		((ComboBox)getSpr("StatBtn1").ctrlobj).setSelectedItemIndex((int)getSpr("StatBtn1").Info.Value);
 		((ComboBox)getSpr("StatBtn1").ctrlobj).onChange = OnAttackOptionChange;
-		string statement = getLang(eLangTxt.スペルカード1);
+		string spellName = getLang(eLangTxt.スペルカード1);
 		if (userCardInfo.getSPC(1) > 0)
 		{
 			spr = getSpr("StatThk2");
 			spr.Info.Visible = true;
-			statement = getLang(CardData(b.CampNo, userCardInfo.getSPC(1)).ID);
-			spr.Info.Text = statement;
+			spellName = getLang(CardData(b.CampNo, userCardInfo.getSPC(1)).ID);
+			spr.Info.Text = spellName;
 			getSpr("StatThk2a").Info.Text = string.Format(getLang(eLangTxt.TXT178), b.Atk(1), b.AtkRange(1));
 			spr = getSpr("StatBtn2");
 			spr.Info.Visible = true;
@@ -2642,8 +2642,8 @@ public class GM_MAP : GameModeEx
 		{
 			spr = getSpr("StatThk3");
 			spr.Info.Visible = true;
-			statement = getLang(CardData(b.CampNo, userCardInfo.getSPC(2)).ID);
-			spr.Info.Text = statement;
+			spellName = getLang(CardData(b.CampNo, userCardInfo.getSPC(2)).ID);
+			spr.Info.Text = spellName;
 			getSpr("StatThk3a").Info.Text = string.Format(getLang(eLangTxt.TXT178), b.Atk(2), b.AtkRange(2));
 			spr = getSpr("StatBtn3");
 			spr.Info.Visible = true;
